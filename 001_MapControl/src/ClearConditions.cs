@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Init does nothing.
+/// </summary>
+public class ClearConditions : MonoBehaviour {
+	public void Init()
+	{
+	}
+}

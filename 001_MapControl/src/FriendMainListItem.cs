@@ -1,0 +1,37 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// ソーシャル画面FriendListItem用のスクリプト
+/// </summary>
+public class FriendMainListItem : EndlessListItem
+{
+    [SerializeField] private Image icon;
+    [SerializeField] private Text friendName;
+
+    public FriendMainListItemData FriendData {
+        get { return (FriendMainListItemData)this.Data; }
+    }
+
+    public int ID { get { return this.FriendData.ID; } }
+
+    public override void SetData(EndlessListItemData data, int dataIndex)
+    {
+        base.SetData(data, dataIndex);
+        // Same icon choice as FriendListItem: the collection icon first, otherwise hidden when
+        // there is no SNS URL.
+        if (FriendData.friendListData.friend_canbatch_id != 0)
+        {
+            icon.gameObject.SetActive(true);
+            ResourcesLoader.Instance.LoadCollectionIconSprite(icon, FriendData.friendListData.friend_canbatch_id);
+        }
+        else if (FriendData.friendListData.friend_sns_url != string.Empty)
+        {
+        }
+        else
+        {
+            icon.gameObject.SetActive(false);
+        }
+        this.friendName.text = FriendData.Name;
+    }
+}

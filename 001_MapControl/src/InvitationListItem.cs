@@ -1,0 +1,43 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class InvitationListItem : EndlessListItem
+{
+    [SerializeField] private Image icon;
+    [SerializeField] private Text name;
+    [SerializeField] private Toggle checkBox;
+    
+    public InvitationListItemData FriendData
+    {
+        get { return (InvitationListItemData)this.Data; }
+    }
+
+    public int ID { get { return this.FriendData.ID; } }
+    public bool IsCheck { get { return this.FriendData.isCheck; } }
+
+    public override void SetData(EndlessListItemData data, int dataIndex)
+    {
+        base.SetData(data, dataIndex);
+        // Unlike the friend lists, this never reactivates the icon, so a recycled view that hid it
+        // keeps it hidden.
+        if (FriendData.friendListData.friend_canbatch_id != 0)
+        {
+            ResourcesLoader.Instance.LoadCollectionIconSprite(icon, FriendData.friendListData.friend_canbatch_id);
+        }
+        else if (FriendData.friendListData.friend_sns_url != string.Empty)
+        {
+        }
+        else
+        {
+            icon.gameObject.SetActive(false);
+        }
+        this.name.text = FriendData.Name;
+        this.checkBox.isOn = IsCheck;
+    }
+
+    public void ChengeCheckBox()
+    {
+        FriendData.ChengeCheck();
+        this.checkBox.isOn = IsCheck;
+    }
+}
