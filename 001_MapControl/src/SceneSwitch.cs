@@ -76,8 +76,9 @@ public class SceneSwitch : SingletonDontDestroyMonoBehaviour<SceneSwitch>
     {
         WaitForEndOfFrame wait = new WaitForEndOfFrame();
         // Always loads the intermediate "MTPResourceRelease" scene in Single mode whatever sceneID
-        // is. The next scene is presumably opened from there, using NowScene.
+        // is. The next scene is opened from there, using NowScene; the change lasts until it is open.
         yield return SceneManager.LoadSceneAsync("MTPResourceRelease", LoadSceneMode.Single);
+        yield return new WaitUntil(() => SceneManager.GetActiveScene().name == nextSceneID.ToString());
         isSceneChanging = false;
         if (onChangeOver != null)
         {

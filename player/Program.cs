@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+namespace Player
+{
+    /// <summary>
+    /// The start: dotnet run --project player -- [--scene NAME] [--data DIR] [--port N] [--log] [SCRIPT]
+    /// Starts the game server stand-in on 127.0.0.1, opens the first scene (Title unless told) and runs the
+    /// commands of SCRIPT, or of standard input.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string scene = "Title", data = Path.Combine(Directory.GetCurrentDirectory(), ".play-data"), script = null;
+            int port = GameServer.Program.DefaultPort;
+            for (int i = 0; i < args.Length; i++)
+            {
+                switch (args[i])
+                {
+                    case "--scene": scene = args[++i]; break;
+                    case "--data": data = args[++i]; break;
+                    case "--port": port = int.Parse(args[++i]); break;
+                    case "--log": Debug.Output = Console.Error; break;
+                    case "--help":
+                        Console.WriteLine("dotnet run --project player -- [--scene NAME] [--data DIR] [--port N] [--log] [SCRIPT]\n" + Commands.Help);
+                        return 0;
+                    default: script = args[i]; break;
+                }
+            }
+            Debug.ErrorOutput = Console.Error;
+            Application.persistentDataPath = data;
+            using (new GameServer.Server(port, GameServer.Server.DefaultDataRoot).Start())
+            {
+                Scenes.Register();
+                Engine.LoadScene(scene);
+                Commands commands = new Commands(Console.Out);
+                commands.Run("screen");
+                using (TextReader input = script != null ? new StreamReader(script) : Console.In)
+                {
+                    commands.RunAll(input);
+                }
+            }
+            return Engine.Exceptions.Count == 0 ? 0 : 1;
+        }
+    }
+}
