@@ -9,7 +9,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Reflection;
 using System.Text;
 using Data;
-using HTTP;
 public static class Helper {
 
     /// <summary>

@@ -91,6 +91,9 @@ public class ToTextWindowPara : WindowParameter
     {
         
     }
+    public ToTextWindowPara(string title, string text) : this(title, text, TextWindowType.ButtonOK)
+    {
+    }
     public ToTextWindowPara(string title, string text, int type, NoParameterDel actionOK = null)
     {
         Text = text;
@@ -112,8 +115,9 @@ public class ToTextWindowPara : WindowParameter
 
     /// <summary>
     /// This overload sets only the bool callback, so it receives both OK (true) and close (false).
+    /// The unused last parameter makes a null callback pick the NoParameterDel overload.
     /// </summary>
-    public ToTextWindowPara(string title, string text, TextWindowType type, BoolParameterDel action)
+    public ToTextWindowPara(string title, string text, TextWindowType type, BoolParameterDel action, bool unused = false)
     {
         Text = text;
         Title = title;
