@@ -15,9 +15,10 @@ public enum ActionByBackButton
 /// Opening: the window joins the manager's open list, OnOpen and OnOpenBeforeAni run at once, the open
 /// animation plays (at once), then, as soon as isWaitingData is clear, IsOpen is set and OnOpenAniEnd runs.
 /// Closing (once, however often CloseWindow is called): OnClose and the parameter's OnClose, the close
-/// animation (at once), then OnCloseAniEnd, whose base leaves the open list, runs the parameter's
-/// OnCloseAniEnd and destroys the window. The hooks hold no steps of their own, so an override that skips
-/// its base loses nothing but the base OnCloseAniEnd.
+/// animation (it ends on the next timer step; the window stays in the open list till then), then
+/// OnCloseAniEnd, whose base leaves the open list, runs the parameter's OnCloseAniEnd and destroys the
+/// window. The hooks hold no steps of their own, so an override that skips its base loses nothing but the
+/// base OnCloseAniEnd.
 /// </summary>
 public class WindowBase : MonoBehaviour
 {
@@ -73,8 +74,13 @@ public class WindowBase : MonoBehaviour
             windowParameter.OnClose();
         }
 
-        IsOpen = false;
-        OnCloseAniEnd();
+        // The close animation ends on the next timer step; a window destroyed before then never ends it.
+        StaticMonoBehaviour<AutoTimer>.Instance.AddDelay(0f, delegate {
+            if (this == null)
+                return;
+            IsOpen = false;
+            OnCloseAniEnd();
+        });
     }
 
     public void Hide(bool isHide)
