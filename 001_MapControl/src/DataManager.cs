@@ -574,6 +574,11 @@ public class DataManager : SingletonDontDestroyMonoBehaviour<DataManager>
 		return SingletonDontDestroyMonoBehaviour<DataManager>.Instance.MtPData.PCategory == PuzzleCategory.CatPuzzle;
 	}
 
+	public bool IsTutorial (KindTutorial kind)
+	{
+		return IsTutorial ((int)kind);
+	}
+
 	public bool IsTutorial (int id)
 	{
 		if ( SingletonDontDestroyMonoBehaviour<DataManager>.Instance.gameObject.GetComponent<LocalDataLoader>().IsSkipTutorial == true )

@@ -119,4 +119,12 @@ public static class LocalData
 	}
 
 	private static readonly string key = "cat_localData_";
+
+	/// <summary>
+	/// ReviewStatus values by their older name.
+	/// </summary>
+	public static class ReviewState
+	{
+		public const REVIEW_TYPE UnSubmit = REVIEW_TYPE.UnSubmit;
+	}
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using Base;
 using UnityEngine;
 
@@ -9,6 +11,14 @@ public class Utility
         // Type.GetType needs an assembly-qualified name for types outside the calling assembly,
         // otherwise it returns null.
         return Type.GetType(typeName);
+    }
+
+    /// <summary>
+    /// A new, empty Dictionary&lt;string, object&gt; on every get.
+    /// </summary>
+    public static IDictionary NewDictionary
+    {
+        get { return new Dictionary<string, object>(); }
     }
 
     public static T StringToInstance<T>(string typeName) where T : Base.Object
