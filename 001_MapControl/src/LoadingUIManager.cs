@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Base;
-using Error;
 
 /// <summary>
 /// UI管理クラス

@@ -125,9 +125,9 @@ public class PlayGameWindow : WindowBase
         else
         {
             Debug.Log("GPG Logout start!!");
-            // SignOut leaves the stored state and the UI unchanged. OnGPGNativeLogout does that
-            // reset when it is called.
+            // After SignOut the stored state and the UI go back to logged out.
             PlayGamesPlatform.Instance.SignOut();
+            ResetLogoutUI();
         }
     }
 

@@ -328,6 +328,8 @@ public class PurchaseManager : MonoBehaviour
         // server request resets it.
         bool isFinish = true;
         bool isBack = false;
+        // The first open comes right after this object is made: Start's init answers frames later.
+        while (m_InitResult == null) { yield return null; }
         if (!isInit)
         {
             BaseUIManager.Instance.Open<TextWindow>(new ToTextWindowPara("Error", "初期化に失敗しました", TextWindowType.ButtonOK, null));
@@ -459,7 +461,7 @@ public class PurchaseManager : MonoBehaviour
                 }
             });
         BaseUIManager.Instance.ShowLoadingIcon(false);
-        MapUIManager.Instance.Open<TextWindow>(para);
+        BaseUIManager.Instance.Open<TextWindow>(para);
     }
 
 	/// <summary>
@@ -557,7 +559,7 @@ public class PurchaseManager : MonoBehaviour
             {
                 isFinish = true;
             };
-		MapUIManager.Instance.Open<TextWindow>(para);
+		BaseUIManager.Instance.Open<TextWindow>(para);
         while (!isFinish)
         {
             yield return new WaitForSeconds(0.1f);
