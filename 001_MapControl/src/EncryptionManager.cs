@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
@@ -38,10 +39,10 @@ public class EncryptionManager
 		}
 		byte[] bytes = File.ReadAllBytes(path);
 		byte[] iv = new byte[IV_LENGTH];
-		System.Array.Copy(bytes, iv, IV_LENGTH);
+		Array.Copy(bytes, iv, IV_LENGTH);
 		using (Aes aes = Aes.Create()) {
 			aes.Key = key;
-			return Encoding.UTF8.GetString(aes.DecryptCbc(new System.ReadOnlySpan<byte>(bytes, IV_LENGTH, bytes.Length - IV_LENGTH), iv));
+			return Encoding.UTF8.GetString(aes.DecryptCbc(new ReadOnlySpan<byte>(bytes, IV_LENGTH, bytes.Length - IV_LENGTH), iv));
 		}
 	}
 
