@@ -166,6 +166,7 @@ public class ADVManager : MonoBehaviour
                                                    if (MapActionExecutor.TeleportCameraWhenADVOver != null)
                                                    {
                                                        cameraController.SetCameraPos((Vector3)MapActionExecutor.TeleportCameraWhenADVOver);
+                                                       MapActionExecutor.TeleportCameraWhenADVOver = null;
                                                    }
 
                                                    MapUIManager.Instance.FadeOut(()=>

@@ -33,6 +33,16 @@ public class ADVParam
 		TextAlignment, // Arg4 alignment
 	}
 
+	/// <summary>
+	/// CameraTeleport Arg4: A jumps at once, D jumps when the story ends, any other value jumps
+	/// behind a fade.
+	/// </summary>
+	public enum CameraTeleportType
+	{
+		A_Teleport = 0,
+		D_TeleportAtADVOver = 3,
+	}
+
 	ADVParam() { }
 
 	static Dictionary<string, int> actionIds;

@@ -25,8 +25,6 @@ public class MapActionExecutor
         this.cameraController = cameraController;
         this.mapObjManager = mapObjManager;
         this.charaManager = charaManager;
-        // Static, so it is reset here each time a new executor is created.
-        TeleportCameraWhenADVOver = null;
     }
 
     /// <summary>
@@ -41,7 +39,7 @@ public class MapActionExecutor
             return;
         }
 
-        if (para.Type == ADVParam.Action.TwoButtonPopup)
+        if (para.Type == ADVParam.Action.ShowPopup)
         {
             ShowPopup(para);
             return;
@@ -210,7 +208,7 @@ public class MapActionExecutor
 
     private void ShowPopup(ADVParam para)
     {
-        var cned = new ToTextWindowPara(para.Arg4.ToString(), para.Arg5.ToString(), 0, null);
+        var cned = new ToTextWindowPara(para.Arg5.ToString(), para.Arg4.ToString(), 0, null);
         cned.OnClose += () => { para.ContinueADV(); };
         MapUIManager.Instance.Open<TextWindow>(cned);
     }

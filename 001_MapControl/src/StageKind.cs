@@ -1,0 +1,7 @@
+/// <summary>
+/// MasterStage.category.
+/// </summary>
+public enum StageKind
+{
+    Main = 1,
+}
