@@ -114,7 +114,7 @@ public class FriendMainWindow : WindowBase
 
         // The list is initialised only after the link state is settled, then filled from cached
         // FriendListData.
-        endlessList.Init();
+        endlessList.Init(null);
         SetupList();
     }
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using PGCommon;
 
 /// <summary>
 /// コインの購入リストアイテム

@@ -72,7 +72,7 @@ public class MapBuyCoinsWindow : WindowBase
     
     void SetupItem(ItemBuyCoin item, PaymentListCreditData data)
     {
-        if ((SaleTypePurchase)data.SaleType == SaleTypePurchase.PRICE_NORMAL)
+        if (data.SaleType == TypeSale.Non)
             item.gameObject.GetComponent<Image>().sprite = spriteItemBG[0];
         else
             item.gameObject.GetComponent<Image>().sprite = spriteItemBG[1];

@@ -28,7 +28,7 @@ public class MapLoginBonusDoneWindow : WindowBase
 
         // Coins show a ×count badge and a count in the message, e.g. 50 gives "×50" and
         // "50コインGET!"; other rewards show only their name.
-        if (para.Obj.obj_kind == ObjKind.KIND_CREDIT)
+        if (para.Obj.obj_kind == (int)ObjKind.KIND_CREDIT)
         {
             txtBonusValue.gameObject.SetActive(true);
             txtBonusValue.text = string.Format(TEXT_VALUE, para.Obj.obj_value);
