@@ -167,15 +167,15 @@ public class BorderBomb : BombPieceBase
         deleteList.Add(new List<Vector2>());
         deleteList.Add(new List<Vector2>());
 
-        for (int i = 0; i < data.ColCount; i++)
+        // One step more than the board, so that a centre one cell off the board (a combination at
+        // an edge) still reaches the far end of its row or column.
+        for (int i = 0; i <= data.ColCount; i++)
         {
-            // Out-of-range cells are left out per arm, but the column arms still use ColCount and
-            // the row arms use RowCount.
             if (index.x - i >= 0) deleteList[0].Add(new Vector2(index.x - i, index.y));
             if (index.x + i < data.ColCount) deleteList[1].Add(new Vector2(index.x + i, index.y));
         }
 
-        for (int i = 0; i < data.RowCount; i++)
+        for (int i = 0; i <= data.RowCount; i++)
         {
             if (index.y - i >= 0) deleteList[2].Add(new Vector2(index.x, index.y - i));
             if (index.y + i < data.RowCount) deleteList[3].Add(new Vector2(index.x, index.y + i));

@@ -175,13 +175,14 @@ public class CrossBomb : BombPieceBase
         list.Add(new List<Vector2>());
 
         // Four lanes growing out from the centre: left, right, down, up. The centre cell is in all
-        // four, and off-board start points add no cells on that axis.
-        for (int i = 0; i < data.ColCount; i++)
+        // four. One step more than the board, so that a centre one cell off the board (a
+        // combination at an edge) still reaches the far end of its row or column.
+        for (int i = 0; i <= data.ColCount; i++)
         {
             if (index.x - i >= 0) { list[0].Add(new Vector2(index.x - i, index.y)); }
             if (index.x + i < data.ColCount) { list[1].Add(new Vector2(index.x + i, index.y)); }
         }
-        for (int i = 0; i < data.RowCount; i++)
+        for (int i = 0; i <= data.RowCount; i++)
         {
             if (index.y - i >= 0) { list[2].Add(new Vector2(index.x, index.y - i)); }
             if (index.y + i < data.RowCount) { list[3].Add(new Vector2(index.x, index.y + i)); }

@@ -140,7 +140,7 @@ public class PiecePool
                 return true;
             }
 
-            this.pieces.Remove(p);
+            this.pieces.RemoveAll(x => ReferenceEquals(x, p));
             // Removed pieces move to the cache so GetPieceFromCache can reuse them instead of
             // creating new objects.
             this.pieceCache.Add(p);
@@ -165,7 +165,7 @@ public class PiecePool
             // afterwards.
             BasePiece2 p = grid.GetSecondPiece();
 
-            this.pieces.Remove(p);
+            this.pieces.RemoveAll(x => ReferenceEquals(x, p));
             this.pieceCache.Add(p);
 
             grid.SetSecondPiece(null);
@@ -190,7 +190,7 @@ public class PiecePool
         {
             BasePiece2 p = grid.GetPiece();
 
-            this.pieces.Remove(p);
+            this.pieces.RemoveAll(x => ReferenceEquals(x, p));
             this.pieceCache.Add(p);
 
             grid.SetPiece(null);

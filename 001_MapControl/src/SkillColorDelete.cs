@@ -13,7 +13,8 @@ public class SkillColorDelete : SkillLogicBase {
     }
 
     protected override void Phase_Prepare() {
-
+        deletePieces = Helper.GetRandomCanDestroyNotBeCatchedNormalPieces(1, puzzlePanel.Pool);
+        ChangePieceLayer(false, deletePieces);
     }
 
     protected override IEnumerator Phase_Action() {

@@ -19,6 +19,7 @@ public abstract class SkillLogicBase
         delayTime_BeforePieceDelete = PuzzleBaseSetting.Values.Skill_DelayTime_BeforePieceDelete;
     }
     protected PiecePool piecePool { get { return puzzlePanel.Pool; } }
+    protected SkillData aia { get { return skillData; } }
     /// <summary>
     /// スキルを使用する(３つのフェーズにフォークする)
     /// 1.Phase_Prepare():予兆など

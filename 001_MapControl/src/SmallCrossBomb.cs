@@ -12,8 +12,6 @@ public class SmallCrossBomb : BombPieceBase
     public override void Init(Vector2 index, PieceData pieceData, PuzzlePanel puzzlePanel)
     {
         base.Init(index, pieceData, puzzlePanel);
-        // Resets position to the world origin after base.Init.
-        transform.position = new Vector3();
     }
 
     public override void OnCreateEvent()
