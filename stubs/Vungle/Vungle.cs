@@ -29,11 +29,6 @@ public static class Vungle
         });
     }
 
-    public static bool isAdvertAvailable(string placementId)
-    {
-        return false;
-    }
-
     public static void playAd(string placementId)
     {
         SdkClock.NextFrame(() =>
