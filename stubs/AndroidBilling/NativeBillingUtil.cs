@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
-using StandIns;
+using SdkStandIns;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -120,7 +120,7 @@ namespace AndroidBilling
         void Send(string method, string reply)
         {
             string target = receiver;
-            NextFrame.Run(() =>
+            SdkClock.NextFrame(() =>
             {
                 GameObject go = GameObject.Find(target);
                 if (go != null) go.SendMessage(method, reply);

@@ -3,7 +3,7 @@
 // request answers cancelled on the next frame, and nobody is ever logged in.
 using System;
 using System.Collections.Generic;
-using StandIns;
+using SdkStandIns;
 
 namespace Facebook.Unity
 {
@@ -44,7 +44,7 @@ namespace Facebook.Unity
 
         public static void Init(InitDelegate onInitComplete)
         {
-            NextFrame.Run(() =>
+            SdkClock.NextFrame(() =>
             {
                 IsInitialized = true;
                 if (onInitComplete != null) onInitComplete();
@@ -53,7 +53,7 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
-            NextFrame.Run(() => callback(new CancelledResult()));
+            SdkClock.NextFrame(() => callback(new CancelledResult()));
         }
 
         public static void LogOut()
@@ -63,7 +63,7 @@ namespace Facebook.Unity
         public static void AppRequest(string message, IEnumerable<string> to, IEnumerable<object> filters, IEnumerable<string> excludeIds,
             int? maxRecipients, string data, string title, FacebookDelegate<IAppRequestResult> callback)
         {
-            NextFrame.Run(() => callback(new CancelledResult()));
+            SdkClock.NextFrame(() => callback(new CancelledResult()));
         }
 
         sealed class CancelledResult : ILoginResult, IAppRequestResult

@@ -7,7 +7,7 @@ using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames
 {
-    public class PlayGamesPlatform
+    public class PlayGamesPlatform : ISocialPlatform
     {
         static PlayGamesPlatform instance;
 
@@ -28,10 +28,10 @@ namespace GooglePlayGames
             instance = new PlayGamesPlatform();
         }
 
-        /// <summary>Makes Play Games the social platform (UnityEngine.Social answers through it once the
-        /// engine stand-in lets a platform be set).</summary>
+        /// <summary>Makes Play Games the social platform: UnityEngine.Social answers through it.</summary>
         public static PlayGamesPlatform Activate()
         {
+            UnityEngine.Social.Active = Instance;
             return Instance;
         }
 
@@ -41,6 +41,12 @@ namespace GooglePlayGames
 
         public void ShowAchievementsUI()
         {
+        }
+
+        /// <summary>Not signed in: the report is refused on a later frame.</summary>
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            if (callback != null) SdkClock.NextFrame(() => callback(false));
         }
     }
 

@@ -2,7 +2,7 @@
 // There is no sign-in service: there is never a session, and every log-in fails as cancelled on the next
 // frame.
 using System;
-using StandIns;
+using SdkStandIns;
 
 namespace TwitterKit.Unity
 {
@@ -38,7 +38,7 @@ namespace TwitterKit.Unity
 
         public static void LogIn(Action<TwitterSession> successCallback, Action<ApiError> failureCallback)
         {
-            NextFrame.Run(() => failureCallback(new ApiError { code = 1, message = "login cancelled" }));
+            SdkClock.NextFrame(() => failureCallback(new ApiError { code = 1, message = "login cancelled" }));
         }
 
         public static void LogOut()

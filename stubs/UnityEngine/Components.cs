@@ -97,6 +97,11 @@ namespace UnityEngine
         {
         }
 
+        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes)
+        {
+            CombineMeshes(combine);
+        }
+
         /// <summary>One sub-mesh a part, the vertices moved by each part's matrix.</summary>
         public void CombineMeshes(CombineInstance[] combine)
         {
@@ -207,6 +212,11 @@ namespace UnityEngine
         {
             state = stateName;
             startedAt = Time.time - normalizedTime;
+        }
+
+        public void Play(int stateNameHash, int layer, float normalizedTime)
+        {
+            Play(stateNameHash.ToString(), layer, normalizedTime);
         }
 
         public void CrossFade(string stateName, float transitionDuration)

@@ -68,12 +68,28 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>With no platform made active (Social.Active), there is no sign-in service: authentication and
+    /// progress reports answer false.</summary>
     public static class Social
     {
-        public static SocialPlatforms.ILocalUser localUser { get; } = new SocialPlatforms.LocalUser();
+        static readonly SocialPlatforms.ILocalUser noUser = new SocialPlatforms.LocalUser();
+
+        public static SocialPlatforms.ISocialPlatform Active { get; set; }
+
+        public static SocialPlatforms.ILocalUser localUser
+        {
+            get { return Active != null ? Active.localUser : noUser; }
+        }
 
         public static void ShowAchievementsUI()
         {
+            if (Active != null) Active.ShowAchievementsUI();
+        }
+
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            if (Active != null) Active.ReportProgress(achievementID, progress, callback);
+            else if (callback != null) callback(false);
         }
     }
 
@@ -142,6 +158,13 @@ namespace UnityEngine.StandIn
 
 namespace UnityEngine.SocialPlatforms
 {
+    public interface ISocialPlatform
+    {
+        ILocalUser localUser { get; }
+        void ShowAchievementsUI();
+        void ReportProgress(string achievementID, double progress, Action<bool> callback);
+    }
+
     public interface ILocalUser
     {
         void Authenticate(Action<bool> callback);
@@ -203,9 +226,43 @@ namespace UnityEngine.Profiling
 
 namespace UnityEngine.AI
 {
-    public class NavMeshAgent : Behaviour
+    /// <summary>No navigation mesh: the agent walks straight to its destination at its speed.</summary>
+    public class NavMeshAgent : MonoBehaviour
     {
+        Vector3? destination;
+
+        public float speed { get; set; } = 3.5f;
         public Vector3 velocity { get; set; }
+
+        public bool Warp(Vector3 newPosition)
+        {
+            transform.position = newPosition;
+            destination = null;
+            velocity = Vector3.zero;
+            return true;
+        }
+
+        public bool SetDestination(Vector3 target)
+        {
+            destination = target;
+            return true;
+        }
+
+        void Update()
+        {
+            if (destination == null) return;
+            Vector3 to = destination.Value - transform.position;
+            float step = speed * Time.deltaTime;
+            if (to.magnitude <= step)
+            {
+                transform.position = destination.Value;
+                destination = null;
+                velocity = Vector3.zero;
+                return;
+            }
+            velocity = to.normalized * speed;
+            transform.position += velocity * Time.deltaTime;
+        }
     }
 }
 

@@ -13,6 +13,10 @@ namespace UnityEngine.StandIn
     {
         static readonly Dictionary<string, Type> scripts = new Dictionary<string, Type>();
 
+        /// <summary>What a prefab holds beyond the placeholders, as its prefab file would: by Resources path,
+        /// or by the name of the script it carries. The start program fills it.</summary>
+        public static readonly Dictionary<string, Action<GameObject>> Builders = new Dictionary<string, Action<GameObject>>();
+
         /// <summary>The MonoBehaviour class of that name in the loaded game code, or null.</summary>
         public static Type FindScript(string name)
         {
@@ -55,6 +59,8 @@ namespace UnityEngine.StandIn
                 GameObject go = new GameObject(name, typeof(RectTransform));
                 Type script = FindScript(name);
                 if (script != null) Fill(go.AddComponent(script));
+                Action<GameObject> build;
+                if (Builders.TryGetValue(path.Replace('\\', '/'), out build) || Builders.TryGetValue(name, out build)) build(go);
                 return go;
             }
             finally
