@@ -90,7 +90,7 @@ public class EnemySkillPieceChange : EnemySkillLogicBase
             // is added on top with the last argument true, and the piece under it is kept.
             if (pieceData.PieceType != PieceType.SmallRock)
             {
-                bool success = puzzlePanel.Pool.DeletePiece(index, isPutinPool: false, se: DamgeSource.Skill, isPlayEffect: true);
+                bool success = puzzlePanel.Pool.DeletePiece(index, false, DamgeSource.Skill, true);
                 if (!success) continue;
                 createPiece = puzzlePanel.Pool.AddPiece(index, pieceData, false);
             }

@@ -162,7 +162,7 @@ public class PuzzleMainWindow : WindowBase
         skillButton.AddSkillGaugeByPercentage(percentage);
     }
 
-    public virtual void SubMoveCount(bool isNomalSub, int _value)
+    public virtual void SubMoveCount(bool isNomalSub, int _value = 1)
     {
         moveView.Sub(isNomalSub, _value);
     }

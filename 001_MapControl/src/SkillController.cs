@@ -233,7 +233,7 @@ public class SkillController : MonoBehaviour
         skillMaxEffect.GetComponent<Animator>().Play("SkillShellMax");
         // A very long lifetime keeps the effect up until HideSkillMaxEffect stops it.
         skillMaxEffect.SetLiveTime(99999.0f);
-        skillMaxEffect.Play();
+        skillMaxEffect.Play(null);
     }
 
     private void TutorialCheck()

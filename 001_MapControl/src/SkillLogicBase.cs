@@ -10,6 +10,7 @@ public abstract class SkillLogicBase
 {
     protected PuzzlePanel puzzlePanel;
     protected SkillData skillData;
+    protected SkillData aia { get { return skillData; } }
     protected float delayTime_BeforePieceDelete;
 
     public SkillLogicBase(PuzzlePanel puzzlePanel, SkillData data)
