@@ -10,7 +10,6 @@ public abstract class SkillLogicBase
 {
     protected PuzzlePanel puzzlePanel;
     protected SkillData skillData;
-    protected SkillData aia { get { return skillData; } }
     protected float delayTime_BeforePieceDelete;
 
     public SkillLogicBase(PuzzlePanel puzzlePanel, SkillData data)
@@ -20,6 +19,7 @@ public abstract class SkillLogicBase
         delayTime_BeforePieceDelete = PuzzleBaseSetting.Values.Skill_DelayTime_BeforePieceDelete;
     }
     protected PiecePool piecePool { get { return puzzlePanel.Pool; } }
+    protected SkillData aia { get { return skillData; } }
     /// <summary>
     /// スキルを使用する(３つのフェーズにフォークする)
     /// 1.Phase_Prepare():予兆など
