@@ -28,17 +28,11 @@ public class PuzzleToMapData
 	/// <summary>Set when a puzzle ends; the map clears it when it closes.</summary>
 	public bool IsBackFromPuzzle { get; set; }
 
-	/// <summary>The stage last played.</summary>
-	public int LastStageID
-	{
-		get { return SingletonDontDestroyMonoBehaviour<DataManager>.Instance.MapToPuzzleData.SelectedStageID; }
-	}
+	/// <summary>The stage last played; set by the puzzle when it is left.</summary>
+	public int LastStageID { get; set; }
 
-	/// <summary>The story the finished puzzle opened; 0 for none.</summary>
-	public int OpenStoryID
-	{
-		get { return m_FinishData != null ? m_FinishData.open_story_id : 0; }
-	}
+	/// <summary>The story the finished puzzle opened; 0 for none. Set by the puzzle when it is left.</summary>
+	public int OpenStoryID { get; set; }
 
 	/// <summary>The stage was played during an open small (map) event.</summary>
 	public bool IsMapEvent()
