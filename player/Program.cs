@@ -32,9 +32,9 @@ namespace Player
             }
             Debug.ErrorOutput = Console.Error;
             Application.persistentDataPath = data;
-            using (new GameServer.Server(port, GameServer.Server.DefaultDataRoot).Start())
+            using (GameServer.Server server = new GameServer.Server(port, GameServer.Server.DefaultDataRoot).Start())
             {
-                Scenes.Register();
+                Scenes.Register(server.Root);
                 Engine.LoadScene(scene);
                 Commands commands = new Commands(Console.Out);
                 commands.Run("screen");

@@ -1,39 +1,112 @@
+using System;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 
 namespace Player
 {
     /// <summary>
     /// What each scene holds, as the scene files would: its root objects and their inspector values.
-    /// Only the game's classes that are in the build are placed.
     /// </summary>
     public static class Scenes
     {
-        public static void Register()
+        /// <summary>The server the game talks to, unless it plays offline (ServerType.Local).</summary>
+        public static ServerType ServerType = ServerType.DebugServer;
+
+        /// <summary>Sets the engine's part up: the scenes, the native plug-ins, and the game server's address.</summary>
+        public static void Register(string serverRoot)
         {
             // The game's libraries are loaded up front, so that scripts and prefabs are found by name.
             foreach (string name in new[] { "MapControl", "ImageDownloader" }) Assembly.Load(name);
-            Engine.SceneBuilders["Title"] = Common;
-            Engine.SceneBuilders["Loading"] = Common;
-            Engine.SceneBuilders["Map"] = Common;
-            Engine.SceneBuilders["Puzzle"] = Common;
-            Engine.SceneBuilders["StageTest"] = Common;
+            HTTP.ServerRoot = serverRoot;
+            AndroidBilling.NativeBillingUtil.Register();
+            Engine.SceneBuilders["Title"] = Title;
+            Engine.SceneBuilders["Loading"] = Loading;
+            Engine.SceneBuilders["Map"] = Map;
+            Engine.SceneBuilders["Puzzle"] = Puzzle;
+            Engine.SceneBuilders["StageTest"] = StageTest;
             Engine.SceneBuilders["MTPResourceRelease"] = MTPResourceReleaseScene;
         }
 
-        static void Common()
+        /// <summary>What every scene holds: the camera, the event system, and the game data kept across
+        /// scenes (play may start in any scene; a scene entered again drops its copy).</summary>
+        static Camera Common(string cameraName = "Main Camera")
         {
-            GameObject camera = new GameObject("Main Camera");
+            GameData();
+            GameObject camera = new GameObject(cameraName);
             camera.tag = "MainCamera";
-            camera.AddComponent<Camera>();
+            camera.transform.position = new Vector3(0f, 0f, -10f);
             new GameObject("EventSystem").AddComponent<EventSystem>();
+            return camera.AddComponent<Camera>();
+        }
+
+        static void GameData()
+        {
+            GameObject data = new GameObject("DataManager");
+            data.AddComponent<LocalDataLoader>();
+            data.AddComponent<InspectorField>();
+            data.AddComponent<DataManager>().ServerType = ServerType;
+        }
+
+        static void Title()
+        {
+            Common();
+            Place<TitleManager>("TitleManager");
+            UIManager<TitleUIManager>("TitleUIManager");
+        }
+
+        static void Loading()
+        {
+            Common();
+            Place<LoadingManager>("LoadingManager");
+            UIManager<LoadingUIManager>("LoadingUIManager");
+        }
+
+        static void Map()
+        {
+            Camera camera = Common("Map Camera");
+            camera.orthographic = true;
+            camera.transform.position = new Vector3(0f, 10f, 0f);
+            camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+            camera.gameObject.AddComponent<MapManager>();
+            camera.gameObject.AddComponent<MapControl.MapCameraController>().MapRect = new Rect(-20f, -20f, 40f, 40f);
+            camera.gameObject.AddComponent<MapTimeManager>();
+            MapUIManager ui = UIManager<MapUIManager>("MapUIManager");
+            Place<ADVManager>("ADVManager").transform.SetParent(ui.transform, false);
+            Place<Live2DCharaManager>("Live2DCharaManager");
+            Place<EffectManager>("EffectManager");
+            Place<MapObjManager>("MapObjManager");
+            Place<CharaManager>("CharaManager");
+        }
+
+        static void Puzzle()
+        {
+            Camera camera = Common();
+            camera.orthographicSize = 5f;
+            PuzzleUIManager ui = UIManager<PuzzleUIManager>("PuzzleUIManager");
+            GameObject backFade = new GameObject("BackFade");
+            backFade.AddComponent<SpriteRenderer>().color = Color.black;
+            backFade.SetActive(false);
+            Set(ui, "backFade", backFade);
+            camera.gameObject.AddComponent<PuzzleManager>();
+            PuzzlePanel panel = Place<PuzzlePanel>("PuzzlePanel");
+            new GameObject("PiecePanel").transform.SetParent(panel.transform, false);
+            new GameObject("BGPanel").transform.SetParent(panel.transform, false);
+            Place<PuzzleTester>("PuzzleTester");
+            Place<EffectManager>("EffectManager");
+            Place<Live2DCharaManager>("Live2DCharaManager");
+        }
+
+        static void StageTest()
+        {
+            Common();
+            Place<StageTestScene>("StageTestScene");
         }
 
         static void MTPResourceReleaseScene()
         {
-            Common();
             Place<MTPResourceRelease>("MTPResourceRelease");
         }
 
@@ -43,6 +116,50 @@ namespace Player
             T script = new GameObject(name).AddComponent<T>();
             Prefabs.Fill(script);
             return script;
+        }
+
+        /// <summary>A UI manager as every scene lays it out: three canvases, the input blocker, the loading
+        /// icon and the fade image on the front one, and the purchase settings of a store build.</summary>
+        static T UIManager<T>(string name) where T : BaseUIManager
+        {
+            T manager = new GameObject(name, typeof(RectTransform)).AddComponent<T>();
+            Transform front = null;
+            foreach (string canvas in new[] { "BackCanvas", "MiddleCanvas", "FrontCanvas" })
+            {
+                front = Child(manager.transform, canvas).transform;
+                front.gameObject.AddComponent<Canvas>();
+                front.gameObject.AddComponent<GraphicRaycaster>();
+            }
+            Child(front, "ForbidAllUIInput").AddComponent<Image>().raycastTarget = false;
+            Child(front, "Loading").SetActive(false);
+            Image fade = Child(front, "Fade").AddComponent<Image>();
+            fade.raycastTarget = false;
+            ((RectTransform)fade.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+            Set(manager, "fadeImage", fade);
+            manager.Setting = ScriptableObject.CreateInstance<PurchaseSettings>();
+            manager.Setting.TypeOfPurchase = PurchaseSettings.PurchaseType.PRODUCTION;
+            Prefabs.Fill(manager);
+            return manager;
+        }
+
+        static GameObject Child(Transform parent, string name)
+        {
+            GameObject child = new GameObject(name, typeof(RectTransform));
+            child.transform.SetParent(parent, false);
+            return child;
+        }
+
+        /// <summary>An inspector field that the class keeps private.</summary>
+        static void Set(object target, string field, object value)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (f == null) continue;
+                f.SetValue(target, value);
+                return;
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
         }
     }
 }

@@ -14,6 +14,9 @@ public class TitleManager : MonoBehaviour
 	/// </summary>
 	void Awake()
 	{
+		// The title is the first scene: the game's data is made ready here, before anything uses it.
+		SingletonDontDestroyMonoBehaviour<InspectorField>.Instance.Init();
+		SingletonDontDestroyMonoBehaviour<DataManager>.Instance.Init();
 		// ログイン状態を取得
 		string loginState = PlayerPrefs.GetString(Achivement.LOGIN);
 		Debug.Log("GPG TitleManager Login State = " + loginState);

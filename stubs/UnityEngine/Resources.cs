@@ -59,9 +59,13 @@ namespace UnityEngine
             return files.TryGetValue(Key(path), out file) ? file : null;
         }
 
+        /// <summary>A data file, else, under a Sound folder (the only art the game loads without naming its
+        /// type), a blank AudioClip.</summary>
         public static Object Load(string path)
         {
-            return Load(path, typeof(Object));
+            Object data = Load(path, typeof(Object));
+            if (data != null || Array.IndexOf(Key(path).Split('/'), "sound") < 0) return data;
+            return Load(path, typeof(AudioClip));
         }
 
         public static T Load<T>(string path) where T : Object
