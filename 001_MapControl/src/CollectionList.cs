@@ -6,21 +6,11 @@ using UnityEngine;
 /// collection_list holds it (collection_unique_id = MasterCollection.id). A row opens the detail
 /// window.
 /// </summary>
-public class CollectionList : MonoBehaviour
+public class CollectionList : RowList<CollectionListItem>
 {
-	/// <summary>
-	/// Row template; it stays hidden and the rows are its copies under the same parent.
-	/// </summary>
-	[SerializeField] protected CollectionListItem m_ItemPrefab;
-
-	protected List<CollectionListItem> m_Items = new List<CollectionListItem>();
-
 	public void SetupList( CollectionKind kind )
 	{
-		m_ItemPrefab.gameObject.SetActive( false );
-		foreach( CollectionListItem old in m_Items )
-			Destroy( old.gameObject );
-		m_Items.Clear();
+		ClearRows();
 
 		DataManager dm = DataManager.Instance;
 		List<CollectionListData> owned = dm.IsListExist<CollectionListData>() ? dm.GetDataList<CollectionListData>() : new List<CollectionListData>();
@@ -29,10 +19,8 @@ public class CollectionList : MonoBehaviour
 			if( master.kind != (int)kind )
 				continue;
 
-			CollectionListItem item = Instantiate( m_ItemPrefab, m_ItemPrefab.transform.parent );
-			item.gameObject.SetActive( true );
+			CollectionListItem item = AddRow();
 			item.Setup( new CollectionListItemData( master, owned.Find( c => c.collection_unique_id == master.id ) ), OnClickItem );
-			m_Items.Add( item );
 		}
 	}
 

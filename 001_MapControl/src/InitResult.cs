@@ -4,33 +4,15 @@ using System.Collections.Generic;
 /// Outcome of starting the billing module; the receipt list holds purchases saved on this device and
 /// not yet consumed (unReflectionFlag is true when there are any).
 /// </summary>
-public class InitResult
+public class InitResult : BillingResult
 {
-	private bool isSuccess;
-	private string message;
-	private int code;
 	private bool unReflectionFlag;
 	private List<ReceiptInfo> receiptInfoList;
 
-	public InitResult(bool isSuccess, string message, int code, bool unReflectionFlag, List<ReceiptInfo> receiptInfoList)
+	public InitResult(bool isSuccess, string message, int code, bool unReflectionFlag, List<ReceiptInfo> receiptInfoList) : base(isSuccess, message, code)
 	{
-		this.isSuccess = isSuccess;
-		this.message = message;
-		this.code = code;
 		this.unReflectionFlag = unReflectionFlag;
 		this.receiptInfoList = receiptInfoList;
-	}
-
-	public bool getIsSuccess(){
-		return isSuccess;
-	}
-
-	public string getMessage(){
-		return message;
-	}
-
-	public int getCode(){
-		return code;
 	}
 
 	public bool getUnReflectionFlag(){

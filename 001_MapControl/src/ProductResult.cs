@@ -3,31 +3,13 @@ using System.Collections.Generic;
 /// <summary>
 /// Outcome of a product information request: the store's products, each marked when it is owned.
 /// </summary>
-public class ProductResult
+public class ProductResult : BillingResult
 {
-	private bool isSuccess;
-	private string message;
-	private int code;
 	private List<ProductInfo> productInfo;
 
-	public ProductResult(bool isSuccess, string message, int code, List<ProductInfo> productInfo)
+	public ProductResult(bool isSuccess, string message, int code, List<ProductInfo> productInfo) : base(isSuccess, message, code)
 	{
-		this.isSuccess = isSuccess;
-		this.message = message;
-		this.code = code;
 		this.productInfo = productInfo;
-	}
-
-	public bool getIsSuccess(){
-		return isSuccess;
-	}
-
-	public string getMessage(){
-		return message;
-	}
-
-	public int getCode(){
-		return code;
 	}
 
 	public List<ProductInfo> getProductInfo(){

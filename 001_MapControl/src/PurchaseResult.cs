@@ -3,36 +3,18 @@
 /// its signature, both sent to the game server for the receipt check. Every value but the result is
 /// null when the purchase failed before the store answered.
 /// </summary>
-public class PurchaseResult
+public class PurchaseResult : BillingResult
 {
-	private bool isSuccess;
-	private string message;
-	private int code;
 	private string receipt;
 	private string productId;
 	private string signature;
 
 	/// <param name="purchaseTime">"yyyy/MM/dd HH:mm:ss"; not kept, nothing reads it.</param>
-	public PurchaseResult(bool isSuccess, string message, int code, string receipt, string productId, string purchaseTime, string signature)
+	public PurchaseResult(bool isSuccess, string message, int code, string receipt, string productId, string purchaseTime, string signature) : base(isSuccess, message, code)
 	{
-		this.isSuccess = isSuccess;
-		this.message = message;
-		this.code = code;
 		this.receipt = receipt;
 		this.productId = productId;
 		this.signature = signature;
-	}
-
-	public bool getIsSuccess(){
-		return isSuccess;
-	}
-
-	public string getMessage(){
-		return message;
-	}
-
-	public int getCode(){
-		return code;
 	}
 
 	public string getReceipt(){
