@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using Base;
+using Error;
 
 /// <summary>
 /// UI管理クラス
