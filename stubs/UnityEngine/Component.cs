@@ -123,10 +123,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled
-        {
-            get { return enabledFlag && go != null && go.activeInHierarchy; }
-        }
     }
 
     public class MonoBehaviour : Behaviour
@@ -134,8 +130,6 @@ namespace UnityEngine
         internal bool awoken;
         internal bool started;
         internal bool enableSent;
-
-        public bool useGUILayout { get; set; } = true;
 
         public static void print(object message)
         {
@@ -181,11 +175,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             Engine.AddInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Engine.AddInvoke(this, methodName, time, repeatRate);
         }
 
         public void CancelInvoke()

@@ -168,7 +168,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
     }
 
     public struct AnimatorStateInfo
@@ -249,11 +248,6 @@ namespace UnityEngine
             parameters[id.ToString()] = value;
         }
 
-        public bool GetBool(string name)
-        {
-            object v;
-            return parameters.TryGetValue(name, out v) && v is bool && (bool)v;
-        }
     }
 
     public class Animation : Behaviour
@@ -272,19 +266,12 @@ namespace UnityEngine
         }
     }
 
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay = 0,
-        ScreenSpaceCamera = 1,
-        WorldSpace = 2,
-    }
 
     public sealed class Canvas : Behaviour
     {
         public bool overrideSorting { get; set; }
         public int sortingOrder { get; set; }
         public Camera worldCamera { get; set; }
-        public RenderMode renderMode { get; set; }
     }
 
     /// <summary>An orthographic camera: world units per screen pixel follow from orthographicSize (half the

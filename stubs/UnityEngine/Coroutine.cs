@@ -124,16 +124,11 @@ namespace UnityEngine
     {
         public bool isDone { get; private set; }
         public float progress { get; private set; }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-
-        public event Action<AsyncOperation> completed;
 
         internal void Finish()
         {
             isDone = true;
             progress = 1f;
-            if (completed != null) completed(this);
         }
     }
 

@@ -84,8 +84,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isStatic { get; set; }
-
         public Scene scene
         {
             get { return new Scene(trans.root.gameObject.sceneHandle); }
@@ -265,11 +263,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (GameObject g in Engine.LiveObjects())
@@ -279,15 +272,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject g in Engine.LiveObjects())
-            {
-                if (g.tag == tag && g.activeInHierarchy) list.Add(g);
-            }
-            return list.ToArray();
-        }
     }
 
     public enum SendMessageOptions

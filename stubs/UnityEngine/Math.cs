@@ -412,7 +412,6 @@ namespace UnityEngine
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
 
@@ -440,12 +439,6 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random rng = new System.Random(0);
-
-        /// <summary>Starts the sequence again from a seed, so runs repeat.</summary>
-        public static void InitState(int seed)
-        {
-            rng = new System.Random(seed);
-        }
 
         /// <summary>An int in [min, max); min when max is not above it.</summary>
         public static int Range(int min, int max)

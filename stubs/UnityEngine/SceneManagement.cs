@@ -45,11 +45,6 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        public bool isLoaded
-        {
-            get { return handle == active || handle == DontDestroyOnLoadHandle; }
-        }
-
         public GameObject[] GetRootGameObjects()
         {
             return Engine.Roots(handle).ToArray();

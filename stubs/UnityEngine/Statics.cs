@@ -19,15 +19,6 @@ namespace UnityEngine
         {
             get { return StandIn.Engine.FrameTime * timeScale; }
         }
-        public static float unscaledDeltaTime
-        {
-            get { return StandIn.Engine.FrameTime; }
-        }
-        public static float smoothDeltaTime
-        {
-            get { return deltaTime; }
-        }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time
         {
             get { return (float)(frames * (double)StandIn.Engine.FrameTime); }
@@ -95,15 +86,8 @@ namespace UnityEngine
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static string identifier { get; set; } = "com.example.game";
         public static string companyName { get; set; } = "DefaultCompany";
-        public static string productName { get; set; } = "Game";
         public static string version { get; set; } = "1.0.0";
-        public static string unityVersion
-        {
-            get { return "2017.4.0f1"; }
-        }
-        public static int targetFrameRate { get; set; } = -1;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
 
         /// <summary>Where the game keeps its files; the start program (or a test) sets it.</summary>
         public static string persistentDataPath
@@ -115,11 +99,6 @@ namespace UnityEngine
                 return dataPath;
             }
             set { dataPath = value; }
-        }
-
-        public static string temporaryCachePath
-        {
-            get { return persistentDataPath; }
         }
 
         /// <summary>The URLs the game asked to open, newest last.</summary>
@@ -138,29 +117,13 @@ namespace UnityEngine
         }
     }
 
-    public enum SystemLanguage
-    {
-        English = 10,
-        Japanese = 22,
-        Unknown = 42,
-    }
 
     public static class Screen
     {
         public static int width { get; set; } = 640;
         public static int height { get; set; } = 1136;
-        public static float dpi
-        {
-            get { return 326f; }
-        }
-        public static int sleepTimeout { get; set; }
     }
 
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
-    }
 
     public static class QualitySettings
     {
@@ -202,11 +165,6 @@ namespace UnityEngine
 
         public static readonly ILogger unityLogger = new Logger();
 
-        public static bool isDebugBuild
-        {
-            get { return true; }
-        }
-
         static void Write(LogType type, object message)
         {
             if (!unityLogger.logEnabled) return;
@@ -240,11 +198,6 @@ namespace UnityEngine
             Write(LogType.Warning, message);
         }
 
-        public static void LogWarningFormat(string format, params object[] args)
-        {
-            Write(LogType.Warning, string.Format(format, args));
-        }
-
         public static void LogError(object message)
         {
             Write(LogType.Error, message);
@@ -253,11 +206,6 @@ namespace UnityEngine
         public static void LogError(object message, Object context)
         {
             Write(LogType.Error, message);
-        }
-
-        public static void LogErrorFormat(string format, params object[] args)
-        {
-            Write(LogType.Error, string.Format(format, args));
         }
 
         public static void LogException(Exception exception)
@@ -274,9 +222,6 @@ namespace UnityEngine
         {
             if (!condition) Write(LogType.Assert, message);
         }
-
-
-
 
     }
 
@@ -300,16 +245,6 @@ namespace UnityEngine
             this.header = header;
         }
     }
-
-
-
-
-
-
-
-
-
-
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute

@@ -40,11 +40,6 @@ namespace UnityEngine
             png = null;
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            return Pixels[y * width + x];
-        }
-
         public void Apply()
         {
         }

@@ -18,7 +18,6 @@ namespace UnityEngine
         bool finished;
         byte[] body = new byte[0];
         string failure;
-        readonly Dictionary<string, string> headers = new Dictionary<string, string>();
 
         public WWW(string url) : this(url, null, null)
         {
@@ -97,8 +96,6 @@ namespace UnityEngine
             }
             if (reply == null) return;
             body = reply.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
-            foreach (KeyValuePair<string, IEnumerable<string>> h in reply.Headers) headers[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
-            foreach (KeyValuePair<string, IEnumerable<string>> h in reply.Content.Headers) headers[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
             if (!reply.IsSuccessStatusCode) failure = (int)reply.StatusCode + " " + reply.ReasonPhrase;
         }
 
@@ -116,11 +113,6 @@ namespace UnityEngine
         public string text
         {
             get { return Encoding.UTF8.GetString(bytes); }
-        }
-
-        public Dictionary<string, string> responseHeaders
-        {
-            get { return isDone ? headers : new Dictionary<string, string>(); }
         }
 
         public void Dispose()
