@@ -28,6 +28,7 @@ namespace Player
             Engine.SceneBuilders["Puzzle"] = Puzzle;
             Engine.SceneBuilders["StageTest"] = StageTest;
             Engine.SceneBuilders["MTPResourceRelease"] = MTPResourceReleaseScene;
+            PuzzlePrefabs.Register();
         }
 
         /// <summary>What every scene holds: the camera, the event system, and the game data kept across
@@ -96,7 +97,22 @@ namespace Player
             new GameObject("BGPanel").transform.SetParent(panel.transform, false);
             Place<PuzzleTester>("PuzzleTester");
             Place<EffectManager>("EffectManager");
-            Place<Live2DCharaManager>("Live2DCharaManager");
+            Cats(Place<Live2DCharaManager>("Live2DCharaManager"));
+        }
+
+        /// <summary>The Live2D cats of the catalogue (ids 1..5), each a model prefab with its animator.</summary>
+        static void Cats(Live2DCharaManager manager)
+        {
+            FieldInfo list = typeof(Live2DCharaManager).GetField("charaDatas", BindingFlags.Instance | BindingFlags.NonPublic);
+            Type data = list.FieldType.GetGenericArguments()[0];
+            for (int id = 1; id <= 5; id++)
+            {
+                object cat = Activator.CreateInstance(data, true);
+                data.GetField("ID").SetValue(cat, id.ToString());
+                data.GetField("PrefabPath").SetValue(cat, "Live2D/Cat" + id);
+                ((System.Collections.IList)list.GetValue(manager)).Add(cat);
+                Prefabs.Builders["Live2D/Cat" + id] = go => go.AddComponent<Live2D.Cubism.Core.CubismModel>().gameObject.AddComponent<Animator>();
+            }
         }
 
         static void StageTest()

@@ -27,6 +27,9 @@ public class StageTestScene : MonoBehaviour
 
     void Start()
     {
+        // The scene may be played first: the game's data is made ready as the title does (at once when done).
+        SingletonDontDestroyMonoBehaviour<InspectorField>.Instance.Init();
+        DataManager.Instance.Init();
         SelectStage = null;
 
         inp.text = lastSelectStageID.ToString();

@@ -1,0 +1,87 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+namespace Player
+{
+    /// <summary>
+    /// The Puzzle scene's prefab contents that the code reads, plainest form: the children found by name
+    /// and the scripts they carry (inspector references are filled with placeholders).
+    /// </summary>
+    public static class PuzzlePrefabs
+    {
+        public static void Register()
+        {
+            Prefabs.Builders["PuzzleMainWindow"] = go => Children(go, "testMenu", "skillSelectMenu", typeof(SKillTestUI),
+                "Missions", typeof(MissionView), "LimitView", typeof(LimitView), "ScoreView", typeof(ScoreView),
+                "skillButton", typeof(SkillController), "BombEventView", typeof(BombEventView), "btnItem", typeof(ScoopController), "Debugs");
+            Prefabs.Builders["PuzzleStartWindow"] = go =>
+            {
+                Children(go, "mission");
+                go.GetComponent<PuzzleStartWindow>().GetType().GetField("ClearMissionViewPrefab", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .SetValue(go.GetComponent<PuzzleStartWindow>(), Resources.Load<GameObject>("UI/ClearMissionView"));
+            };
+
+            // Pieces: the coloured ones draw on a "sprite" child; the pieces without a class of their own
+            // carry the base class the code reads them as.
+            foreach (string name in new[] { "Piece2", "BorderBomb", "StripeBomb", "WrappingBomb", "ColorBomb", "CrossBomb", "SmallCrossBomb" })
+            {
+                Prefabs.Builders["Pieces/" + name] = go =>
+                {
+                    if (name == "Piece2") Prefabs.Fill(go.AddComponent<NormalPiece2>());
+                    Children(go, "sprite", typeof(SpriteRenderer), "AnimatorTransform");
+                };
+            }
+            Prefabs.Builders["Pieces/SmallRock"] = go => go.AddComponent<SecondPieceBase>();
+            Prefabs.Builders["Pieces/SpaceThrough"] = go => go.AddComponent<BasePiece2>();
+            Prefabs.Builders["Pieces/SpaceNoThrough"] = go => go.AddComponent<BasePiece2>();
+            Prefabs.Builders["Pieces/ApplePiece"] = go => Children(go, "num", typeof(SpriteNumber));
+            foreach (string name in new[] { "ChartPiece", "RockPiece", "AppleBluePiece", "GroundPiece", "ParterrePiece", "WarpGrid" })
+            {
+                Prefabs.Builders["Pieces/" + name] = Lists;
+            }
+        }
+
+        /// <summary>The art lists of a prefab's script (a sprite per hit point, per level or per warp
+        /// colour, at most seven) hold blank sprites, and its colour lists seven colours.</summary>
+        static void Lists(GameObject go)
+        {
+            foreach (MonoBehaviour script in go.GetComponents<MonoBehaviour>())
+            {
+                foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    IList list = f.GetValue(script) as IList;
+                    if (list == null || list.Count > 0) continue;
+                    for (int i = 1; i <= 7; i++)
+                    {
+                        if (f.FieldType == typeof(List<Sprite>)) list.Add(Prefabs.Placeholder(typeof(Sprite), f.Name + i));
+                        else if (f.FieldType == typeof(List<Color>)) list.Add(Color.white);
+                    }
+                }
+            }
+        }
+
+        /// <summary>Children by name, each followed by the scripts it carries; a script that is a button's
+        /// handler gets the button too.</summary>
+        static void Children(GameObject parent, params object[] spec)
+        {
+            GameObject child = null;
+            foreach (object item in spec)
+            {
+                if (item is string)
+                {
+                    child = new GameObject((string)item, typeof(RectTransform));
+                    child.transform.SetParent(parent.transform, false);
+                    continue;
+                }
+                Component script = child.AddComponent((Type)item);
+                if (script is SkillController || script is ScoopController) child.AddComponent<Button>();
+                Prefabs.Fill(script);
+            }
+        }
+    }
+}
