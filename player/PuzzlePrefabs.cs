@@ -40,6 +40,20 @@ namespace Player
             Prefabs.Builders["Pieces/SpaceThrough"] = go => go.AddComponent<BasePiece2>();
             Prefabs.Builders["Pieces/SpaceNoThrough"] = go => go.AddComponent<BasePiece2>();
             Prefabs.Builders["Pieces/ApplePiece"] = go => Children(go, "num", typeof(SpriteNumber));
+            // Effects that draw the piece they stand for on their own renderer, or on a named child.
+            foreach (string name in new[] { "PieceEffect", "NormalPieceDelete", "CrossBombRemove" })
+            {
+                Prefabs.Builders["Effects/" + name] = go => go.AddComponent<SpriteRenderer>();
+            }
+            Prefabs.Builders["Effects/Item_Scoop"] = go => Children(go, "pieces", typeof(SpriteRenderer));
+            Prefabs.Builders["Effects/LastBouns_CoinBag"] = go => Children(go, "Number", typeof(TextMesh));
+            Prefabs.Builders["Effects/HitEffect"] = go =>
+            {
+                HitEffect hint = go.AddComponent<HitEffect>();
+                Prefabs.Fill(hint);
+                for (int i = 0; i < 3; i++) Children(go, "hint" + i, typeof(SpriteRenderer));
+                hint.Sprites = new List<SpriteRenderer>(go.GetComponentsInChildren<SpriteRenderer>());
+            };
             foreach (string name in new[] { "ChartPiece", "RockPiece", "AppleBluePiece", "GroundPiece", "ParterrePiece", "WarpGrid" })
             {
                 Prefabs.Builders["Pieces/" + name] = Lists;

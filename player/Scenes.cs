@@ -95,7 +95,8 @@ namespace Player
             PuzzlePanel panel = Place<PuzzlePanel>("PuzzlePanel");
             new GameObject("PiecePanel").transform.SetParent(panel.transform, false);
             new GameObject("BGPanel").transform.SetParent(panel.transform, false);
-            Place<PuzzleTester>("PuzzleTester");
+            // The cat's skill as the scene's tester carries it (SkillController reads it): two columns cleared.
+            Place<PuzzleTester>("PuzzleTester").TestActiveSkill = new SkillData { Type = SkillType.StripeDelete, Name = "ねこパンチ", SkillGauge = 20, Param1 = 2 };
             Place<EffectManager>("EffectManager");
             Cats(Place<Live2DCharaManager>("Live2DCharaManager"));
         }
