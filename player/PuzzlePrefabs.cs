@@ -16,9 +16,19 @@ namespace Player
     {
         public static void Register()
         {
-            Prefabs.Builders["PuzzleMainWindow"] = go => Children(go, "testMenu", "skillSelectMenu", typeof(SKillTestUI),
-                "Missions", typeof(MissionView), "LimitView", typeof(LimitView), "ScoreView", typeof(ScoreView),
-                "skillButton", typeof(SkillController), "BombEventView", typeof(BombEventView), "btnItem", typeof(ScoopController), "Debugs");
+            Prefabs.Builders["PuzzleMainWindow"] = go =>
+            {
+                Children(go, "testMenu", "skillSelectMenu", typeof(SKillTestUI),
+                    "Missions", typeof(MissionView), "LimitView", typeof(LimitView), "ScoreView", typeof(ScoreView),
+                    "skillButton", typeof(SkillController), "BombEventView", typeof(BombEventView), "btnItem", typeof(ScoopController), "Debugs");
+                // The HUD lies above the board and the buttons below it, so that a touch on the board is no
+                // touch on the HUD.
+                foreach (Transform part in go.transform)
+                {
+                    bool below = part.name == "skillButton" || part.name == "btnItem" || part.name == "BombEventView";
+                    part.localPosition = new Vector3(0f, below ? -480f : 480f, 0f);
+                }
+            };
             Prefabs.Builders["PuzzleStartWindow"] = go =>
             {
                 Children(go, "mission");
@@ -58,6 +68,7 @@ namespace Player
             {
                 Prefabs.Builders["Pieces/" + name] = Lists;
             }
+            Prefabs.Builders["PuzzleFailedWindow"] = Lists;
         }
 
         /// <summary>The art lists of a prefab's script (a sprite per hit point, per level or per warp
