@@ -59,8 +59,7 @@ namespace Player
             Prefabs.Builders["Effects/LastBouns_CoinBag"] = go => Children(go, "Number", typeof(TextMesh));
             Prefabs.Builders["Effects/HitEffect"] = go =>
             {
-                HitEffect hint = go.AddComponent<HitEffect>();
-                Prefabs.Fill(hint);
+                HitEffect hint = go.GetComponent<HitEffect>();
                 for (int i = 0; i < 3; i++) Children(go, "hint" + i, typeof(SpriteRenderer));
                 hint.Sprites = new List<SpriteRenderer>(go.GetComponentsInChildren<SpriteRenderer>());
             };

@@ -160,8 +160,10 @@ namespace UnityEngine
             isPlaying = false;
         }
 
+        /// <summary>Nothing is played: the sound's name is kept where the start program shows what was heard.</summary>
         public void PlayOneShot(AudioClip oneShot)
         {
+            if (oneShot != null) StandIn.Engine.Heard.Add(oneShot.name);
         }
     }
 

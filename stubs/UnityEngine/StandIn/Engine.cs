@@ -20,6 +20,8 @@ namespace UnityEngine.StandIn
 
         /// <summary>Exceptions thrown by scripts: logged and counted, and play goes on, as in Unity.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
+        /// <summary>The names of the sounds played one-shot, oldest first (the start program shows them).</summary>
+        public static readonly List<string> Heard = new List<string>();
 
         internal static bool CreatingAsset;
 
@@ -58,6 +60,7 @@ namespace UnityEngine.StandIn
             deferred.Clear();
             deferDepth = 0;
             Exceptions.Clear();
+            Heard.Clear();
             Time.Reset();
             Input.Reset();
             Scene.Reset();
