@@ -1,0 +1,53 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class PuzzleTests : PuzzlePlay
+    {
+        [Fact]
+        public void TheStageTestSceneRefusesAnUnknownIdThenPlaysAStageFileWithItsBoardAndHud()
+        {
+            Run("scene StageTest", "frames 1", "type StageTestScene.inp 99", "click StageTestScene.OnClick_Go", "screen");
+            Assert.Contains("\"id : 99 , not exist !! ...\"", Screen.ToString());
+
+            Run("type StageTestScene.inp 8", "click StageTestScene.OnClick_Go", "wait 3.6", "screen");
+            Assert.Contains("PuzzleStartWindow", ScreenFrom("== scene Puzzle"));
+            Run("wait 3.4", "screen");
+            string screen = ScreenFrom("PuzzlePanel:");
+            Assert.StartsWith("PuzzlePanel: state WaitingInput, waiting for a move", screen);
+            Assert.Contains("@wBo", screen);
+            Assert.Contains("@wBi", screen);
+            Assert.Contains("Ro2@c", screen);
+            Assert.Contains("walls: (3,3) Up; (3,6) Right; (6,0) Left", screen);
+            Assert.Contains("HUD: moves 20 | score 0 | missions Normal_Color04 15 left", screen);
+            Assert.Equal(8, Panel.Pool.GetGridsByType(GridType.BornPoint).Length + Panel.Pool.GetGridsByType(GridType.Warp).Length - 1);
+        }
+
+        [Fact]
+        public void TheHintShowsAMoveThenASwapWithoutMatchGoesBackOneAcrossAWallIsRefusedAndOneThatMatchesIsPlayed()
+        {
+            Enter(Stage(20, new[] { "- - - - - -", "3 4 5 1 2 3", "2 3 4 5 1 2", "1 2 3 4+Wall_Up 5 1", "5 1 2 3 4 5", "1 1 2 1 3 4" },
+                new TargetData(DeleteTarget.Normal_Color01, 10)));
+            Run("wait 6", "screen");
+            Assert.Contains("hint: (1,1) (0,0) (0,2)", ScreenFrom("PuzzlePanel:"));
+
+            Swipe(5, 4, 0, -1);
+            Run("screen");
+            Assert.Equal(PieceColor.Color03, PieceAt(5, 4).PieceData.Color);
+            Assert.Equal(PieceColor.Color02, PieceAt(5, 3).PieceData.Color);
+            Assert.Contains("sounds: PieceExchange, PieceExchangeFailure", ScreenFrom("PuzzlePanel:"));
+
+            Swipe(3, 2, 0, 1);
+            Assert.Equal(PieceColor.Color04, PieceAt(3, 2).PieceData.Color);
+            Assert.Equal(20, Hud.GetRemainingMoveCount());
+
+            Swipe(3, 0, -1, 0);
+            Run("screen");
+            Assert.Contains("HUD: moves 19 | score 60 | missions Normal_Color01 7 left", ScreenFrom("PuzzlePanel:"));
+            // The refused swap only bumps (one exchange sound), the played one swaps and deletes.
+            Assert.Contains("sounds: PieceExchange, PieceExchange, PieceDelete", ScreenFrom("PuzzlePanel:"));
+        }
+    }
+}
