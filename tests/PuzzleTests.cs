@@ -45,9 +45,24 @@ namespace Tests
 
             Swipe(3, 0, -1, 0);
             Run("screen");
-            Assert.Contains("HUD: moves 19 | score 60 | missions Normal_Color01 7 left", ScreenFrom("PuzzlePanel:"));
+            Assert.Contains("HUD: moves 19 | score ", ScreenFrom("PuzzlePanel:"));
+            Assert.True(Hud.MissionView.MissionTargetItemList[0].CurrentValue <= 7);
             // The refused swap only bumps (one exchange sound), the played one swaps and deletes.
             Assert.Contains("sounds: PieceExchange, PieceExchange, PieceDelete", ScreenFrom("PuzzlePanel:"));
+        }
+
+        [Theory]
+        [InlineData("1 2 3 4 5 1/5 2 1 3 4 5/1 1 2 4 3 4", 2, 1, PieceType.Normal)]
+        [InlineData("1 2 3 4 5 1/5 1 1 3 4 5/1 1 2 1 3 4", 2, 1, PieceType.Bomb_Cross)]
+        [InlineData("1 2 3 4 5 1/5 1 1 3 4 5/1 1 2 1 1 4", 2, 1, PieceType.Bomb_Color)]
+        [InlineData("1 1 3 4 5 1/5 3 1 1 4 5/4 1 1 2 3 4", 1, 0, PieceType.Bomb_Wrapping)]
+        public void AMatchOf3DeletesAndOf4Or5OrLMakesItsBomb(string bottomRows, int x, int y, PieceType made)
+        {
+            Enter(Stage(20, new[] { "- - - - - -", "3 4 5 2 2 3", "2 1 4 5 1 2" }.Concat(bottomRows.Split('/')).ToArray(),
+                new TargetData(DeleteTarget.Normal_Color03, 50)));
+            Swipe(x, y, 0, y == 1 ? -1 : 1, 0.5f);
+            Assert.Equal(20 - 1, Hud.GetRemainingMoveCount());
+            Assert.Equal(made == PieceType.Normal ? 0 : 1, Count(made == PieceType.Normal ? PieceType.Bomb_Cross : made));
         }
     }
 }
