@@ -21,6 +21,15 @@ namespace Player
                 Children(go, "testMenu", "skillSelectMenu", typeof(SKillTestUI),
                     "Missions", typeof(MissionView), "LimitView", typeof(LimitView), "ScoreView", typeof(ScoreView),
                     "skillButton", typeof(SkillController), "BombEventView", typeof(BombEventView), "btnItem", typeof(ScoopController), "Debugs");
+                // The tester's buttons, each handing its own label to its handler (OnClick_<name>).
+                Transform debugs = go.transform.Find("Debugs"), testMenu = go.transform.Find("testMenu");
+                Children(debugs.gameObject, "TestMenu", typeof(Text));
+                debugs.GetComponentInChildren<Text>().text = "Open Test Menu";
+                foreach (string name in new[] { "FreeReplace", "Win", "Win2", "Lost", "AddMoveCount", "Shuffle", "Exp", "SkillGaugeMAX", "CloseUI", "MoveCount5" })
+                {
+                    Children(testMenu.gameObject, name, typeof(Text));
+                    testMenu.Find(name).GetComponent<Text>().text = name;
+                }
                 // The HUD lies above the board and the buttons below it, so that a touch on the board is no
                 // touch on the HUD.
                 foreach (Transform part in go.transform)

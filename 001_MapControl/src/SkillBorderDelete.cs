@@ -87,9 +87,9 @@ public class SkillBorderDelete : SkillLogicBase {
 
         for (int a = 0; a < allLine.Count; a++) {
             List<BasePiece2> temp = new List<BasePiece2>();
-            // Scans positions 0 to 9 along the line. Empty cells are skipped, so a line's list may
-            // hold fewer than 10 pieces.
-            for (int i = 0; i < 10; i++) {
+            // Scans the whole line, as long as the board. Empty cells are skipped, so a line's list
+            // may hold fewer pieces.
+            for (int i = 0; i < (isHorizontal ? puzzlePanel.StageData.ColCount : puzzlePanel.StageData.RowCount); i++) {
                 Vector2 index = new Vector2(allLine[a], i);
                 if (isHorizontal) index = new Vector2(i, allLine[a]);
 
