@@ -79,12 +79,59 @@ namespace Tests
             cells[index].Add(code);
         }
 
+        /// <summary>A board of the five random colours with no match and one move (purple (2,1) down), as wide and
+        /// high as asked, under a row of born points; the given cells hold other codes.</summary>
+        protected static string[] Board(int cols, int rows, params (int x, int y, string code)[] cells)
+        {
+            string[] board = new string[rows + 1];
+            board[0] = string.Join(" ", Enumerable.Repeat("-", cols));
+            for (int y = 0; y < rows; y++)
+            {
+                board[rows - y] = string.Join(" ", Enumerable.Range(0, cols).Select(x =>
+                    cells.Where(c => c.x == x && c.y == y).Select(c => c.code).FirstOrDefault()
+                    ?? ((x == 1 && y == 0) || (x == 2 && y == 1) ? "1" : ((x + 2 * y) % 5 + 1).ToString())));
+            }
+            return board;
+        }
+
+        /// <summary>The cells whose pieces the action deleted, seen once the board has fallen again (before any match
+        /// the fall makes is deleted).</summary>
+        protected HashSet<Vector2> Deleted(Action action, float seconds = 10f)
+        {
+            HashSet<Vector2> deleted = new HashSet<Vector2>();
+            foreach (BasePiece2 piece in Panel.Pool.Pieces)
+            {
+                Vector2 index = piece.Index;
+                piece.EventOnDelete += () => deleted.Add(index);
+            }
+            action();
+            for (int frame = 0; frame < seconds * 30 && Panel.NowState != PuzzlePanel.State.PieceMatching; frame++) Run("frames 1");
+            return deleted;
+        }
+
+        protected static HashSet<Vector2> Cells(params (int x, int y)[] cells)
+        {
+            return new HashSet<Vector2>(cells.Select(c => new Vector2(c.x, c.y)));
+        }
+
         /// <summary>A swipe from a cell to its neighbour, typed at the cells' screen points.</summary>
         protected void Swipe(int x, int y, int dx, int dy, float waitAfter = 3f)
         {
             Vector3 from = ScreenPoint(x, y), to = ScreenPoint(x + dx, y + dy);
             Run(string.Format("touch {0} {1}", from.x, from.y), string.Format("drag {0} {1}", to.x, to.y),
                 string.Format("release {0} {1}", to.x, to.y), "wait " + waitAfter);
+        }
+
+        protected string Touch(int x, int y)
+        {
+            Vector3 p = ScreenPoint(x, y);
+            return string.Format("touch {0} {1}", p.x, p.y);
+        }
+
+        protected string Release(int x, int y)
+        {
+            Vector3 p = ScreenPoint(x, y);
+            return string.Format("release {0} {1}", p.x, p.y);
         }
 
         protected Vector3 ScreenPoint(int x, int y)
