@@ -64,5 +64,40 @@ namespace Tests
             Assert.Equal(20 - 1, Hud.GetRemainingMoveCount());
             Assert.Equal(made == PieceType.Normal ? 0 : 1, Count(made == PieceType.Normal ? PieceType.Bomb_Cross : made));
         }
+
+        [Fact]
+        public void PiecesFallThroughTheWarpAndTheSpaceAndTheBornPointsRefill()
+        {
+            Enter(Stage(20, new[] { "Grid_BornPoint Grid_BornPoint Grid_BornPoint Warp_Blue_Out", "1 6 3 4", "2 3 Grid_SpaceThrough 1",
+                "3 4 5 2", "Warp_Blue_In 3 1 3", "4 1 2 5" }, new TargetData(DeleteTarget.Normal_Color03, 50)));
+            BasePiece2 overWarp = PieceAt(0, 2), overHole = PieceAt(3, 3), overSpace = PieceAt(2, 4);
+
+            // The column under the warp's exit takes the piece over its entrance; that column refills from its born point.
+            Assert.Equal(Cells((3, 2)), Deleted(() => Run("click ScoopController.OnClick_UseScoop", Touch(3, 2), Release(3, 2))));
+            Assert.Same(overWarp, PieceAt(3, 4));
+            Assert.Same(overHole, PieceAt(3, 2));
+            Assert.NotNull(PieceAt(0, 4));
+
+            // A piece falls through the space into the cell under it.
+            Run("wait 2");
+            Assert.Equal(Cells((2, 2)), Deleted(() => Run("click ScoopController.OnClick_UseScoop", Touch(2, 2), Release(2, 2))));
+            Assert.Same(overSpace, PieceAt(2, 2));
+            Assert.Null(PieceAt(2, 3));
+            Assert.NotNull(PieceAt(2, 4));
+        }
+
+        [Fact]
+        public void ABoardWithoutMoveIsShuffledIntoOneWithAMove()
+        {
+            PuzzleStageData layout = Stage(20, Board(7, 7, (1, 0, "2"), (2, 1, "5")), new TargetData(DeleteTarget.Normal_Color03, 50));
+            Run("scene StageTest", "frames 1", "type StageTestScene.inp 2001", "click StageTestScene.OnClick_Go");
+            StageTestScene.SelectStage = layout;
+            Run("wait 6.5", "screen");
+            Assert.Null(new HitFinder(Panel.Pool).FindHit());
+            Run("wait 2", "screen");
+            Assert.Contains("sounds: Shuffle", Screen.ToString());
+            Assert.StartsWith("PuzzlePanel: state WaitingInput, waiting for a move", ScreenFrom("PuzzlePanel:"));
+            Assert.NotNull(new HitFinder(Panel.Pool).FindHit());
+        }
     }
 }
