@@ -96,7 +96,7 @@ namespace Tests
 
         /// <summary>The cells whose pieces the action deleted, seen once the board has fallen again (before any match
         /// the fall makes is deleted).</summary>
-        protected HashSet<Vector2> Deleted(Action action, float seconds = 10f)
+        protected HashSet<Vector2> Deleted(Action action)
         {
             HashSet<Vector2> deleted = new HashSet<Vector2>();
             foreach (BasePiece2 piece in Panel.Pool.Pieces)
@@ -105,13 +105,19 @@ namespace Tests
                 piece.EventOnDelete += () => deleted.Add(index);
             }
             action();
-            for (int frame = 0; frame < seconds * 30 && Panel.NowState != PuzzlePanel.State.PieceMatching; frame++) Run("frames 1");
+            Until(() => Panel.NowState == PuzzlePanel.State.PieceMatching);
             return deleted;
         }
 
         protected static HashSet<Vector2> Cells(params (int x, int y)[] cells)
         {
             return new HashSet<Vector2>(cells.Select(c => new Vector2(c.x, c.y)));
+        }
+
+        /// <summary>Runs frames until the condition holds (at most ten seconds of play).</summary>
+        protected void Until(Func<bool> condition)
+        {
+            for (int frame = 0; frame < 300 && !condition(); frame++) Run("frames 1");
         }
 
         /// <summary>A swipe from a cell to its neighbour, typed at the cells' screen points.</summary>
@@ -142,6 +148,14 @@ namespace Tests
         protected BasePiece2 PieceAt(int x, int y)
         {
             return Panel.Pool.GetPiece(new Vector2(x, y));
+        }
+
+        /// <summary>What the last screen printed for a cell of the board.</summary>
+        protected string Cell(int x, int y)
+        {
+            string board = ScreenFrom("PuzzlePanel:");
+            string row = board.Split('\n').First(l => l.TrimStart().StartsWith(y + " ") && !l.Contains("Y\\X"));
+            return row.Split(' ', StringSplitOptions.RemoveEmptyEntries)[2 + x];
         }
 
         protected int Count(PieceType type)
