@@ -99,5 +99,21 @@ namespace Tests
             Assert.StartsWith("PuzzlePanel: state WaitingInput, waiting for a move", ScreenFrom("PuzzlePanel:"));
             Assert.NotNull(new HitFinder(Panel.Pool).FindHit());
         }
+
+        [Theory]
+        [InlineData(false, "moves 1")]
+        [InlineData(true, "time 4")]
+        public void WhenTheMovesOrTheSecondsRunOutTheStageIsLostAndTheTestSceneComesBack(bool isTime, string before)
+        {
+            Enter(Stage(2001, isTime ? 10 : 1, isTime, Board(7, 7), new TargetData(DeleteTarget.Normal_Color03, 50)));
+            // Seconds count only once the start sequence is over.
+            Run("wait 6", "screen");
+            Assert.Contains("HUD: " + before + " ", ScreenFrom("PuzzlePanel:"));
+            if (!isTime) Swipe(2, 1, 0, -1, 0f);
+            // In stage test mode the failed window hands straight back to the stage test scene.
+            Until(() => Panel == null);
+            Run("wait 1.1", "screen");
+            Assert.Contains("== scene StageTest", ScreenFrom("== scene"));
+        }
     }
 }
