@@ -115,5 +115,25 @@ namespace Tests
             Run("wait 1.1", "screen");
             Assert.Contains("== scene StageTest", ScreenFrom("== scene"));
         }
+
+        [Fact]
+        public void TheLastMissionDoneTurnsTheMovesLeftIntoBombsThatFillTheCoinBagThenTheStageIsWon()
+        {
+            Enter(Stage(6, Board(7, 7), new TargetData(DeleteTarget.Normal_Color01, 3)));
+            Swipe(2, 1, 0, -1, 0f);
+            string coins = null;
+            Until(() =>
+            {
+                TextMesh number = UnityEngine.Object.FindObjectsOfType<TextMesh>().FirstOrDefault(t => t.name == "Number");
+                if (number != null) coins = number.text;
+                return Panel.NowState == PuzzlePanel.State.PuzzleEnd;
+            });
+            Assert.Equal(5, PuzzleDataManager.Instance.MoveCountWhenWin);
+            Assert.Equal((DataManager.Instance.MapToPuzzleData.GetFirstRewardCoin() + 5).ToString(), coins);
+            Run("wait 2.5", "screen");
+            Assert.Contains("SE_011", Screen.ToString());
+            Run("wait 1.1", "screen");
+            Assert.Contains("== scene StageTest", ScreenFrom("== scene"));
+        }
     }
 }
