@@ -135,5 +135,28 @@ namespace Tests
             Run("wait 1.1", "screen");
             Assert.Contains("== scene StageTest", ScreenFrom("== scene"));
         }
+
+        [Fact]
+        public void TheGaugeFillsWithDeletedPiecesAndTheCatsSkillClearsTwoWholeColumnsOfATallBoard()
+        {
+            Enter(Stage(2001, 30, false, Board(7, 13), new TargetData(DeleteTarget.Normal_Color03, 50)));
+            for (int swaps = 0; swaps < 10 && !Hud.IsSkillGaugeMax(); swaps++)
+            {
+                Until(() => Panel.IsCanInput);
+                HitFinder.HitData hit = new HitFinder(Panel.Pool).FindHit();
+                Swipe((int)hit.Hit.Index.x, (int)hit.Hit.Index.y, (int)(hit.HitMoveToIndex.x - hit.Hit.Index.x), (int)(hit.HitMoveToIndex.y - hit.Hit.Index.y));
+            }
+            Until(() => Panel.IsCanInput);
+            Run("screen");
+            Assert.Contains("skill gauge 20/20 (skill button on)", ScreenFrom("PuzzlePanel:"));
+
+            Run("click SkillController.OnClick_UseSkill", "wait 0.5", "screen");
+            Assert.Contains("SkillCutin_Cat_1(Clone)", ScreenFrom("PuzzlePanel:"));
+            Assert.Contains("sounds: SkillCutin", ScreenFrom("PuzzlePanel:"));
+            // Each column is cleared from the bottom to the top before anything falls.
+            int emptied = 0;
+            Until(() => (emptied = Enumerable.Range(0, 7).Count(x => Enumerable.Range(0, 13).All(y => PieceAt(x, y) == null))) == 2);
+            Assert.Equal(2, emptied);
+        }
     }
 }
