@@ -158,5 +158,22 @@ namespace Tests
             Until(() => (emptied = Enumerable.Range(0, 7).Count(x => Enumerable.Range(0, 13).All(y => PieceAt(x, y) == null))) == 2);
             Assert.Equal(2, emptied);
         }
+
+        [Fact]
+        public void TheShovelDeletesTheTappedPieceAndTwoTapsOffTheBoardPutItBack()
+        {
+            Enter(Stage(20, Board(7, 7), new TargetData(DeleteTarget.Normal_Color03, 50)));
+            Run("click ScoopController.OnClick_UseScoop", "screen");
+            Assert.StartsWith("PuzzlePanel: state Pause", ScreenFrom("PuzzlePanel:"));
+            Run("touch 10 10", "release 10 10", "touch 10 10", "release 10 10", "wait 1", "screen");
+            Assert.StartsWith("PuzzlePanel: state WaitingInput", ScreenFrom("PuzzlePanel:"));
+            Assert.Empty(PuzzleDataManager.Instance.Statistics_Item);
+
+            Assert.Equal(Cells((3, 3)), Deleted(() => Run("click ScoopController.OnClick_UseScoop", Touch(3, 3), Release(3, 3))));
+            Assert.Equal(new[] { (int)Item.Shovel }, PuzzleDataManager.Instance.Statistics_Item);
+            Run("screen");
+            Assert.Contains("sounds: UsePuzzleItem", Screen.ToString());
+            Assert.Contains("itemCount [\"99\"]", ScreenFrom("== scene"));
+        }
     }
 }
