@@ -24,6 +24,7 @@ namespace Tests
         {
             Engine.Reset();
             Application.persistentDataPath = DataPath;
+            Player.Scenes.ServerType = ServerType.DebugServer;
             Player.Scenes.Register("http://127.0.0.1:" + FreePort() + "/");
             Commands = new Player.Commands(Screen);
         }
