@@ -32,7 +32,7 @@ namespace Player
             }
             Debug.ErrorOutput = Console.Error;
             Application.persistentDataPath = data;
-            using (GameServer.Server server = new GameServer.Server(port, GameServer.Server.DefaultDataRoot).Start())
+            using (GameServer.Server server = new GameServer.Server(port, GameServer.Server.DefaultDataRoot, data).Start())
             {
                 Scenes.Register(server.Root);
                 Engine.LoadScene(scene);

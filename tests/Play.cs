@@ -19,6 +19,7 @@ namespace Tests
         protected readonly StringWriter Screen = new StringWriter();
         protected readonly Player.Commands Commands;
         protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
+        protected GameServer.Server Server;
 
         protected Play()
         {
@@ -33,6 +34,15 @@ namespace Tests
             foreach (string line in lines) Commands.Run(line);
         }
 
+        /// <summary>Starts the game server stand-in on a free port, keeping its players in the test's data folder.</summary>
+        protected GameServer.Server StartServer()
+        {
+            if (Server != null) Server.Dispose();
+            Server = new GameServer.Server(FreePort(), GameServer.Server.DefaultDataRoot, DataPath).Start();
+            Player.Scenes.Register(Server.Root);
+            return Server;
+        }
+
         protected static int FreePort()
         {
             TcpListener l = new TcpListener(IPAddress.Loopback, 0);
@@ -44,6 +54,7 @@ namespace Tests
 
         public virtual void Dispose()
         {
+            if (Server != null) Server.Dispose();
             Assert.Empty(Engine.Exceptions);
             Engine.Reset();
             if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
