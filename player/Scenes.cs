@@ -20,6 +20,7 @@ namespace Player
         {
             // The game's libraries are loaded up front, so that scripts and prefabs are found by name.
             foreach (string name in new[] { "MapControl", "ImageDownloader" }) Assembly.Load(name);
+            WindowPrefabs.Register();
             HTTP.ServerRoot = serverRoot;
             AndroidBilling.NativeBillingUtil.Register();
             Engine.SceneBuilders["Title"] = Title;
@@ -130,19 +131,25 @@ namespace Player
                 front.gameObject.AddComponent<Canvas>();
                 front.gameObject.AddComponent<GraphicRaycaster>();
             }
-            Child(front, "ForbidAllUIInput").AddComponent<Image>().raycastTarget = false;
+            FullScreen(front, "ForbidAllUIInput");
             Child(front, "Loading").SetActive(false);
-            Image fade = Child(front, "Fade").AddComponent<Image>();
-            fade.raycastTarget = false;
-            ((RectTransform)fade.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
-            Set(manager, "fadeImage", fade);
+            Set(manager, "fadeImage", FullScreen(front, "Fade"));
             manager.Setting = ScriptableObject.CreateInstance<PurchaseSettings>();
             manager.Setting.TypeOfPurchase = PurchaseSettings.PurchaseType.PRODUCTION;
             Prefabs.Fill(manager);
             return manager;
         }
 
-        static GameObject Child(Transform parent, string name)
+        /// <summary>An image over the whole screen that lets touches through until told otherwise.</summary>
+        static Image FullScreen(Transform front, string name)
+        {
+            Image image = Child(front, name).AddComponent<Image>();
+            image.raycastTarget = false;
+            ((RectTransform)image.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+            return image;
+        }
+
+        internal static GameObject Child(Transform parent, string name)
         {
             GameObject child = new GameObject(name, typeof(RectTransform));
             child.transform.SetParent(parent, false);

@@ -462,10 +462,9 @@ public class Connections
 		ApiPackage pac = new ApiPackage();
 		//ペアリング用Data
 		pac.AddAPI<TitleInitData>(ApiDefine.title_init, (TitleInitData result, bool isError) => {
-			if (isError) { return; }
+			// The map data chain starts only after title_init succeeds; a failure goes to the caller.
+			if (isError) { callback(null, true); return; }
 			SingletonDontDestroyMonoBehaviour<DataManager>.Instance.SetData(result);
-			// The map data chain starts only after title_init succeeds. If it fails, the callback
-			// is never called.
 			GetDataInMapFirst(callback);
 		});
 		pac.IsShowLoadingIcon = false;

@@ -153,9 +153,12 @@ public class SexSelectWindow : WindowBase
 
     private void OnCreateNewUser(UserInit userInit, bool isError)
     {
-        // On error the window stays in the confirm state with the guard still cleared, so yes/no
-        // does nothing further.
-        if (isError) return;
+        // On error the window stays in the confirm state, and yes/no may try again.
+        if (isError)
+        {
+            IsCanCloseByBackButton = true;
+            return;
+        }
         
         // The returned ids are stored before user data is fetched.
         CryptographicProtection.CreateUser(userInit.user_id, userInit.crypted_user_id);

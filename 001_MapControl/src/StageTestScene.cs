@@ -50,6 +50,7 @@ public class StageTestScene : MonoBehaviour
     {
         SelectStage = null;
         DataManager.Instance.ServerType = lastServerType;
+        DataManager.Instance.IsInStageTestMode = false;
         DataManager.Instance.MapToPuzzleData = null;
         DataManager.LastResponseState = RESPONSE_STATE.NONE;
         SceneSwitch.Instance.ChangeScene(SceneSwitch.SceneID.Title, null);

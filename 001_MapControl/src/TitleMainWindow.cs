@@ -55,7 +55,7 @@ public class TitleMainWindow : WindowBase
         BaseUIManager.Instance.ShowLoadingIcon(true);
         connections.GetDataInTitle((userInfo, isError) =>
         {
-            // On error the loading icon is left visible.
+            BaseUIManager.Instance.ShowLoadingIcon(false);
             if (isError) return;
             Debug.Log("Title -> login user : " + userInfo.ToString());
             
@@ -63,7 +63,6 @@ public class TitleMainWindow : WindowBase
                 ApiDefine.user_info, userInfo);
             
             LoginSuccess();
-            BaseUIManager.Instance.ShowLoadingIcon(false);
         });
     }
     

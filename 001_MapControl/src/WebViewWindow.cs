@@ -2,19 +2,21 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A web page over the game: shows its title and hands the address to the device's browser (there is
-/// no in-app web view here); closing returns to the game.
+/// A web page over the game: its title, and the page in an in-app web view, until closed.
 /// </summary>
 public class WebViewWindow : WindowBase
 {
     [SerializeField] private Text txtTitle;
+    [SerializeField] private WebViewObject webView;
 
     protected override void OnOpenBeforeAni(WindowParameter p)
     {
         base.OnOpenBeforeAni(p);
         ToWebViewWindowPara para = p as ToWebViewWindowPara;
         txtTitle.text = para.Title;
-        Application.OpenURL(para.Url);
+        webView.Init();
+        webView.LoadURL(para.Url);
+        webView.SetVisible(true);
     }
 
     public void OnClick_Close()

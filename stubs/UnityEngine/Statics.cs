@@ -104,7 +104,7 @@ namespace UnityEngine
         /// <summary>The URLs the game asked to open, newest last.</summary>
         public static readonly System.Collections.Generic.List<string> OpenedUrls = new System.Collections.Generic.List<string>();
 
-        public static bool QuitRequested { get; private set; }
+        public static bool QuitRequested { get; internal set; }
 
         public static void OpenURL(string url)
         {

@@ -62,6 +62,7 @@ namespace UnityEngine.StandIn
             Input.Reset();
             Scene.Reset();
             Resources.Reset();
+            Application.QuitRequested = false;
         }
 
         // ---------------------------------------------------------------- frames
@@ -104,6 +105,16 @@ namespace UnityEngine.StandIn
                 Step();
             }
             return condition();
+        }
+
+        /// <summary>The app goes to the background (true) or comes back (false): every running script hears
+        /// OnApplicationPause, as on a device.</summary>
+        public static void Pause(bool paused)
+        {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+            {
+                if (Runnable(mb)) Send(mb, "OnApplicationPause", paused);
+            }
         }
 
         static bool Runnable(MonoBehaviour mb)

@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+namespace Player
+{
+    /// <summary>
+    /// What the title's window prefabs and the common dialog hold beyond their placeholders, as the prefab
+    /// files would: what the back key does to them, and the children and lists their scripts read.
+    /// </summary>
+    public static class WindowPrefabs
+    {
+        public static void Register()
+        {
+            Prefabs.Builders["TitleMainWindow"] = go => go.GetComponent<WindowBase>().actionByBackButton = ActionByBackButton.Quit;
+            foreach (string name in new[] { "TitleMenuWindow", "TitleTransferDataWindow", "TitleSucceedDataWindow", "TitleTransferMailInputWindow", "WebViewWindow" })
+            {
+                Prefabs.Builders[name] = go => go.GetComponent<WindowBase>().actionByBackButton = ActionByBackButton.Close;
+            }
+            Prefabs.Builders["TextWindow"] = TextWindow;
+            Prefabs.Builders["SexSelectWindow"] = SexSelectWindow;
+        }
+
+        /// <summary>Its own canvas (to sort in front of all), and the yes / no buttons of type 1.</summary>
+        static void TextWindow(GameObject go)
+        {
+            go.GetComponent<WindowBase>().actionByBackButton = ActionByBackButton.Close;
+            go.AddComponent<Canvas>();
+            List<GameObject> buttons = Field<List<GameObject>>(go.GetComponent<TextWindow>(), "Buttons");
+            buttons.Add(Scenes.Child(go.transform, "btnYes"));
+            buttons.Add(Scenes.Child(go.transform, "btnNo"));
+        }
+
+        /// <summary>The boy and the girl, where they stand to be chosen and to be confirmed, and the cover
+        /// over the close button.</summary>
+        static void SexSelectWindow(GameObject go)
+        {
+            SexSelectWindow window = go.GetComponent<SexSelectWindow>();
+            List<Transform> charas = Field<List<Transform>>(window, "objCharas");
+            charas.Add(Scenes.Child(go.transform, "boy").transform);
+            charas.Add(Scenes.Child(go.transform, "girl").transform);
+            window.posSelect = new List<Vector3> { new Vector3(-150f, 0f, 0f), new Vector3(150f, 0f, 0f) };
+            window.posConfirm = new List<Vector3> { Vector3.zero, Vector3.zero };
+            window.scaleSelect = new List<float> { 1f, 1f };
+            window.scaleConfirm = new List<float> { 1.2f, 1.2f };
+            Scenes.Child(Field<Button>(window, "btnClose").transform, "Cover");
+        }
+
+        static T Field<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        }
+    }
+}
