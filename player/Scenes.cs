@@ -22,6 +22,7 @@ namespace Player
             foreach (string name in new[] { "MapControl", "ImageDownloader" }) Assembly.Load(name);
             HTTP.ServerRoot = serverRoot;
             AndroidBilling.NativeBillingUtil.Register();
+            MapPrefabs.Register();
             Engine.SceneBuilders["Title"] = Title;
             Engine.SceneBuilders["Loading"] = Loading;
             Engine.SceneBuilders["Map"] = Map;
@@ -71,13 +72,17 @@ namespace Player
             camera.transform.position = new Vector3(0f, 10f, 0f);
             camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
             camera.gameObject.AddComponent<MapManager>();
-            camera.gameObject.AddComponent<MapControl.MapCameraController>().MapRect = new Rect(-20f, -20f, 40f, 40f);
+            // The map's rectangle is centred on its position (world x/z); a mouse zoom of 100 pixels is 2 units.
+            MapControl.MapCameraController controller = camera.gameObject.AddComponent<MapControl.MapCameraController>();
+            controller.MapRect = new Rect(0f, 0f, 40f, 40f);
+            controller.Scale_Mul = 0.02f;
             camera.gameObject.AddComponent<MapTimeManager>();
             MapUIManager ui = UIManager<MapUIManager>("MapUIManager");
-            Place<ADVManager>("ADVManager").transform.SetParent(ui.transform, false);
-            Place<Live2DCharaManager>("Live2DCharaManager");
+            // Its character and camera references are set when the map starts.
+            new GameObject("ADVManager").AddComponent<ADVManager>().transform.SetParent(ui.transform, false);
+            MapPrefabs.Live2DCharas(Place<Live2DCharaManager>("Live2DCharaManager"));
             Place<EffectManager>("EffectManager");
-            Place<MapObjManager>("MapObjManager");
+            MapPrefabs.Clouds(Place<MapObjManager>("MapObjManager"));
             Place<CharaManager>("CharaManager");
         }
 
@@ -142,7 +147,7 @@ namespace Player
             return manager;
         }
 
-        static GameObject Child(Transform parent, string name)
+        internal static GameObject Child(Transform parent, string name)
         {
             GameObject child = new GameObject(name, typeof(RectTransform));
             child.transform.SetParent(parent, false);
@@ -150,7 +155,7 @@ namespace Player
         }
 
         /// <summary>An inspector field that the class keeps private.</summary>
-        static void Set(object target, string field, object value)
+        internal static void Set(object target, string field, object value)
         {
             for (Type t = target.GetType(); t != null; t = t.BaseType)
             {

@@ -26,8 +26,15 @@ public class Clouds : MonoBehaviour
         gameObject.SetActive(false);
     }
 
+    /// <summary>
+    /// Lays the clouds of the areas still locked, those above nowAreaID; called again when an area
+    /// unlocks, it first takes the old clouds away.
+    /// </summary>
     public void Init(int nowAreaID)
     {
+        Editor_ClearAllCloud();
+        Load(nowAreaID);
+        gameObject.SetActive(true);
     }
 
     public void CloudUpdate(float f)

@@ -94,7 +94,7 @@ public class MapObjManager : MonoBehaviour {
 
     /// <summary>
     /// The area in play is cleared and the next one starts unlocking; their objects are tinted
-    /// again.
+    /// again and the clouds over the unlocking area go.
     /// </summary>
     public void UnlockNextArea()
     {
@@ -108,6 +108,10 @@ public class MapObjManager : MonoBehaviour {
         foreach (MapObj obj in mapObjs.Values)
         {
             SetArea(obj);
+        }
+        if (clouds != null)
+        {
+            clouds.Init(areas[i + 1].MData.id);
         }
     }
 

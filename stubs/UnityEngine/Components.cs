@@ -187,8 +187,15 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>No controller data is known: the state is what Play or CrossFade named last, and it has
-    /// run for the game time since; parameters and triggers are only held.</summary>
+    /// <summary>What the stand-in knows of an animator controller: the state each trigger leads to (a
+    /// prefab builder fills it).</summary>
+    public class RuntimeAnimatorController : Object
+    {
+        public readonly Dictionary<string, string> TriggerStates = new Dictionary<string, string>();
+    }
+
+    /// <summary>The state is what Play or CrossFade named last, or what the controller leads a trigger to,
+    /// and it has run for the game time since; other parameters are only held.</summary>
     public class Animator : Behaviour
     {
         string state;
@@ -196,6 +203,7 @@ namespace UnityEngine
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
         public float speed { get; set; } = 1f;
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         public static int StringToHash(string name)
         {
@@ -231,6 +239,8 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             parameters[name] = true;
+            string next;
+            if (runtimeAnimatorController != null && runtimeAnimatorController.TriggerStates.TryGetValue(name, out next)) Play(next);
         }
 
         public void SetBool(string name, bool value)
@@ -275,7 +285,8 @@ namespace UnityEngine
     }
 
     /// <summary>An orthographic camera: world units per screen pixel follow from orthographicSize (half the
-    /// view's height) and the screen's height.</summary>
+    /// view's height) and the screen's height; the screen's x and y run along the camera's right and up
+    /// (a camera turned to look down sees the world's x and z).</summary>
     public sealed class Camera : Behaviour
     {
         public bool orthographic { get; set; } = true;
@@ -309,16 +320,16 @@ namespace UnityEngine
 
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
-            Vector3 c = transform.position;
+            Quaternion r = transform.rotation;
             float k = UnitsPerPixel;
-            return new Vector3(c.x + (p.x - Screen.width / 2f) * k, c.y + (p.y - Screen.height / 2f) * k, c.z + p.z);
+            return transform.position + r * new Vector3((p.x - Screen.width / 2f) * k, (p.y - Screen.height / 2f) * k, p.z);
         }
 
         public Vector3 WorldToScreenPoint(Vector3 p)
         {
-            Vector3 c = transform.position;
+            Vector3 d = Quaternion.Inverse(transform.rotation) * (p - transform.position);
             float k = UnitsPerPixel;
-            return new Vector3((p.x - c.x) / k + Screen.width / 2f, (p.y - c.y) / k + Screen.height / 2f, p.z - c.z);
+            return new Vector3(d.x / k + Screen.width / 2f, d.y / k + Screen.height / 2f, d.z);
         }
     }
 

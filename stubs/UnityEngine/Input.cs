@@ -38,6 +38,7 @@ namespace UnityEngine
         static readonly List<KeyCode> pendingKeys = new List<KeyCode>();
 
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
         static bool pointerHeld;
         static bool pointerDown;
         static bool pointerUp;
@@ -84,7 +85,7 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key)
         {
-            return keysDown.Contains(key);
+            return keysDown.Contains(key) || keysHeld.Contains(key);
         }
 
         internal static void Feed(TouchPhase p, Vector2 position)
@@ -95,6 +96,12 @@ namespace UnityEngine
         internal static void FeedKey(KeyCode key)
         {
             pendingKeys.Add(key);
+        }
+
+        internal static void HoldKey(KeyCode key, bool down)
+        {
+            if (down) keysHeld.Add(key);
+            else keysHeld.Remove(key);
         }
 
         internal static void BeginFrame()
@@ -129,6 +136,7 @@ namespace UnityEngine
             pendingPointer.Clear();
             pendingKeys.Clear();
             EndFrame();
+            keysHeld.Clear();
             pointerHeld = false;
         }
     }

@@ -72,6 +72,7 @@ namespace UnityEngine.StandIn
             Time.Advance(FrameTime);
             Input.BeginFrame();
             RunStarts();
+            MouseMessages.Run();
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
                 if (mb.started && Runnable(mb)) Call(mb, "Update");

@@ -23,5 +23,11 @@ namespace UnityEngine.StandIn
         {
             Input.FeedKey(key);
         }
+
+        /// <summary>A key held down from now on (down), or let go.</summary>
+        public static void Hold(KeyCode key, bool down)
+        {
+            Input.HoldKey(key, down);
+        }
     }
 }

@@ -14,7 +14,8 @@ namespace UnityEngine.StandIn
         static readonly Dictionary<string, Type> scripts = new Dictionary<string, Type>();
 
         /// <summary>What a prefab holds beyond the placeholders, as its prefab file would: by Resources path,
-        /// or by the name of the script it carries. The start program fills it.</summary>
+        /// by the name of the script it carries, or for every prefab of a folder ("Folder/*"). The start
+        /// program fills it.</summary>
         public static readonly Dictionary<string, Action<GameObject>> Builders = new Dictionary<string, Action<GameObject>>();
 
         /// <summary>The MonoBehaviour class of that name in the loaded game code, or null.</summary>
@@ -60,7 +61,9 @@ namespace UnityEngine.StandIn
                 Type script = FindScript(name);
                 if (script != null) Fill(go.AddComponent(script));
                 Action<GameObject> build;
-                if (Builders.TryGetValue(path.Replace('\\', '/'), out build) || Builders.TryGetValue(name, out build)) build(go);
+                string key = path.Replace('\\', '/');
+                if (Builders.TryGetValue(key, out build) || Builders.TryGetValue(name, out build)
+                    || Builders.TryGetValue(key.Substring(0, key.Length - name.Length) + "*", out build)) build(go);
                 return go;
             }
             finally
