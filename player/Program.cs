@@ -6,7 +6,7 @@ using UnityEngine.StandIn;
 namespace Player
 {
     /// <summary>
-    /// The start: dotnet run --project player -- [--scene NAME] [--data DIR] [--port N] [--server NAME] [--log] [SCRIPT]
+    /// The start: dotnet run --project player -- [--scene NAME] [--data DIR] [--port N] [--server-data DIR] [--server NAME] [--log] [SCRIPT]
     /// Starts the game server stand-in on 127.0.0.1, opens the first scene (Title unless told) and runs the
     /// commands of SCRIPT, or of standard input.
     /// </summary>
@@ -14,7 +14,7 @@ namespace Player
     {
         public static int Main(string[] args)
         {
-            string scene = "Title", data = Path.Combine(Directory.GetCurrentDirectory(), ".play-data"), script = null;
+            string scene = "Title", data = Path.Combine(Directory.GetCurrentDirectory(), ".play-data"), script = null, serverData = null;
             int port = GameServer.Program.DefaultPort;
             for (int i = 0; i < args.Length; i++)
             {
@@ -23,10 +23,12 @@ namespace Player
                     case "--scene": scene = args[++i]; break;
                     case "--data": data = args[++i]; break;
                     case "--port": port = int.Parse(args[++i]); break;
+                    case "--server-data": serverData = args[++i]; break;
                     case "--server": Scenes.ServerType = (ServerType)Enum.Parse(typeof(ServerType), args[++i], true); break;
                     case "--log": Debug.Output = Console.Error; break;
                     case "--help":
-                        Console.WriteLine("dotnet run --project player -- [--scene NAME] [--data DIR] [--port N] [--server NAME] [--log] [SCRIPT]\n"
+                        Console.WriteLine("dotnet run --project player -- [--scene NAME] [--data DIR] [--port N] [--server-data DIR] [--server NAME] [--log] [SCRIPT]\n"
+                            + "--server-data DIR: where the server stand-in keeps its players (--data unless told; another device's --data shares its server)\n"
                             + "--server NAME: DataManager.ServerType (DebugServer unless told; Local plays offline on the game's sample data)\n" + Commands.Help);
                         return 0;
                     default: script = args[i]; break;
@@ -34,7 +36,7 @@ namespace Player
             }
             Debug.ErrorOutput = Console.Error;
             Application.persistentDataPath = data;
-            using (GameServer.Server server = new GameServer.Server(port, GameServer.Server.DefaultDataRoot, data).Start())
+            using (GameServer.Server server = new GameServer.Server(port, GameServer.Server.DefaultDataRoot, serverData ?? data).Start())
             {
                 Scenes.Register(server.Root);
                 Engine.LoadScene(scene);

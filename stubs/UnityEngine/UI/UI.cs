@@ -25,7 +25,14 @@ namespace UnityEngine.UI
     {
         public virtual Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
-        public virtual Material material { get; set; }
+        Material ownMaterial;
+
+        /// <summary>Its own material, else the default UI material (made on first use).</summary>
+        public virtual Material material
+        {
+            get { return ownMaterial ?? (ownMaterial = new Material(Shader.Find("UI/Default"))); }
+            set { ownMaterial = value; }
+        }
 
         public RectTransform rectTransform
         {
