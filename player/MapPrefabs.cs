@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 using Live2D.Cubism.Core;
 using UnityEngine;
@@ -21,6 +22,16 @@ namespace Player
             Prefabs.Builders["MapChara/*"] = MapCharacter;
             Prefabs.Builders["UI/ADVRoot"] = AdvRoot;
             Prefabs.Builders["MapMainWindow"] = MainWindow;
+            Prefabs.Builders["MapLoginBonusWindow"] = LoginBonusWindow;
+            Prefabs.Builders["MapStageWindiow"] = StageWindow;
+            Prefabs.Builders["TextAndSomePictsWindow"] = go =>
+            {
+                // The reward icon it copies: the item's picture and its count.
+                GameObject icon = go.transform.Find("prefabIcon").gameObject;
+                icon.AddComponent<Image>();
+                Scenes.Child(icon.transform, "Value").AddComponent<Text>();
+                icon.SetActive(false);
+            };
             Prefabs.Builders["Live2D/*"] = go =>
             {
                 go.AddComponent<Animator>();
@@ -66,6 +77,44 @@ namespace Player
             go.transform.Find("PresentNumber").localPosition = new Vector3(240f, 440f, 0f);
             Scenes.Child(go.transform.Find("PresentNumber"), "Text").AddComponent<Text>();
             Scenes.Child(go.transform.Find("btnBottleMail"), "Icon").AddComponent<Animator>();
+        }
+
+        /// <summary>The login bonus: a box a prize (the server's three), each opening on its trigger, with the
+        /// prize's sprite and count and the glow shown once picked.</summary>
+        static void LoginBonusWindow(GameObject go)
+        {
+            List<GameObject> boxes = WindowPrefabs.Field<List<GameObject>>(go.GetComponent<MapLoginBonusWindow>(), "objCats");
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject box = Scenes.Child(go.transform, "box" + (i + 1));
+                box.transform.localPosition = new Vector3(-160f + 160f * i, 0f, 0f);
+                RuntimeAnimatorController controller = new RuntimeAnimatorController();
+                controller.TriggerStates["OpenTrigger"] = "IconLoginBonusOpen";
+                box.AddComponent<Animator>().runtimeAnimatorController = controller;
+                GameObject item = Scenes.Child(box.transform, "Item_Sprite");
+                item.AddComponent<SpriteRenderer>();
+                Scenes.Child(item.transform, "Value").AddComponent<TMPro.TextMeshPro>();
+                Scenes.Child(box.transform, "Effect");
+                boxes.Add(box);
+            }
+        }
+
+        /// <summary>The stage window: the easy and difficult marks, the three item buttons (each with the key
+        /// shown while it is locked), and the mission view it copies.</summary>
+        static void StageWindow(GameObject go)
+        {
+            MapStageWindiow window = go.GetComponent<MapStageWindiow>();
+            List<GameObject> marks = WindowPrefabs.Field<List<GameObject>>(window, "objsForDifficulty");
+            marks.Add(Scenes.Child(go.transform, "easy"));
+            marks.Add(Scenes.Child(go.transform, "difficult"));
+            List<Button> items = WindowPrefabs.Field<List<Button>>(window, "btnItems");
+            for (int i = 1; i <= 3; i++)
+            {
+                Button item = Scenes.Child(go.transform, "btnItem" + i).AddComponent<Button>();
+                Scenes.Child(item.transform, "objKey");
+                items.Add(item);
+            }
+            Prefabs.Fill(go.transform.Find("ClearMissionViewPrefab").gameObject.AddComponent<ClearMissionView>());
         }
 
         /// <summary>The scene's Live2D models: one per cat, one for each player sex (the ids SexType names).</summary>

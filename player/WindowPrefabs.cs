@@ -48,7 +48,7 @@ namespace Player
             Scenes.Child(Field<Button>(window, "btnClose").transform, "Cover");
         }
 
-        static T Field<T>(object target, string name)
+        internal static T Field<T>(object target, string name)
         {
             return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
         }
