@@ -24,6 +24,7 @@ namespace Player
             HTTP.ServerRoot = serverRoot;
             AndroidBilling.NativeBillingUtil.Register();
             MapPrefabs.Register();
+            MapWindowPrefabs.Register();
             Engine.SceneBuilders["Title"] = Title;
             Engine.SceneBuilders["Loading"] = Loading;
             Engine.SceneBuilders["Map"] = Map;
