@@ -31,6 +31,7 @@ namespace Player
             Engine.SceneBuilders["StageTest"] = StageTest;
             Engine.SceneBuilders["MTPResourceRelease"] = MTPResourceReleaseScene;
             PuzzlePrefabs.Register();
+            ShopPrefabs.Register();
         }
 
         /// <summary>What every scene holds: the camera, the event system, and the game data kept across

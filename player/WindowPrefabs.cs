@@ -20,6 +20,7 @@ namespace Player
                 Prefabs.Builders[name] = go => go.GetComponent<WindowBase>().actionByBackButton = ActionByBackButton.Close;
             }
             Prefabs.Builders["TextWindow"] = TextWindow;
+            Prefabs.Builders["TextAndPictWindow"] = go => YesNo(go.GetComponent<TextAndPictWindow>());
             Prefabs.Builders["SexSelectWindow"] = SexSelectWindow;
         }
 
@@ -28,9 +29,15 @@ namespace Player
         {
             go.GetComponent<WindowBase>().actionByBackButton = ActionByBackButton.Close;
             go.AddComponent<Canvas>();
-            List<GameObject> buttons = Field<List<GameObject>>(go.GetComponent<TextWindow>(), "Buttons");
-            buttons.Add(Scenes.Child(go.transform, "btnYes"));
-            buttons.Add(Scenes.Child(go.transform, "btnNo"));
+            YesNo(go.GetComponent<TextWindow>());
+        }
+
+        /// <summary>The yes / no buttons of a dialog's "Buttons" list.</summary>
+        static void YesNo(WindowBase dialog)
+        {
+            List<GameObject> buttons = Field<List<GameObject>>(dialog, "Buttons");
+            buttons.Add(Scenes.Child(dialog.transform, "btnYes"));
+            buttons.Add(Scenes.Child(dialog.transform, "btnNo"));
         }
 
         /// <summary>The boy and the girl, where they stand to be chosen and to be confirmed, and the cover
@@ -48,7 +55,7 @@ namespace Player
             Scenes.Child(Field<Button>(window, "btnClose").transform, "Cover");
         }
 
-        static T Field<T>(object target, string name)
+        internal static T Field<T>(object target, string name)
         {
             return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
         }

@@ -25,7 +25,14 @@ namespace UnityEngine.UI
     {
         public virtual Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
-        public virtual Material material { get; set; }
+        Material assigned;
+
+        /// <summary>The material set, else the UI's default material (as in Unity, never null).</summary>
+        public virtual Material material
+        {
+            get { return assigned ?? (assigned = new Material(Shader.Find("UI/Default"))); }
+            set { assigned = value; }
+        }
 
         public RectTransform rectTransform
         {
