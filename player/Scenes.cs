@@ -33,6 +33,7 @@ namespace Player
             Engine.SceneBuilders["MTPResourceRelease"] = MTPResourceReleaseScene;
             PuzzlePrefabs.Register();
             SocialPrefabs.Register();
+            ShopPrefabs.Register();
         }
 
         /// <summary>What every scene holds: the camera, the event system, and the game data kept across
