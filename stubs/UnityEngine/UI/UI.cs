@@ -25,13 +25,13 @@ namespace UnityEngine.UI
     {
         public virtual Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
-        Material ownMaterial;
+        Material assigned;
 
-        /// <summary>Its own material, else the default UI material (made on first use).</summary>
+        /// <summary>The material set, else the UI's default material (as in Unity, never null).</summary>
         public virtual Material material
         {
-            get { return ownMaterial ?? (ownMaterial = new Material(Shader.Find("UI/Default"))); }
-            set { ownMaterial = value; }
+            get { return assigned ?? (assigned = new Material(Shader.Find("UI/Default"))); }
+            set { assigned = value; }
         }
 
         public RectTransform rectTransform
