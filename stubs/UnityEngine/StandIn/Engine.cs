@@ -45,9 +45,13 @@ namespace UnityEngine.StandIn
         /// <summary>Destroys every object and forgets all state, as a fresh start of the game.</summary>
         public static void Reset()
         {
-            foreach (GameObject g in objects.ToArray())
+            // A second pass takes what the scripts' OnDestroy made meanwhile (a singleton asked for again).
+            for (int pass = 0; pass < 2; pass++)
             {
-                if (!g.isDestroyed && g.transform.parent == null) DestroyNow(g);
+                foreach (GameObject g in objects.ToArray())
+                {
+                    if (!g.isDestroyed && g.transform.parent == null) DestroyNow(g);
+                }
             }
             objects.Clear();
             behaviours.Clear();
