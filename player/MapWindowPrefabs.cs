@@ -70,6 +70,9 @@ namespace Player
                     Scenes.Child(go.transform.Find("owned/gaugeExp"), "Text").AddComponent<Text>();
                     Scenes.Child(go.transform.Find("unowned/btnTryGet"), "Text").AddComponent<Text>();
                     break;
+                case CollectionDetailWindow collectionDetail:
+                    Move(go, go.transform.Find("btnSet").gameObject, "txtBtnSet");
+                    break;
                 case CollectionWindow collection:
                     List<Button>(collection, "btnsSwith").Add(Button(go.transform, "btnBatch").GetComponent<Button>());
                     List<Button>(collection, "btnsSwith").Add(Button(go.transform, "btnTreasure").GetComponent<Button>());

@@ -225,13 +225,16 @@ namespace GameServer
             }).ToList();
         }
 
+        /// <summary>A task paid in stars (payment_type 1) can start with enough stars, a play-with-the-cat task (2)
+        /// once a time puzzle (a category 2 stage) is won.</summary>
         List<object> Tasks(PlayerState p)
         {
             return OpenTasks(p).Select(t => (object)new
             {
                 category = I(t, "category"), event_id = I(t, "event_id"), task_id = I(t, "task_id"), title = (string)t["title"],
                 payment_type = I(t, "payment_type"), cost = I(t, "cost"), story_id = I(t, "story_id"), end_date = string.Empty,
-                can_progress = I(t, "category") == 3 ? AdsLeft(p) > 0 : I(t, "payment_type") == 1 && p.star >= I(t, "cost"),
+                can_progress = I(t, "category") == 3 ? AdsLeft(p) > 0 : I(t, "payment_type") == 1 ? p.star >= I(t, "cost")
+                    : Master("MasterStage").Any(s => I(s, "category") == 2 && p.high_scores.ContainsKey(I(s, "stage_id"))),
             }).ToList();
         }
 
