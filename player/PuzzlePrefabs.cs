@@ -21,6 +21,15 @@ namespace Player
                 Children(go, "testMenu", "skillSelectMenu", typeof(SKillTestUI),
                     "Missions", typeof(MissionView), "LimitView", typeof(LimitView), "ScoreView", typeof(ScoreView),
                     "skillButton", typeof(SkillController), "BombEventView", typeof(BombEventView), "btnItem", typeof(ScoopController), "Debugs");
+                // The tester's buttons, each handing its own label to its handler (OnClick_<name>).
+                Transform debugs = go.transform.Find("Debugs"), testMenu = go.transform.Find("testMenu");
+                Children(debugs.gameObject, "TestMenu", typeof(Text));
+                debugs.GetComponentInChildren<Text>().text = "Open Test Menu";
+                foreach (string name in new[] { "FreeReplace", "Win", "Win2", "Lost", "AddMoveCount", "Shuffle", "Exp", "SkillGaugeMAX", "CloseUI", "MoveCount5" })
+                {
+                    Children(testMenu.gameObject, name, typeof(Text));
+                    testMenu.Find(name).GetComponent<Text>().text = name;
+                }
                 // The HUD lies above the board and the buttons below it, so that a touch on the board is no
                 // touch on the HUD.
                 foreach (Transform part in go.transform)
@@ -59,8 +68,7 @@ namespace Player
             Prefabs.Builders["Effects/LastBouns_CoinBag"] = go => Children(go, "Number", typeof(TextMesh));
             Prefabs.Builders["Effects/HitEffect"] = go =>
             {
-                HitEffect hint = go.AddComponent<HitEffect>();
-                Prefabs.Fill(hint);
+                HitEffect hint = go.GetComponent<HitEffect>();
                 for (int i = 0; i < 3; i++) Children(go, "hint" + i, typeof(SpriteRenderer));
                 hint.Sprites = new List<SpriteRenderer>(go.GetComponentsInChildren<SpriteRenderer>());
             };

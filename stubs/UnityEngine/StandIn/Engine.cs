@@ -20,6 +20,8 @@ namespace UnityEngine.StandIn
 
         /// <summary>Exceptions thrown by scripts: logged and counted, and play goes on, as in Unity.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
+        /// <summary>The names of the sounds played one-shot, oldest first (the start program shows them).</summary>
+        public static readonly List<string> Heard = new List<string>();
 
         internal static bool CreatingAsset;
 
@@ -45,9 +47,13 @@ namespace UnityEngine.StandIn
         /// <summary>Destroys every object and forgets all state, as a fresh start of the game.</summary>
         public static void Reset()
         {
-            foreach (GameObject g in objects.ToArray())
+            // An OnDestroy may ask for a singleton again and so make a new object: that one goes too.
+            while (objects.Exists(g => !g.isDestroyed && g.transform.parent == null))
             {
-                if (!g.isDestroyed && g.transform.parent == null) DestroyNow(g);
+                foreach (GameObject g in objects.ToArray())
+                {
+                    if (!g.isDestroyed && g.transform.parent == null) DestroyNow(g);
+                }
             }
             objects.Clear();
             behaviours.Clear();
@@ -58,6 +64,7 @@ namespace UnityEngine.StandIn
             deferred.Clear();
             deferDepth = 0;
             Exceptions.Clear();
+            Heard.Clear();
             Time.Reset();
             Input.Reset();
             Scene.Reset();
