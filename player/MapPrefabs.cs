@@ -23,7 +23,6 @@ namespace Player
             Prefabs.Builders["UI/ADVRoot"] = AdvRoot;
             Prefabs.Builders["MapMainWindow"] = MainWindow;
             Prefabs.Builders["MapLoginBonusWindow"] = LoginBonusWindow;
-            Prefabs.Builders["MapStageWindiow"] = StageWindow;
             Prefabs.Builders["TextAndSomePictsWindow"] = go =>
             {
                 // The reward icon it copies: the item's picture and its count.
@@ -97,24 +96,6 @@ namespace Player
                 Scenes.Child(box.transform, "Effect");
                 boxes.Add(box);
             }
-        }
-
-        /// <summary>The stage window: the easy and difficult marks, the three item buttons (each with the key
-        /// shown while it is locked), and the mission view it copies.</summary>
-        static void StageWindow(GameObject go)
-        {
-            MapStageWindiow window = go.GetComponent<MapStageWindiow>();
-            List<GameObject> marks = WindowPrefabs.Field<List<GameObject>>(window, "objsForDifficulty");
-            marks.Add(Scenes.Child(go.transform, "easy"));
-            marks.Add(Scenes.Child(go.transform, "difficult"));
-            List<Button> items = WindowPrefabs.Field<List<Button>>(window, "btnItems");
-            for (int i = 1; i <= 3; i++)
-            {
-                Button item = Scenes.Child(go.transform, "btnItem" + i).AddComponent<Button>();
-                Scenes.Child(item.transform, "objKey");
-                items.Add(item);
-            }
-            Prefabs.Fill(go.transform.Find("ClearMissionViewPrefab").gameObject.AddComponent<ClearMissionView>());
         }
 
         /// <summary>The scene's Live2D models: one per cat, one for each player sex (the ids SexType names).</summary>

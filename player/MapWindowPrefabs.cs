@@ -37,7 +37,7 @@ namespace Player
                     {
                         Scenes.Child(go.transform, "btn" + entry).AddComponent<Button>();
                     }
-                    List<GameObject>(menu, "objsSubmit").Add(go.transform.Find("btnVip").gameObject);
+                    WindowPrefabs.Field<List<GameObject>>(menu, "objsSubmit").Add(go.transform.Find("btnVip").gameObject);
                     break;
                 case MapOptionWindow option:
                     foreach (string volume in new[] { "BGM", "SE", "Voice" })
@@ -49,8 +49,8 @@ namespace Player
                     }
                     break;
                 case MapChangeNameWindow name:
-                    List<GameObject>(name, "objButtons").Add(Button(go.transform, "btnDone"));
-                    List<GameObject>(name, "objButtons").Add(Button(go.transform, "btnDefault"));
+                    WindowPrefabs.Field<List<GameObject>>(name, "objButtons").Add(Button(go.transform, "btnDone"));
+                    WindowPrefabs.Field<List<GameObject>>(name, "objButtons").Add(Button(go.transform, "btnDefault"));
                     break;
                 case CatGoodsConfirmWindow confirm:
                     // The label sits on the buy button, which the window greys out once bought.
@@ -59,8 +59,8 @@ namespace Player
                 case MapCatDetailWindow detail:
                     // The owned cat's part and the unowned cat's part; the level, gauge and try-get labels.
                     GameObject owned = Scenes.Child(go.transform, "owned"), unowned = Scenes.Child(go.transform, "unowned");
-                    List<GameObject>(detail, "UIGroup").Add(owned);
-                    List<GameObject>(detail, "UIGroup").Add(unowned);
+                    WindowPrefabs.Field<List<GameObject>>(detail, "UIGroup").Add(owned);
+                    WindowPrefabs.Field<List<GameObject>>(detail, "UIGroup").Add(unowned);
                     Move(go, owned, "txtLevel", "gaugeExp", "iconTreasure", "btnReturn");
                     Move(go, go.transform.Find("owned/btnReturn").gameObject, "txtCost", "txtReturnTime");
                     Move(go, unowned, "txtCondition", "btnTryGet");
@@ -74,8 +74,8 @@ namespace Player
                     Move(go, go.transform.Find("btnSet").gameObject, "txtBtnSet");
                     break;
                 case CollectionWindow collection:
-                    List<Button>(collection, "btnsSwith").Add(Button(go.transform, "btnBatch").GetComponent<Button>());
-                    List<Button>(collection, "btnsSwith").Add(Button(go.transform, "btnTreasure").GetComponent<Button>());
+                    WindowPrefabs.Field<List<Button>>(collection, "btnsSwith").Add(Button(go.transform, "btnBatch").GetComponent<Button>());
+                    WindowPrefabs.Field<List<Button>>(collection, "btnsSwith").Add(Button(go.transform, "btnTreasure").GetComponent<Button>());
                     break;
                 case MapTaskWindow task:
                     GameObject iconNew = Scenes.Child(go.GetComponentInChildren<MainTaskListItem>(true).transform.Find("m_TaskIcon"), "iconNew");
@@ -92,8 +92,8 @@ namespace Player
         /// key shown while it is locked, and the missions view the window copies.</summary>
         static void StageWindow(GameObject go, MapStageWindiow stage)
         {
-            List<GameObject>(stage, "objsForDifficulty").Add(Scenes.Child(go.transform, "goalEasy"));
-            List<GameObject>(stage, "objsForDifficulty").Add(Scenes.Child(go.transform, "goalDifficult"));
+            WindowPrefabs.Field<List<GameObject>>(stage, "objsForDifficulty").Add(Scenes.Child(go.transform, "goalEasy"));
+            WindowPrefabs.Field<List<GameObject>>(stage, "objsForDifficulty").Add(Scenes.Child(go.transform, "goalDifficult"));
             string[][] items = { new[] { "btnColorBomb", "selectColorBomb", "item1Count" }, new[] { "btnLineBomb", "selectAreaBomb", "item2Count" },
                 new[] { "btnHammer", "selectHammer", "item3Count" } };
             foreach (string[] item in items)
@@ -102,7 +102,7 @@ namespace Player
                 Move(go, button, item[1], item[2]);
                 button.transform.Find(item[1]).GetComponent<Image>().enabled = false;
                 Scenes.Child(button.transform, "objKey").SetActive(false);
-                List<Button>(stage, "btnItems").Add(button.GetComponent<Button>());
+                WindowPrefabs.Field<List<Button>>(stage, "btnItems").Add(button.GetComponent<Button>());
             }
             Scenes.Set(stage, "ClearMissionViewPrefab", Resources.Load<GameObject>("UI/ClearMissionView"));
             Object.DestroyImmediate(go.transform.Find("ClearMissionViewPrefab").gameObject);
@@ -119,11 +119,6 @@ namespace Player
         static void Move(GameObject go, GameObject to, params string[] names)
         {
             foreach (string name in names) go.transform.Find(name).SetParent(to.transform, false);
-        }
-
-        static List<T> List<T>(object script, string field)
-        {
-            return (List<T>)script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(script);
         }
     }
 
