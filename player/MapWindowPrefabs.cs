@@ -108,6 +108,17 @@ namespace Player
             Object.DestroyImmediate(go.transform.Find("ClearMissionViewPrefab").gameObject);
         }
 
+        /// <summary>A scrolling list as its prefab lays it out: rows 100 high from the top of the list's area,
+        /// which shows a page of rows and takes the touches (a drag scrolls it).</summary>
+        public static void ScrollingList(EndlessList list)
+        {
+            ((RectTransform)WindowPrefabs.Field<GameObject>(list, "itemPrefab").transform).sizeDelta = new Vector2(560f, 100f);
+            RectTransform area = (RectTransform)list.transform;
+            area.pivot = new Vector2(0.5f, 1f);
+            area.sizeDelta = new Vector2(560f, list.onePageCount * 100f);
+            list.gameObject.AddComponent<Image>();
+        }
+
         static GameObject Button(Transform parent, string name)
         {
             GameObject button = Scenes.Child(parent, name);

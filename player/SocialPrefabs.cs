@@ -39,6 +39,7 @@ namespace Player
         static T Row<T>(Component window, string listField) where T : EndlessListItem
         {
             EndlessList list = WindowPrefabs.Field<EndlessList>(window, listField);
+            MapWindowPrefabs.ScrollingList(list);
             T row = WindowPrefabs.Field<GameObject>(list, "itemPrefab").AddComponent<T>();
             Prefabs.Fill(row);
             return row;

@@ -1,5 +1,7 @@
 // Stand-in for Unity's event system (UnityEngine.EventSystems): the pointer handler interfaces the UI
-// scripts implement, and whether the pointer is over a UI element that takes touches.
+// scripts implement, whether the pointer is over a UI element that takes touches, and the pointer handed to
+// the handlers of the UI element pressed (press, drag and its end).
+using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
@@ -67,6 +69,41 @@ namespace UnityEngine.EventSystems
                 if (shared == null) shared = FindObjectOfType<EventSystem>() ?? new GameObject("EventSystem").AddComponent<EventSystem>();
                 return shared;
             }
+        }
+
+        GameObject pressed;
+        bool dragging;
+        Vector2 last;
+
+        /// <summary>As Unity's input module does: the element under a press (or the nearest of its parents
+        /// that handles it) gets OnPointerDown, then, as the pointer moves, OnBeginDrag and OnDrag, and
+        /// OnEndDrag when it lifts.</summary>
+        void Update()
+        {
+            PointerEventData data = new PointerEventData(this) { position = Input.mousePosition };
+            if (Input.GetMouseButtonDown(0))
+            {
+                Graphic under = StandIn.UIInput.GraphicAt(Input.mousePosition);
+                pressed = under == null ? null : under.gameObject;
+                dragging = false;
+                Send<IPointerDownHandler>(h => h.OnPointerDown(data));
+            }
+            else if (Input.GetMouseButton(0) && (Vector2)Input.mousePosition != last)
+            {
+                if (!dragging) Send<IBeginDragHandler>(h => h.OnBeginDrag(data));
+                dragging = true;
+                Send<IDragHandler>(h => h.OnDrag(data));
+            }
+            last = Input.mousePosition;
+            if (!Input.GetMouseButtonUp(0)) return;
+            if (dragging) Send<IEndDragHandler>(h => h.OnEndDrag(data));
+            pressed = null;
+        }
+
+        void Send<T>(Action<T> call) where T : class, IEventSystemHandler
+        {
+            T handler = pressed == null ? null : pressed.GetComponentInParent<T>();
+            if (handler != null) call(handler);
         }
 
         public bool IsPointerOverGameObject()
