@@ -6,7 +6,7 @@ using UnityEngine.StandIn;
 namespace Player
 {
     /// <summary>
-    /// The start: dotnet run --project player -- [--scene NAME] [--data DIR] [--port N] [--server NAME] [--log] [SCRIPT]
+    /// The start: dotnet run --project player -- [--scene NAME] [--data DIR] [--port N] [--server NAME] [--event Big|Small] [--log] [SCRIPT]
     /// Starts the game server stand-in on 127.0.0.1, opens the first scene (Title unless told) and runs the
     /// commands of SCRIPT, or of standard input.
     /// </summary>
@@ -24,10 +24,12 @@ namespace Player
                     case "--data": data = args[++i]; break;
                     case "--port": port = int.Parse(args[++i]); break;
                     case "--server": Scenes.ServerType = (ServerType)Enum.Parse(typeof(ServerType), args[++i], true); break;
+                    case "--event": Scenes.EventTypeDebug = (EventType)Enum.Parse(typeof(EventType), args[++i] + "Event", true); break;
                     case "--log": Debug.Output = Console.Error; break;
                     case "--help":
-                        Console.WriteLine("dotnet run --project player -- [--scene NAME] [--data DIR] [--port N] [--server NAME] [--log] [SCRIPT]\n"
-                            + "--server NAME: DataManager.ServerType (DebugServer unless told; Local plays offline on the game's sample data)\n" + Commands.Help);
+                        Console.WriteLine("dotnet run --project player -- [--scene NAME] [--data DIR] [--port N] [--server NAME] [--event Big|Small] [--log] [SCRIPT]\n"
+                            + "--server NAME: DataManager.ServerType (DebugServer unless told; Local plays offline on the game's sample data)\n"
+                            + "--event Big|Small: which running event the HUD's event button opens (Big unless told)\n" + Commands.Help);
                         return 0;
                     default: script = args[i]; break;
                 }

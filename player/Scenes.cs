@@ -15,6 +15,9 @@ namespace Player
         /// <summary>The server the game talks to, unless it plays offline (ServerType.Local).</summary>
         public static ServerType ServerType = ServerType.DebugServer;
 
+        /// <summary>Which of the running events the debug server's HUD shows (LocalDataLoader's inspector value).</summary>
+        public static EventType EventTypeDebug = EventType.BigEvent;
+
         /// <summary>Sets the engine's part up: the scenes, the native plug-ins, and the game server's address.</summary>
         public static void Register(string serverRoot)
         {
@@ -49,7 +52,7 @@ namespace Player
         static void GameData()
         {
             GameObject data = new GameObject("DataManager");
-            data.AddComponent<LocalDataLoader>();
+            data.AddComponent<LocalDataLoader>().EventTypeDebug = EventTypeDebug;
             data.AddComponent<InspectorField>();
             data.AddComponent<DataManager>().ServerType = ServerType;
         }

@@ -7,8 +7,8 @@ namespace Player
 {
     /// <summary>
     /// What the social windows' prefabs hold beyond their placeholders, as the prefab files would: the row
-    /// templates of their scrolling lists (a row script on the template), and the lists of buttons, texts and
-    /// medals their scripts index.
+    /// templates of their scrolling lists (a row script on the template), the lists of buttons, texts and
+    /// medals their scripts index, and the bottle mail's note once answered.
     /// </summary>
     public static class SocialPrefabs
     {
@@ -21,7 +21,7 @@ namespace Player
                 Children<Text>(window, "txtSNSButons", "txtFacebook", "txtTwitter");
             };
             Prefabs.Builders["FriendHeartRelatedWindow"] = go => Row<FriendListItem>(go.GetComponent<FriendHeartRelatedWindow>(), "endlessList");
-            Prefabs.Builders["FriendInvitationWindow"] = go => Children<Button>(go.GetComponent<FriendInvitationWindow>(), "btnSNS", "btnFacebook", "btnTwitter");
+            Prefabs.Builders["MapBottleMailWindow"] = go => go.transform.Find("txtDescription").GetComponent<Text>().text = "このメールには返事を送りました";
             Prefabs.Builders["MapPresentWindow"] = go =>
             {
                 MapPresentWindow window = go.GetComponent<MapPresentWindow>();

@@ -26,6 +26,7 @@ namespace Tests
             Engine.Reset();
             Application.persistentDataPath = DataPath;
             Player.Scenes.ServerType = ServerType.DebugServer;
+            Player.Scenes.EventTypeDebug = EventType.BigEvent;
             Player.Scenes.Register("http://127.0.0.1:" + FreePort() + "/");
             Commands = new Player.Commands(Screen);
         }

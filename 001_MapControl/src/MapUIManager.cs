@@ -27,6 +27,11 @@ public class MapUIManager : BaseUIManager
 	/// </summary>
 	private bool isOpenMapOver;
 
+	/// <summary>
+	/// The prizes of the login bonus last shown, not yet told in the done window.
+	/// </summary>
+	private List<BonusResultData> bonusPrizes = new List<BonusResultData>();
+
 	public override void Init()
 	{
 		Instance = this;
@@ -152,13 +157,25 @@ public class MapUIManager : BaseUIManager
 
 	/// <summary>
 	/// The next pending login bonus of that type (max: of any type) in its window; each close asks
-	/// for the next one. With none left the entry flow is over.
+	/// for the next one, after the done window has told each prize of the bonus shown. With none
+	/// left the entry flow is over.
 	/// </summary>
 	public void OpenLoginBonusWindow(LoginBonusType type)
 	{
+		if (bonusPrizes.Count > 0)
+		{
+			List<CharacterList> cats = DataManager.Instance.GetDataList<CharacterList>();
+			Sprite cat = ResourcesLoader.Instance.LoadSprite(ObjData.GetCharaIconPath(cats.Count > 0 ? cats[0].master_id : 1));
+			ToLoginBonusDoneWindowPara done = new ToLoginBonusDoneWindowPara(bonusPrizes[0].Obj, cat);
+			bonusPrizes.RemoveAt(0);
+			done.OnCloseAniEnd = () => OpenLoginBonusWindow(type);
+			Open<MapLoginBonusDoneWindow>(done);
+			return;
+		}
 		LoginBonusData data = TakeLoginBonus(type);
 		if (data != null)
 		{
+			bonusPrizes = data.result_list.FindAll((r) => r.is_present);
 			Open<MapLoginBonusWindow>(new ToLoginBonusWindowPara(data));
 			return;
 		}

@@ -38,11 +38,12 @@ public class PastEventListItem : MonoBehaviour
 
         //play_status
         //(0) -> Lock
-        //(3) Done -> Crear
+        //(3) Done -> Crear (4 in the full event list the map keeps)
 
+        bool isClear = m_Data.play_status == 3 || m_Data.play_status == 4;
         m_IconLock.SetActive( m_Data.play_status == 0);
-        m_MessageCrear.SetActive( m_Data.play_status == 3);
-        m_Cover.SetActive( m_Data.play_status == 3);
+        m_MessageCrear.SetActive( isClear);
+        m_Cover.SetActive( isClear);
     }
 
     private IEnumerator LoadBanner(){

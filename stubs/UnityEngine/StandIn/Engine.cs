@@ -45,9 +45,13 @@ namespace UnityEngine.StandIn
         /// <summary>Destroys every object and forgets all state, as a fresh start of the game.</summary>
         public static void Reset()
         {
-            foreach (GameObject g in objects.ToArray())
+            // An object made while the others go (a singleton asked for in an OnDestroy) goes too.
+            while (objects.Exists(g => !g.isDestroyed && g.transform.parent == null))
             {
-                if (!g.isDestroyed && g.transform.parent == null) DestroyNow(g);
+                foreach (GameObject g in objects.ToArray())
+                {
+                    if (!g.isDestroyed && g.transform.parent == null) DestroyNow(g);
+                }
             }
             objects.Clear();
             behaviours.Clear();
