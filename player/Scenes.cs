@@ -27,6 +27,7 @@ namespace Player
             HTTP.ServerRoot = serverRoot;
             AndroidBilling.NativeBillingUtil.Register();
             MapPrefabs.Register();
+            MapWindowPrefabs.Register();
             Engine.SceneBuilders["Title"] = Title;
             Engine.SceneBuilders["Loading"] = Loading;
             Engine.SceneBuilders["Map"] = Map;
@@ -35,6 +36,7 @@ namespace Player
             Engine.SceneBuilders["MTPResourceRelease"] = MTPResourceReleaseScene;
             PuzzlePrefabs.Register();
             SocialPrefabs.Register();
+            ShopPrefabs.Register();
         }
 
         /// <summary>What every scene holds: the camera, the event system, and the game data kept across

@@ -178,7 +178,7 @@ namespace Tests
             string s = Shown("click MapMainWindow.OnClick_Event", "frames 30");
             Shows(s, "txtTitle [\"ちいさなイベント\"]",
                 "m_TextClearState [\"0/1,000\"]",
-                "m_EventBannar [image 256x64]");
+                "m_EventBannar [picture 256x64]");
             s = Shown("click SmallEventWindow.OnClick_NextReward", "click SmallEventWindow.OnClick_NextReward");
             Shows(s, "m_TextClearState [\"0/20,000\"]",
                 "txtButtonNextReward [\"戻る\"]");
@@ -204,8 +204,8 @@ namespace Tests
 
             s = Shown("click TextWindow.OnClick_OK", "click BigEventWindow.OnClick_Close", "click MapMainWindow.OnClick_Menu", "frames 10",
                 "click MapMenuWindow.OnClick_Event", "frames 30");
-            Assert.Matches("m_Bannar \\[image 256x64\\]\\s+m_IconLock", s);
-            Assert.Matches("m_Bannar \\[image 256x64\\]\\s+m_MessageCrear\\s+m_Cover", s);
+            Assert.Matches("m_Bannar \\[picture 256x64\\]\\s+m_IconLock", s);
+            Assert.Matches("m_Bannar \\[picture 256x64\\]\\s+m_MessageCrear\\s+m_Cover", s);
             Assert.True(File.Exists(Path.Combine(DataPath, "img", "event_banner_0003.png")));
 
             s = Shown("click PastEventListItem#2.OnClick_Item", "frames 30");
@@ -219,7 +219,7 @@ namespace Tests
 
             int downloads = Server.Requests.Count(r => r.StartsWith("img/"));
             s = Shown("click TextWindow.OnClick_OK", "click BigEventWindow.OnClick_Close", "frames 10", "click MapMenuWindow.OnClick_Event", "frames 30");
-            Assert.Equal(2, Count(s, "m_Bannar [image 256x64]"));
+            Assert.Equal(2, Count(s, "m_Bannar [picture 256x64]"));
             Assert.DoesNotContain("m_IconLock", s);
             Assert.Equal(downloads, Server.Requests.Count(r => r.StartsWith("img/")));
         }

@@ -20,6 +20,8 @@ namespace UnityEngine.StandIn
 
         /// <summary>Exceptions thrown by scripts: logged and counted, and play goes on, as in Unity.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
+        /// <summary>The names of the sounds played one-shot, oldest first (the start program shows them).</summary>
+        public static readonly List<string> Heard = new List<string>();
 
         internal static bool CreatingAsset;
 
@@ -45,7 +47,7 @@ namespace UnityEngine.StandIn
         /// <summary>Destroys every object and forgets all state, as a fresh start of the game.</summary>
         public static void Reset()
         {
-            // An object made while the others go (a singleton asked for in an OnDestroy) goes too.
+            // An OnDestroy may ask for a singleton again and so make a new object: that one goes too.
             while (objects.Exists(g => !g.isDestroyed && g.transform.parent == null))
             {
                 foreach (GameObject g in objects.ToArray())
@@ -62,6 +64,7 @@ namespace UnityEngine.StandIn
             deferred.Clear();
             deferDepth = 0;
             Exceptions.Clear();
+            Heard.Clear();
             Time.Reset();
             Input.Reset();
             Scene.Reset();
