@@ -1,4 +1,4 @@
-using System.IO;
+using System.Collections.Generic;
 using AndroidBilling;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -7,22 +7,39 @@ using Xunit;
 namespace Tests
 {
     /// <summary>The shops from the Map: the age question, the store stand-in's purchases (cancelled unless a
-    /// test lets them through), the receipts kept until consumed, the server's grants and refusals.</summary>
+    /// test lets them through), the receipts kept until consumed, the server's grants and refusals; the
+    /// rewarded advert of the task window.</summary>
     public class PurchaseTests : Play
     {
-        string ReceiptFile
-        {
-            get { return Path.Combine(DataPath, "reciept.bytes"); }
-        }
-
         /// <summary>A new player on the Map, as the title's buttons make one.</summary>
         void NewPlayerOnMap()
         {
             StartServer();
             Run("scene Title", "frames 60", "click TitleMainWindow.OnClick_Start", "frames 30", "click TitleAgreeTermsWindow.OnClick_Agree",
                 "frames 30", "click SexSelectWindow.OnClick_Sex 1", "frames 10", "click SexSelectWindow.OnClick_YesNo true");
+            WaitForTheMap();
+        }
+
+        /// <summary>The game closed and started again: the same player logs in.</summary>
+        void Restart()
+        {
+            Engine.Reset();
+            Application.persistentDataPath = DataPath;
+            StartServer();
+            Run("scene Title", "frames 60", "click TitleMainWindow.OnClick_Start");
+            WaitForTheMap();
+        }
+
+        void WaitForTheMap()
+        {
             Assert.True(Engine.RunUntil(() => MapUIManager.Instance != null && MapUIManager.Instance.GetWindow<MapMainWindow>() != null
                 && MapUIManager.Instance.GetWindow<MapMainWindow>().StateMain == MapMainWindow.State.CanOpenWindow, 1500));
+        }
+
+        void OpenCoinShop()
+        {
+            LocalData.IsAgeConfirm = true;
+            Run("click MapMainWindow.OnClick_AddCoin", "wait 2");
         }
 
         string ScreenNow()
@@ -32,6 +49,16 @@ namespace Tests
             return Screen.ToString();
         }
 
+        int Coins
+        {
+            get { return DataManager.Instance.GetData<UserInfo>().coin; }
+        }
+
+        List<ReceiptInfo> Receipts
+        {
+            get { return AltaviaBillingManager.GetInstance().receiptCheck(); }
+        }
+
         public override void Dispose()
         {
             NativeBillingUtil.PurchasesGoThrough = false;
@@ -39,18 +66,156 @@ namespace Tests
         }
 
         [Fact]
-        public void ABoughtPackIsGrantedByTheServerAndItsReceiptKeptUntilConsumed()
+        public void APurchaseIsCancelledByTheStoreUnlessLetThroughThenTheServerGrantsItAndTheReceiptGoesWithTheConsume()
         {
             NewPlayerOnMap();
             Run("click MapMainWindow.OnClick_AddCoin", "frames 5", "click TextWindow.OnClick_OK", "wait 2");
-            Assert.Contains("valueCoin [\"3,000\"]", ScreenNow());
+            string shop = ScreenNow();
+            Assert.Contains("Item4 [ItemBuyCoin]\n          Sale\n            txtSale [\"50％割引\"]", shop);
+            Assert.Contains("valueCoin [\"3,000\"]\n          valuePrice [\"￥3,600\"]", shop);
+            Run("click ItemBuyCoin#2.OnClick_Buy", "wait 2");
+            Assert.Contains("text [\"キャンセルしました\"]", ScreenNow());
+            Assert.Equal(1000, Coins);
+
             NativeBillingUtil.PurchasesGoThrough = true;
-            Run("click ItemBuyCoin#2.OnClick_Buy");
-            Assert.True(Engine.RunUntil(() => AltaviaBillingManager.GetInstance().receiptCheck().Count == 1, 30));
+            Run("click TextWindow.OnClick_OK", "wait 1", "click ItemBuyCoin#2.OnClick_Buy");
+            Assert.True(Engine.RunUntil(() => Receipts.Count == 1, 30));
             Run("wait 3");
-            Assert.Empty(AltaviaBillingManager.GetInstance().receiptCheck());
+            Assert.Empty(Receipts);
             Assert.Contains("Contents [\"500コインを / 購入しました\"]", ScreenNow());
-            Assert.Equal(1500, DataManager.Instance.GetData<UserInfo>().coin);
+            Assert.Equal(1500, Coins);
+        }
+
+        [Fact]
+        public void ABoughtVipTicketIsUsedAndItsRewardsAndTheFortuneBonusFollow()
+        {
+            NewPlayerOnMap();
+            LocalData.IsAgeConfirm = true;
+            Run("click MapMainWindow.OnClick_Menu", "wait 1", "click MapMenuWindow.OnClick_Vip", "wait 2", "click MapVipWindow.OnClick_Change false", "frames 2");
+            Assert.Contains("m_Text [\"￥1,200\"]", ScreenNow());
+            NativeBillingUtil.PurchasesGoThrough = true;
+            Run("click MapVipWindow.OnClick_BuyVip", "wait 4");
+            Assert.Contains("Contents [\"新しい猫が島にやってきたよ！\"]", ScreenNow());
+            Run("click TextAndPictWindow.OnClick_OK", "wait 1");
+            Assert.Contains("txtComent [\"カラーボム×5 / プレゼント！\"]", ScreenNow());
+            Run("click TextAndSomePictsWindow.OnClick_OK", "wait 1");
+            Assert.Contains("VIP期間：残り30日", ScreenNow());
+            Run("click TextWindow.OnClick_OK", "wait 1");
+            Assert.Contains("txtTap [\"VIP特典 / 毎日2回選べるよ！\"]", ScreenNow());
+            Assert.Empty(Receipts);
+        }
+
+        [Fact]
+        public void AReceiptLeftByAnEarlierRunIsGrantedAtTheNextShopOpen()
+        {
+            NewPlayerOnMap();
+            OpenCoinShop();
+            NativeBillingUtil.PurchasesGoThrough = true;
+            Run("click ItemBuyCoin#5.OnClick_Buy");
+            // The game closes once the store has answered, before the server heard of the purchase.
+            Assert.True(Engine.RunUntil(() => Receipts.Count == 1, 30));
+            Restart();
+            Assert.Equal(1000, Coins);
+            OpenCoinShop();
+            Assert.Contains("text [\"受け取り未完了の / コインがある可能性があります / サーバに問い合わせを行います\"]", ScreenNow());
+            Run("click TextWindow.OnClick_OK", "wait 2");
+            Assert.Contains("text [\"コインの受け取りを完了しました\"]", ScreenNow());
+            Assert.Equal(4000, Coins);
+            Assert.Empty(Receipts);
+            Run("click TextWindow.OnClick_OK", "wait 2");
+            Assert.Contains("MapBuyCoinsWindow", ScreenNow());
+        }
+
+        [Fact]
+        public void AReceiptTheServerAlreadyGrantedIsDeleted()
+        {
+            NewPlayerOnMap();
+            OpenCoinShop();
+            NativeBillingUtil.PurchasesGoThrough = true;
+            Run("click ItemBuyCoin#1.OnClick_Buy");
+            // The game closes after the server granted the coins, before the store consumed the purchase.
+            Assert.True(Engine.RunUntil(() => Coins == 1100, 300));
+            Assert.Single(Receipts);
+            Restart();
+            OpenCoinShop();
+            Run("click TextWindow.OnClick_OK", "wait 2");
+            Assert.Empty(Receipts);
+            Assert.Equal(1100, Coins);
+            Assert.DoesNotContain("MapBuyCoinsWindow", ScreenNow());
+        }
+
+        [Fact]
+        public void TheAgeQuestionOpensTheShopOnYesAndAsksAgainAfterANo()
+        {
+            NewPlayerOnMap();
+            Run("click MapMainWindow.OnClick_AddCoin", "frames 5", "click TextWindow.OnClick_Close", "wait 1", "click AgeConfirmWindow.OnClick_No", "wait 2");
+            Assert.False(LocalData.IsAgeConfirm);
+            Assert.DoesNotContain("MapBuyCoinsWindow", ScreenNow());
+            Run("click MapMainWindow.OnClick_AddCoin", "frames 5");
+            Assert.Contains("あなたのねんれいは / 20さいいじょうですか?", ScreenNow());
+            Run("click TextWindow.OnClick_Close", "wait 1", "click AgeConfirmWindow.OnClick_Yes", "wait 2");
+            Assert.True(LocalData.IsAgeConfirm);
+            Assert.Contains("MapBuyCoinsWindow", ScreenNow());
+        }
+
+        [Fact]
+        public void APackOverTheCoinLimitOrItsBuyingLimitIsRefusedBeforeTheStore()
+        {
+            NewPlayerOnMap();
+            OpenCoinShop();
+            DataManager.Instance.GetData<UserInfo>().coin = DataManager.Instance.MaxValueCoin - 2999;
+            NativeBillingUtil.PurchasesGoThrough = true;
+            Run("click ItemBuyCoin#5.OnClick_Buy", "frames 5");
+            Assert.Contains("title [\"コイン所持上限\"]", ScreenNow());
+            Assert.Empty(Receipts);
+            Run("click TextWindow.OnClick_OK", "wait 1", "click ItemBuyCoin#4.OnClick_Buy", "wait 3", "click TextAndPictWindow.OnClick_OK", "wait 1");
+            // The first-purchase pack (limit 1) is sold out now.
+            Run("click ItemBuyCoin#4.OnClick_Buy", "frames 5");
+            Assert.Contains("title [\"購入失敗\"]", ScreenNow());
+        }
+
+        [Fact]
+        public void TheBillingModuleTakesOneRequestAtATimeAndRejectsAPurchaseWithAnotherPayload()
+        {
+            Run("scene Title", "frames 2");
+            Assert.NotNull(PurchaseManager.instance);
+            Run("frames 3");
+            List<PurchaseResult> results = new List<PurchaseResult>();
+            AltaviaBillingManager.GetInstance().itemPurchaseCallBack += results.Add;
+            AltaviaBillingManager.GetInstance().itemPurchase("android_coin_100");
+            AltaviaBillingManager.GetInstance().itemPurchase("android_coin_500");
+            Assert.Equal(-2, results[0].getCode());
+            AltaviaAndroidBillingManager.GetInstance().onItemPurchaseResult("{\"result\": {\"mResponse\": 0, \"mMessage\": \"OK\"}, \"purchase\": "
+                + "{\"mSku\": \"android_coin_100\", \"mPurchaseTime\": 0, \"mDeveloperPayload\": \"another\", \"mOriginalJson\": \"{}\", \"mSignature\": \"s\"}}");
+            Assert.Equal(-3, results[1].getCode());
+            Assert.Empty(Receipts);
+        }
+
+        /// <summary>Opens the task window and taps the advert task; its explanation comes the first two times.</summary>
+        void WatchTheAdvert(bool explained)
+        {
+            Run("click MapMainWindow.OnClick_Task", "wait 1", "click TaskListItem.OnClick_Item", "wait 1");
+            if (explained) Run("click TextWindow.OnClick_OK", "wait 1");
+            Run("wait 2");
+        }
+
+        [Fact]
+        public void TheAdvertTaskPaysItsCoinsForAWatchedAdvertUpToTheDailyCount()
+        {
+            NewPlayerOnMap();
+            WatchTheAdvert(true);
+            Assert.Contains("Contents [\"ごほうびだよ / コイン×10\"]", ScreenNow());
+            Assert.Equal(1010, Coins);
+            Assert.Equal(1, LocalData.CountAdvertisement);
+            for (int visit = 2; visit <= 3; visit++)
+            {
+                Run("click TextAndPictWindow.OnClick_OK", "click MapTaskWindow.OnClick_Close", "wait 1", "call SceneSwitch.ChangeScene Map", "wait 1.5");
+                WaitForTheMap();
+                WatchTheAdvert(visit == 2);
+            }
+            // Two a day (VIEW_AD_MAX_COUNT_PER_DAY): the third is refused.
+            Assert.Equal(1020, Coins);
+            Assert.Equal(2, LocalData.CountAdvertisement);
         }
     }
 }

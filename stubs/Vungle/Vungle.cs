@@ -1,23 +1,35 @@
-// Stand-in for the Vungle ads SDK. There is no ad network, so no advert is ever available; the SDK answers
-// on a later frame through its events: init raises onInitializeEvent, loadAd raises adPlayableEvent with
-// false, and playAd logs that nothing can play and raises onAdFinishedEvent for a view not completed (the
-// ad closed). onAdStartedEvent is never raised, as no ad starts.
+// Stand-in for the Vungle ads SDK, with one blank advert always at hand. It answers on later frames
+// through its events, as the SDK does: init raises onInitializeEvent and caches the app's auto-cached
+// placement (adPlayableEvent true for it), loadAd makes the placement asked for ready the same way,
+// and playAd plays a ready placement: onAdStartedEvent on the next frame, onAdFinishedEvent for a view
+// watched to its end one second of game time later (the placement must be loaded again). A placement
+// that is not ready does not play: the SDK logs so and the advert closes unwatched.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using SdkStandIns;
+using UnityEngine;
 
 public static class Vungle
 {
+    /// <summary>The placement the SDK caches by itself at init.</summary>
+    public const string AutoCachedPlacement = "DEFAULT_AUTO_CACHED";
+    const float AdSeconds = 1f;
+
     public static event Action onInitializeEvent;
     public static event Action<string, bool> adPlayableEvent;
     public static event Action<string> onAdStartedEvent;
     public static event Action<string, AdFinishedEventArgs> onAdFinishedEvent;
     public static event Action<string> onLogEvent;
 
+    static readonly HashSet<string> ready = new HashSet<string>();
+
     public static void init(string appId)
     {
         SdkClock.NextFrame(() =>
         {
             if (onInitializeEvent != null) onInitializeEvent();
+            loadAd(AutoCachedPlacement);
         });
     }
 
@@ -25,17 +37,28 @@ public static class Vungle
     {
         SdkClock.NextFrame(() =>
         {
-            if (adPlayableEvent != null) adPlayableEvent(placementId, false);
+            ready.Add(placementId);
+            if (adPlayableEvent != null) adPlayableEvent(placementId, true);
         });
     }
 
     public static void playAd(string placementId)
     {
-        SdkClock.NextFrame(() =>
+        SdkClock.Run(Play(placementId));
+    }
+
+    static IEnumerator Play(string placementId)
+    {
+        yield return null;
+        if (!ready.Remove(placementId))
         {
             if (onLogEvent != null) onLogEvent("No advert available for placement " + placementId);
             if (onAdFinishedEvent != null) onAdFinishedEvent(placementId, new AdFinishedEventArgs());
-        });
+            yield break;
+        }
+        if (onAdStartedEvent != null) onAdStartedEvent(placementId);
+        yield return new WaitForSeconds(AdSeconds);
+        if (onAdFinishedEvent != null) onAdFinishedEvent(placementId, new AdFinishedEventArgs { IsCompletedView = true });
     }
 }
 

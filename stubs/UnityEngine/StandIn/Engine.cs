@@ -45,9 +45,13 @@ namespace UnityEngine.StandIn
         /// <summary>Destroys every object and forgets all state, as a fresh start of the game.</summary>
         public static void Reset()
         {
-            foreach (GameObject g in objects.ToArray())
+            // Again for what the destroyed scripts made while going (a singleton asked for in an OnDestroy).
+            for (int pass = 0; pass < 3 && objects.Exists(g => !g.isDestroyed); pass++)
             {
-                if (!g.isDestroyed && g.transform.parent == null) DestroyNow(g);
+                foreach (GameObject g in objects.ToArray())
+                {
+                    if (!g.isDestroyed && g.transform.parent == null) DestroyNow(g);
+                }
             }
             objects.Clear();
             behaviours.Clear();
