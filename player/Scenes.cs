@@ -24,6 +24,7 @@ namespace Player
             HTTP.ServerRoot = serverRoot;
             AndroidBilling.NativeBillingUtil.Register();
             MapPrefabs.Register();
+            MapWindowPrefabs.Register();
             Engine.SceneBuilders["Title"] = Title;
             Engine.SceneBuilders["Loading"] = Loading;
             Engine.SceneBuilders["Map"] = Map;
@@ -31,6 +32,7 @@ namespace Player
             Engine.SceneBuilders["StageTest"] = StageTest;
             Engine.SceneBuilders["MTPResourceRelease"] = MTPResourceReleaseScene;
             PuzzlePrefabs.Register();
+            SocialPrefabs.Register();
             ShopPrefabs.Register();
         }
 
