@@ -71,8 +71,8 @@ namespace Tests
             NewPlayerOnMap();
             Run("click MapMainWindow.OnClick_AddCoin", "frames 5", "click TextWindow.OnClick_OK", "wait 2");
             string shop = ScreenNow();
-            Assert.Contains("Item4 [ItemBuyCoin]\n          Sale\n            txtSale [\"50％割引\"]", shop);
-            Assert.Contains("valueCoin [\"3,000\"]\n          valuePrice [\"￥3,600\"]", shop);
+            Assert.Contains("Item4 [bg_sale, ItemBuyCoin]\n          Sale\n            txtSale [\"50％割引\"]", shop);
+            Assert.Contains("Item5 [bg_normal, ItemBuyCoin]\n          iconCoin [coin3000]\n          valueCoin [\"3,000\"]\n          valuePrice [\"￥3,600\"]", shop);
             Run("click ItemBuyCoin#2.OnClick_Buy", "wait 2");
             Assert.Contains("text [\"キャンセルしました\"]", ScreenNow());
             Assert.Equal(1000, Coins);
