@@ -1,5 +1,3 @@
-using UnityEngine.SceneManagement;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Tests
@@ -23,17 +21,22 @@ namespace Tests
             Run("frames 10");
             Assert.False(DataManager.Instance.IsTutorial(KindTutorial.StoryFinish));
         }
+    }
 
+    public class InputBlockerTests : PuzzlePlay
+    {
         [Fact]
         public void TheInputBlockerKeepsTouchesOffThePuzzleBoard()
         {
-            Run("scene StageTest", "frames 3", "type StageTestScene.inp 1", "click StageTestScene.OnClick_Go");
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Puzzle", 300));
-            Run("wait 6", "click PuzzleTutorialWindow.OnClick", "frames 5", "call BaseUIManager.ForbidAllPlayerUIInput true",
-                "touch 384 600", "drag 384 663", "release 384 663", "wait 2", "screen");
-            Assert.Contains("HUD: moves 20 ", Screen.ToString());
-            Run("call BaseUIManager.ForbidAllPlayerUIInput false", "touch 384 600", "drag 384 663", "release 384 663", "wait 3", "screen");
-            Assert.Contains("HUD: moves 19 ", Screen.ToString());
+            Enter(Stage(20, new[] { "- - - - -", "3 4 5 1 2", "2 3 4 5 3", "1 1 2 1 4" }, new TargetData(DeleteTarget.Normal_Color01, 10)));
+            Run("call BaseUIManager.ForbidAllPlayerUIInput true");
+            Swipe(3, 0, -1, 0);
+            Run("screen");
+            Assert.Contains("HUD: moves 20 ", ScreenFrom("PuzzlePanel:"));
+            Run("call BaseUIManager.ForbidAllPlayerUIInput false");
+            Swipe(3, 0, -1, 0);
+            Run("screen");
+            Assert.Contains("HUD: moves 19 ", ScreenFrom("PuzzlePanel:"));
         }
     }
 }
