@@ -15,13 +15,19 @@ namespace Player
         /// <summary>The server the game talks to, unless it plays offline (ServerType.Local).</summary>
         public static ServerType ServerType = ServerType.DebugServer;
 
+        /// <summary>Which of the running events the debug server's HUD shows (LocalDataLoader's inspector value).</summary>
+        public static EventType EventTypeDebug = EventType.BigEvent;
+
         /// <summary>Sets the engine's part up: the scenes, the native plug-ins, and the game server's address.</summary>
         public static void Register(string serverRoot)
         {
             // The game's libraries are loaded up front, so that scripts and prefabs are found by name.
             foreach (string name in new[] { "MapControl", "ImageDownloader" }) Assembly.Load(name);
+            WindowPrefabs.Register();
             HTTP.ServerRoot = serverRoot;
             AndroidBilling.NativeBillingUtil.Register();
+            MapPrefabs.Register();
+            MapWindowPrefabs.Register();
             Engine.SceneBuilders["Title"] = Title;
             Engine.SceneBuilders["Loading"] = Loading;
             Engine.SceneBuilders["Map"] = Map;
@@ -29,6 +35,8 @@ namespace Player
             Engine.SceneBuilders["StageTest"] = StageTest;
             Engine.SceneBuilders["MTPResourceRelease"] = MTPResourceReleaseScene;
             PuzzlePrefabs.Register();
+            SocialPrefabs.Register();
+            ShopPrefabs.Register();
         }
 
         /// <summary>What every scene holds: the camera, the event system, and the game data kept across
@@ -46,7 +54,7 @@ namespace Player
         static void GameData()
         {
             GameObject data = new GameObject("DataManager");
-            data.AddComponent<LocalDataLoader>();
+            data.AddComponent<LocalDataLoader>().EventTypeDebug = EventTypeDebug;
             data.AddComponent<InspectorField>();
             data.AddComponent<DataManager>().ServerType = ServerType;
         }
@@ -72,13 +80,17 @@ namespace Player
             camera.transform.position = new Vector3(0f, 10f, 0f);
             camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
             camera.gameObject.AddComponent<MapManager>();
-            camera.gameObject.AddComponent<MapControl.MapCameraController>().MapRect = new Rect(-20f, -20f, 40f, 40f);
+            // The map's rectangle is centred on its position (world x/z); a mouse zoom of 100 pixels is 2 units.
+            MapControl.MapCameraController controller = camera.gameObject.AddComponent<MapControl.MapCameraController>();
+            controller.MapRect = new Rect(0f, 0f, 40f, 40f);
+            controller.Scale_Mul = 0.02f;
             camera.gameObject.AddComponent<MapTimeManager>();
             MapUIManager ui = UIManager<MapUIManager>("MapUIManager");
-            Place<ADVManager>("ADVManager").transform.SetParent(ui.transform, false);
-            Place<Live2DCharaManager>("Live2DCharaManager");
+            // Its character and camera references are set when the map starts.
+            new GameObject("ADVManager").AddComponent<ADVManager>().transform.SetParent(ui.transform, false);
+            MapPrefabs.Live2DCharas(Place<Live2DCharaManager>("Live2DCharaManager"));
             Place<EffectManager>("EffectManager");
-            Place<MapObjManager>("MapObjManager");
+            MapPrefabs.Clouds(Place<MapObjManager>("MapObjManager"));
             Place<CharaManager>("CharaManager");
         }
 
@@ -147,19 +159,25 @@ namespace Player
                 front.gameObject.AddComponent<Canvas>();
                 front.gameObject.AddComponent<GraphicRaycaster>();
             }
-            Child(front, "ForbidAllUIInput").AddComponent<Image>().raycastTarget = false;
+            FullScreen(front, "ForbidAllUIInput");
             Child(front, "Loading").SetActive(false);
-            Image fade = Child(front, "Fade").AddComponent<Image>();
-            fade.raycastTarget = false;
-            ((RectTransform)fade.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
-            Set(manager, "fadeImage", fade);
+            Set(manager, "fadeImage", FullScreen(front, "Fade"));
             manager.Setting = ScriptableObject.CreateInstance<PurchaseSettings>();
             manager.Setting.TypeOfPurchase = PurchaseSettings.PurchaseType.PRODUCTION;
             Prefabs.Fill(manager);
             return manager;
         }
 
-        static GameObject Child(Transform parent, string name)
+        /// <summary>An image over the whole screen that lets touches through until told otherwise.</summary>
+        static Image FullScreen(Transform front, string name)
+        {
+            Image image = Child(front, name).AddComponent<Image>();
+            image.raycastTarget = false;
+            ((RectTransform)image.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+            return image;
+        }
+
+        internal static GameObject Child(Transform parent, string name)
         {
             GameObject child = new GameObject(name, typeof(RectTransform));
             child.transform.SetParent(parent, false);
@@ -167,7 +185,7 @@ namespace Player
         }
 
         /// <summary>An inspector field that the class keeps private.</summary>
-        static void Set(object target, string field, object value)
+        internal static void Set(object target, string field, object value)
         {
             for (Type t = target.GetType(); t != null; t = t.BaseType)
             {

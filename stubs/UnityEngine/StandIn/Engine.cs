@@ -47,9 +47,13 @@ namespace UnityEngine.StandIn
         /// <summary>Destroys every object and forgets all state, as a fresh start of the game.</summary>
         public static void Reset()
         {
-            foreach (GameObject g in objects.ToArray())
+            // An OnDestroy may ask for a singleton again and so make a new object: that one goes too.
+            while (objects.Exists(g => !g.isDestroyed && g.transform.parent == null))
             {
-                if (!g.isDestroyed && g.transform.parent == null) DestroyNow(g);
+                foreach (GameObject g in objects.ToArray())
+                {
+                    if (!g.isDestroyed && g.transform.parent == null) DestroyNow(g);
+                }
             }
             objects.Clear();
             behaviours.Clear();
@@ -65,6 +69,7 @@ namespace UnityEngine.StandIn
             Input.Reset();
             Scene.Reset();
             Resources.Reset();
+            Application.QuitRequested = false;
         }
 
         // ---------------------------------------------------------------- frames
@@ -75,6 +80,7 @@ namespace UnityEngine.StandIn
             Time.Advance(FrameTime);
             Input.BeginFrame();
             RunStarts();
+            MouseMessages.Run();
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
                 if (mb.started && Runnable(mb)) Call(mb, "Update");
@@ -107,6 +113,16 @@ namespace UnityEngine.StandIn
                 Step();
             }
             return condition();
+        }
+
+        /// <summary>The app goes to the background (true) or comes back (false): every running script hears
+        /// OnApplicationPause, as on a device.</summary>
+        public static void Pause(bool paused)
+        {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+            {
+                if (Runnable(mb)) Send(mb, "OnApplicationPause", paused);
+            }
         }
 
         static bool Runnable(MonoBehaviour mb)
