@@ -75,7 +75,7 @@ namespace Tests
             Assert.DoesNotContain("TextWindow", s);
             s = Shown("click FriendListItem#2.OnClickItem", "click FriendListItem#3.OnClickItem", "click FriendHeartRelatedWindow.OnClick_Action", "frames 30");
             Assert.Contains("text [\"フレンド2人にハートをお願いしました\"]", s);
-            Assert.Equal(1, Count(s, "[FriendListItem]"));
+            Assert.Equal(1, Count(s, "[FriendListItem "));
 
             s = Shown("click TextWindow.OnClick_OK", "frames 10", "click FriendHeartRelatedWindow.OnClick_Close", "frames 10",
                 "click FriendMainWindow.OnClick_SendHeart", "frames 30", "toggle FriendHeartRelatedWindow.toggleAllCheck on",
@@ -116,13 +116,13 @@ namespace Tests
                 "click FriendHeartRelatedWindow.OnClick_Action", "frames 30", "click TextWindow.OnClick_OK", "click FriendHeartRelatedWindow.OnClick_Close",
                 "click FriendMainWindow.OnClick_Return", "click MapMenuWindow.OnClick_Close", "frames 30");
             string s = Shown("click MapMainWindow.OnClick_Present", "frames 30");
-            Assert.Equal(5, Count(s, "[PresentListItem]"));
+            Assert.Equal(5, Count(s, "[PresentListItem "));
             Assert.Contains("objName [\"コイン\"]", s);
 
             s = Shown("click PresentListItem#1.OnClickItem", "frames 30");
             Shows(s, "Contents [\"ハート × 1\"]",
                 "numHeart [\"6\"]");
-            Assert.Equal(4, Count(s, "[PresentListItem]"));
+            Assert.Equal(4, Count(s, "[PresentListItem "));
 
             s = Shown("click TextAndPictWindow.OnClick_OK", "frames 10", "click MapPresentWindow.OnClick_ReceiveAll", "frames 30");
             Assert.Contains("m_Name [\"ハート\"]\n            m_Value [\"×3\"]", s.Replace("\r", ""));
@@ -143,7 +143,7 @@ namespace Tests
             StartAgainWith("{\"heart\": 99}");
             string s = Shown("click MapMainWindow.OnClick_Present", "frames 30", "click PresentListItem#1.OnClickItem", "frames 30");
             Assert.Contains("text [\"所持数をオーバーするため / 受け取ることができません\"]", s);
-            Assert.Equal(2, Count(s, "[PresentListItem]"));
+            Assert.Equal(2, Count(s, "[PresentListItem "));
             Assert.Contains("numHeart [\"99\"]", s);
         }
 
@@ -186,7 +186,9 @@ namespace Tests
             s = Shown("click SmallEventWindow.OnClick_Ranking", "frames 30");
             Assert.Matches("txtName \\[\"ミナ\"\\]\\s+txtScore \\[\"8,000\"\\]\\s+medal1", s);
             Assert.Matches("txtName \\[\"ハル\"\\]\\s+txtScore \\[\"900\"\\]\\s+medal2", s);
-            Assert.Matches("txtRank \\[\"4位\"\\][^\\[]*\\[[^\\]]*\\][^\\[]*\\[\"0\"\\]\\s+objMy\\s+medal3", s);
+            Assert.Matches("txtName \\[\"リク\"\\]\\s+txtScore \\[\"700\"\\]\\s+medal3", s);
+            s = Shown("touch 320 500", "drag 320 700", "drag 320 900", "release 320 900", "wait 3");
+            Assert.Matches("txtRank \\[\"10位\"\\]\\s+txtName \\[\"\"\\]\\s+txtScore \\[\"0\"\\]\\s+objMy\\s+medal3", s);
             s = Shown("click EventRankingWindow.OnClick_Reward", "frames 10");
             Assert.Contains("m_TextRank [\"2位～3位\"]", s);
 
