@@ -38,8 +38,8 @@ namespace Tests
             Run("scene Title", "frames 60", "click TitleMainWindow.OnClick_Start", "wait 20");
         }
 
-        /// <summary>The veteran's Map entry: the news page, today's login bonus and its done window.</summary>
-        const string Veteran = "\"tutorials\": [], \"main_task\": 3";
+        /// <summary>A player past the first tutorials and two main tasks (the bottle mail opens from task 3).</summary>
+        const string Veteran = "\"tutorials\": [6, 7, 8, 9, 10, 11, 12, 13], \"main_task\": 3";
 
         string Shown(params string[] lines)
         {
@@ -153,7 +153,8 @@ namespace Tests
             NewPlayerOnTheMap();
             StartAgainWith("{" + Veteran + "}");
             string s = Shown("click WebViewWindow.OnClick_Close", "frames 30", "click MapLoginBonusWindow.OnClick_Close", "frames 30",
-                "click MapLoginBonusDoneWindow.OnClick_Go", "frames 30", "click MapMainWindow.OnClick_BottleMail", "frames 30");
+                "click MapLoginBonusDoneWindow.OnClick_Go", "frames 30", "click MapMainWindow.OnClick_BottleMail", "frames 30",
+                "click PuzzleTutorialWindow.OnClick", "frames 10", "click PuzzleTutorialWindow.OnClick", "frames 30");
             Shows(s, "txtContents [\"はじめまして！ねこは元気ですか？\"]",
                 "txtFromUser [\"ソラ\"]");
 
