@@ -77,6 +77,11 @@ namespace Player
                 Prefabs.Builders["Pieces/" + name] = Lists;
             }
             Prefabs.Builders["PuzzleFailedWindow"] = Lists;
+            // The result's header counts up from the numbers it shows.
+            Prefabs.Builders["ResultBGWindow"] = go =>
+            {
+                foreach (string name in new[] { "numHeart", "numCoin", "numStar" }) go.transform.Find(name).GetComponent<Text>().text = "0";
+            };
         }
 
         /// <summary>The art lists of a prefab's script (a sprite per hit point, per level or per warp
