@@ -1,0 +1,139 @@
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The puzzle reached from the Map's stage window with the game server stand-in, as a player plays it.</summary>
+    public class PuzzleMapTests : PuzzlePlay
+    {
+        /// <summary>A new player through terms and sex select onto the Map, to the first tutorial step.</summary>
+        void NewPlayerOnMap()
+        {
+            StartServer();
+            Run("scene Title", "frames 60", "click TitleMainWindow.OnClick_Start", "frames 30", "click TitleAgreeTermsWindow.OnClick_Agree",
+                "frames 30", "click SexSelectWindow.OnClick_Sex 1", "frames 10", "click SexSelectWindow.OnClick_YesNo true");
+            Assert.True(Engine.RunUntil(() => MapUIManager.Instance != null && MapUIManager.Instance.GetWindow<PuzzleTutorialWindow>() != null, 1500));
+        }
+
+        /// <summary>A player past every tutorial, with that main stage open, back on the Map (the news closed).</summary>
+        void VeteranOnMap(int stage)
+        {
+            NewPlayerOnMap();
+            Engine.Reset();
+            Application.persistentDataPath = DataPath;
+            string file = Path.Combine(DataPath, "server-players.json");
+            JsonObject players = JsonNode.Parse(File.ReadAllText(file)).AsObject();
+            foreach (var p in players)
+            {
+                p.Value["tutorials"] = new JsonArray();
+                p.Value["stages"] = new JsonObject { ["1"] = stage };
+                p.Value["bonus_day"] = "2999-01-01T00:00:00";
+            }
+            File.WriteAllText(file, players.ToJsonString());
+            StartServer();
+            Run("scene Title", "frames 60", "click TitleMainWindow.OnClick_Start", "wait 20", "click WebViewWindow.OnClick_Close", "wait 1");
+        }
+
+        /// <summary>The stage window opened from the Map's puzzle button, then GO, up to the first wait for a move.</summary>
+        void Go(params string[] beforeGo)
+        {
+            Run("click MapMainWindow.OnClick_Puzzle", "wait 1");
+            Run(beforeGo);
+            Run("click MapStageWindiow.OnClick_GO");
+            Assert.True(Engine.RunUntil(() => Panel != null && Panel.IsCanInput, 600));
+        }
+
+        static UserInfo User
+        {
+            get { return DataManager.Instance.GetData<UserInfo>(); }
+        }
+
+        [Fact]
+        public void TheStageWindowsGoStartsTheStageWithItsTutorialAndAWinComesBackToTheMapWithItsRewards()
+        {
+            NewPlayerOnMap();
+            Run("click MapMainWindow.OnClick_Puzzle", "wait 1", "screen");
+            // The stage window previews the stage file's mission.
+            Assert.Contains("normalMission(Clone) [MissionTargetItem]\n              text [\"10\"]", ScreenFrom("MapStageWindiow(Clone)"));
+            Go();
+            Assert.Equal(4, User.heart);
+            Assert.Equal(1, DataManager.Instance.MapToPuzzleData.SelectedStageID);
+            Run("screen");
+            Assert.Contains("Text [\"同じ色のピースを3つ以上 / そろえて消そう！\"]", ScreenFrom("PuzzleTutorialWindow"));
+            Run("click PuzzleTutorialWindow.OnClick", "click PuzzleTutorialWindow.OnClick", "wait 1");
+            Assert.Null(PuzzleUIManager.Instance.GetWindow<PuzzleTutorialWindow>());
+
+            Run("click PuzzleMainWindow.OnClick_TestMenu TestMenu", "click PuzzleMainWindow.OnClick_Win Win");
+            Assert.True(Engine.RunUntil(() => PuzzleUIManager.Instance.GetWindow<ResultRewardWindow>() != null, 900));
+            Run("wait 1", "screen");
+            string result = ScreenFrom("ResultBGWindow(Clone)");
+            Assert.Contains("m_PresentHeartNum [\"1\"]", result);
+            Assert.Contains("m_PresentStarNum [\"1\"]", result);
+            Assert.True(DataManager.Instance.PuzzleToMapData.IsWin);
+            Assert.Equal(2, DataManager.Instance.PuzzleToMapData.FinishData.next_stage.stage_id);
+
+            Run("click ResultRewardWindow.OnClick_Next", "wait 3", "screen");
+            Assert.Contains("m_SystemMessage [\"少し仲良くなった\"]", ScreenFrom("ResultBondsWindow(Clone)"));
+            Run("click ResultBondsWindow.OnClick_Next");
+            Assert.True(Engine.RunUntil(() => MapUIManager.Instance != null && MapUIManager.Instance.GetWindow<MapMainWindow>() != null, 300));
+            Assert.Equal(2, DataManager.Instance.MainStageData.stage_id);
+        }
+
+        [Fact]
+        public void ALostStageOffersAPaidContinueThenGivingUpReopensItsStageWindow()
+        {
+            NewPlayerOnMap();
+            Go();
+            Run("click PuzzleTutorialWindow.OnClick", "click PuzzleTutorialWindow.OnClick", "wait 1");
+            Run("click PuzzleMainWindow.OnClick_TestMenu TestMenu", "click PuzzleMainWindow.OnClick_Lost Lost", "wait 3", "screen");
+            string failed = ScreenFrom("PuzzleFailedWindow(Clone)");
+            Assert.Contains("coin [\"100\"]", failed);
+            Assert.Contains("txtTitle [\"手数切れ！\"]", failed);
+            Assert.Contains("addValue [\"+5\"]", failed);
+            Assert.Contains("Score [\"0/10\"]", failed);
+
+            int coins = User.coin;
+            Run("click PuzzleFailedWindow.OnClick_Continue", "wait 4", "screen");
+            Assert.Equal(coins - 100, User.coin);
+            Assert.Equal(1, DataManager.Instance.PuzzleToMapData.ContinueCount);
+            Assert.Contains("HUD: moves 5 ", ScreenFrom("PuzzlePanel:"));
+
+            Run("click PuzzleMainWindow.OnClick_TestMenu TestMenu", "click PuzzleMainWindow.OnClick_Lost Lost", "wait 3", "click PuzzleFailedWindow.OnClick_Close", "wait 2");
+            Assert.NotNull(PuzzleUIManager.Instance.GetWindow<MapStageWindiow>());
+            Assert.False(DataManager.Instance.PuzzleToMapData.IsWin);
+            Run("click MapStageWindiow.OnClick_Close");
+            Assert.True(Engine.RunUntil(() => MapUIManager.Instance != null && MapUIManager.Instance.GetWindow<MapMainWindow>() != null, 300));
+        }
+
+        [Fact]
+        public void TheChosenBoostersGoOnTheBoardAndThePauseWindowRestartsOrLeavesToTheMap()
+        {
+            VeteranOnMap(9);
+            Go("click MapStageWindiow.OnClick_SelectItemColorBomb", "click MapStageWindiow.OnClick_SelectItemHammer", "click MapStageWindiow.OnClick_SelectItemAreaBomb");
+            Assert.Equal(1, Count(PieceType.Bomb_Color));
+            Assert.Equal(1, Panel.Pool.Pieces.Count(p => p.PieceType == PieceType.Bomb_Cross && p.PieceData.Color == PieceColor.Color04));
+            Assert.True(Hud.IsSkillGaugeMax());
+            Assert.Equal(new[] { 1, 1, 1 }, new[] { Item.SkillGaugeMax, Item.ColorBombDeploy, Item.LineBombDeploy }
+                .Select(i => DataManager.Instance.GetDataFromList<PlayerItem>(pi => pi.ItemType == i).obj_value));
+
+            Run("click PuzzleMainWindow.OnClick_Pause", "wait 0.5", "screen");
+            Assert.Contains("PuzzlePauseWindow(Clone)", ScreenFrom("== scene"));
+            Run("click PuzzlePauseWindow.OnClick_Continue", "wait 1");
+            Assert.Null(PuzzleUIManager.Instance.GetWindow<PuzzlePauseWindow>());
+            Run("back", "back", "wait 0.5");
+            Assert.NotNull(PuzzleUIManager.Instance.GetWindow<PuzzlePauseWindow>());
+
+            Run("click PuzzlePauseWindow.OnClick_Restart");
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MTPResourceRelease", 120));
+            Assert.True(Engine.RunUntil(() => Panel != null && Panel.IsCanInput, 900));
+            Assert.Equal(25, Hud.GetRemainingMoveCount());
+            Run("click PuzzleMainWindow.OnClick_Pause", "wait 0.5", "click PuzzlePauseWindow.OnClick_Map");
+            Assert.True(Engine.RunUntil(() => MapUIManager.Instance != null && MapUIManager.Instance.GetWindow<MapMainWindow>() != null, 300));
+        }
+    }
+}
