@@ -135,5 +135,30 @@ namespace Tests
             Run("click PuzzleMainWindow.OnClick_Pause", "wait 0.5", "click PuzzlePauseWindow.OnClick_Map");
             Assert.True(Engine.RunUntil(() => MapUIManager.Instance != null && MapUIManager.Instance.GetWindow<MapMainWindow>() != null, 300));
         }
+
+        [Fact]
+        public void TheShovelSpendsTheServersShovelsAndWithNoneLeftOffersToBuyThemItsTutorialShowsOnce()
+        {
+            VeteranOnMap(10);
+            Go();
+            Run("screen");
+            Assert.Contains("Text [\"スコップでピースを掘り出そう！\"]", ScreenFrom("PuzzleTutorialWindow"));
+            Assert.Contains("itemCount [\"1\"]", ScreenFrom("btnItem"));
+
+            Assert.Equal(Cells((3, 4)), Deleted(() => Run("click ScoopController.OnClick_UseScoop", "wait 1", Touch(3, 4), Release(3, 4))));
+            Run("wait 2", "screen");
+            Assert.Null(PuzzleUIManager.Instance.GetWindow<PuzzleTutorialWindow>());
+            Assert.Contains("itemCount [\"0\"]", ScreenFrom("btnItem"));
+            Assert.Equal(0, DataManager.Instance.GetDataFromList<PlayerItem>(pi => pi.ItemType == Item.Shovel).obj_value);
+            Run("click ScoopController.OnClick_UseScoop", "wait 1");
+            Assert.NotNull(PuzzleUIManager.Instance.GetWindow<ItemPurchaseWindow>());
+
+            // Played again, the stage's tutorial, once seen, stays away.
+            Run("click ItemPurchaseWindow.OnClick_Close", "wait 1", "click PuzzleMainWindow.OnClick_Pause", "wait 0.5", "click PuzzlePauseWindow.OnClick_Restart");
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MTPResourceRelease", 120));
+            Assert.True(Engine.RunUntil(() => Panel != null && Panel.IsCanInput, 900));
+            Run("wait 1");
+            Assert.Null(PuzzleUIManager.Instance.GetWindow<PuzzleTutorialWindow>());
+        }
     }
 }
