@@ -160,5 +160,20 @@ namespace Tests
             Run("wait 1");
             Assert.Null(PuzzleUIManager.Instance.GetWindow<PuzzleTutorialWindow>());
         }
+
+        [Fact]
+        public void AfterAStageTestBackGoesToTheTitleAndTheNextLogInReachesTheMap()
+        {
+            StartServer();
+            Enter(2);
+            Run("click PuzzleMainWindow.OnClick_TestMenu TestMenu", "click PuzzleMainWindow.OnClick_Win Win");
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "StageTest", 1800));
+            Run("frames 2", "click StageTestScene.OnClick_Back");
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Title", 120));
+            Assert.Equal(ServerType.DebugServer, DataManager.Instance.ServerType);
+            Run("frames 60", "click TitleMainWindow.OnClick_Start", "frames 30", "click TitleAgreeTermsWindow.OnClick_Agree",
+                "frames 30", "click SexSelectWindow.OnClick_Sex 1", "frames 10", "click SexSelectWindow.OnClick_YesNo true");
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Map", 1500));
+        }
     }
 }

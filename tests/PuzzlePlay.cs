@@ -25,7 +25,7 @@ namespace Tests
         /// the engine's reset would take away first).</summary>
         public override void Dispose()
         {
-            Run("scene StageTest");
+            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Puzzle") Run("scene StageTest");
             base.Dispose();
         }
 
