@@ -175,5 +175,38 @@ namespace Tests
             Assert.Contains("sounds: UsePuzzleItem", Screen.ToString());
             Assert.Contains("itemCount [\"99\"]", ScreenFrom("== scene"));
         }
+
+        [Fact]
+        public void DeletionsWithinASecondRaiseTheComboSoundWhichStartsOverAfterAPause()
+        {
+            Enter(Stage(20, Board(7, 7, (3, 3, "BorderBomb")), new TargetData(DeleteTarget.Normal_Color03, 50)));
+            Run("click ScoopController.OnClick_UseScoop", Touch(3, 3), Release(3, 3), "wait 1", "screen");
+            Assert.Contains("sounds: UsePuzzleItem, PieceDelete, PieceDelete_Comb1, PieceDelete_Comb2, PieceDelete_Comb3", ScreenFrom("PuzzlePanel:"));
+            Run("wait 3", "screen");
+            Run("click ScoopController.OnClick_UseScoop", Touch(6, 6), Release(6, 6), "wait 1", "screen");
+            Assert.Contains("sounds: PieceDelete, UsePuzzleItem", ScreenFrom("PuzzlePanel:"));
+            Assert.DoesNotContain("Comb", ScreenFrom("PuzzlePanel:"));
+        }
+
+        [Fact]
+        public void TheTestersMenuAddsMovesFillsTheGaugeSwapsFreelyAndSetsFiveMoves()
+        {
+            Enter(Stage(20, Board(7, 7), new TargetData(DeleteTarget.Normal_Color03, 50)));
+            Run("click PuzzleMainWindow.OnClick_TestMenu TestMenu", "screen");
+            Assert.Contains("TestMenu [\"Close Test Menu\"]", ScreenFrom("PuzzleMainWindow"));
+            Run("click PuzzleMainWindow.OnClick_AddMoveCount AddMoveCount", "wait 0.2");
+            Assert.Equal(40, Hud.GetRemainingMoveCount());
+            Run("click PuzzleMainWindow.OnClick_TestMenu TestMenu", "click PuzzleMainWindow.OnClick_SkillGaugeMAX SkillGaugeMAX", "wait 1");
+            Assert.True(Hud.IsSkillGaugeMax());
+            Until(() => Panel.IsCanInput);
+            Run("click PuzzleMainWindow.OnClick_TestMenu TestMenu", "click PuzzleMainWindow.OnClick_FreeReplace FreeReplace", "screen", "wait 0.2");
+            Assert.Contains("FreeReplace [\"自由交換 On\"]", ScreenFrom("PuzzleMainWindow"));
+            // A swap that matches nothing stays, and spends no move.
+            Swipe(5, 5, 1, 0);
+            Assert.Equal(PieceColor.Color02, PieceAt(5, 5).PieceData.Color);
+            Assert.Equal(40, Hud.GetRemainingMoveCount());
+            Run("click PuzzleMainWindow.OnClick_TestMenu TestMenu", "click PuzzleMainWindow.OnClick_MoveCount5 MoveCount5", "wait 0.2");
+            Assert.Equal(5, Hud.GetRemainingMoveCount());
+        }
     }
 }
