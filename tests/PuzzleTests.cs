@@ -89,15 +89,18 @@ namespace Tests
         [Fact]
         public void ABoardWithoutMoveIsShuffledIntoOneWithAMove()
         {
-            PuzzleStageData layout = Stage(20, Board(7, 7, (1, 0, "2"), (2, 1, "5")), new TargetData(DeleteTarget.Normal_Color03, 50));
+            PuzzleStageData layout = Stage(20, Board(7, 12, (1, 0, "2"), (2, 1, "5")), new TargetData(DeleteTarget.Normal_Color03, 50));
             Run("scene StageTest", "frames 1", "type StageTestScene.inp 2001", "click StageTestScene.OnClick_Go");
             StageTestScene.SelectStage = layout;
             Run("wait 6.5", "screen");
             Assert.Null(new HitFinder(Panel.Pool).FindHit());
+            string topRows = Cell(0, 11) + Cell(1, 11) + Cell(2, 11) + Cell(3, 11) + Cell(0, 10) + Cell(1, 10) + Cell(2, 10) + Cell(3, 10);
             Run("wait 2", "screen");
             Assert.Contains("sounds: Shuffle", Screen.ToString());
             Assert.StartsWith("PuzzlePanel: state WaitingInput, waiting for a move", ScreenFrom("PuzzlePanel:"));
             Assert.NotNull(new HitFinder(Panel.Pool).FindHit());
+            // The whole board is shuffled, also past its tenth row.
+            Assert.NotEqual(topRows, Cell(0, 11) + Cell(1, 11) + Cell(2, 11) + Cell(3, 11) + Cell(0, 10) + Cell(1, 10) + Cell(2, 10) + Cell(3, 10));
         }
 
         [Theory]

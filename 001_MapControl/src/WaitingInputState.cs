@@ -224,11 +224,10 @@ public class WaitingInputState : PuzzlePanelBaseState
             (_p as NormalPiece2).SetPieceColor(_oldColors[_p.Index]);
         }
 
-        // Walks a 10 by 10 grid from row y 0 upward, one row every 0.015 s, about 0.15 s in all; a
-        // larger board would leave the cells beyond it showing their old colors.
-        for (int i = 0; i < 10; i++)
+        // Walks the board from row y 0 upward, one row every 0.015 s.
+        for (int i = 0; i < puzzlePanel.StageData.RowCount; i++)
         {
-            for (int j1 = 0; j1 < 10; j1++)
+            for (int j1 = 0; j1 < puzzlePanel.StageData.ColCount; j1++)
             {
                 var _v = new Vector2(j1, i);
                 if (_newColors.ContainsKey(_v))
