@@ -40,6 +40,13 @@ namespace Tests
         }
 
         [Fact]
+        public void TwoColourBombsSwappedClearAWholeTallBoard()
+        {
+            Enter(Stage(20, Board(7, 12, (3, 0, "ColorBomb"), (4, 0, "ColorBomb")), new TargetData(DeleteTarget.Normal_Color03, 90)));
+            Assert.Equal(7 * 12, Deleted(() => Swipe(3, 0, 1, 0, 0f)).Count);
+        }
+
+        [Fact]
         public void AColourBombSwappedWithAPieceDeletesEveryPieceOfThatColour()
         {
             Enter(Stage(20, Board(7, 7, (3, 3, "ColorBomb")), new TargetData(DeleteTarget.Normal_Color03, 50)));

@@ -218,10 +218,10 @@ public class ColorBomb : BombPieceBase
     IEnumerator ColorXColorDeleteProgress(bool isPlayDeleteEffect)
     {
         Hide();
-        for (int i = 0; i < puzzlePanel.Pool.StageData.ColCount; i++)
+        for (int i = 0; i < Mathf.Max(puzzlePanel.Pool.StageData.ColCount, puzzlePanel.Pool.StageData.RowCount); i++)
         {
-            // Deletes ring by ring outward. The center cell is removed from the ring, and the ring
-            // count follows ColCount.
+            // Deletes ring by ring outward. The center cell is removed from the ring, and the rings
+            // reach as far as the board's longer side.
             List<Vector2> deleteList = Helper.FindOneRingV2(Index, i);
             deleteList.Remove(Index);
             for (int j = 0; j < deleteList.Count; j++)
