@@ -257,6 +257,134 @@ namespace Tests
             Assert.True(string.IsNullOrEmpty(dm.GetDataList<CharacterList>()[0].release_end));
         }
 
+        [Fact]
+        public void M10_AStorySendsEachMapCommand_APopupHoldsItUntilClosed_AMistakeIsReportedAndPassedOver()
+        {
+            ReturningPlayerOnMap();
+            Camera cam = MapCamera;
+            Transform player = Chara(0).transform;
+            PlayStory("map_commands");
+            Assert.True(Until(() => Shown().Contains("text [\"お知らせの本文\"]"), 600));
+            Run("wait 2");
+            Assert.Equal(new Vector3(0f, 10f, 0f), cam.transform.position);
+            Run("click TextWindow.OnClick_OK");
+            Assert.True(Until(() => Shown().Contains("Map obj '6' already exist !!"), 300));
+            Assert.Equal(new Vector3(14f, 10f, 10f), cam.transform.position);
+            Assert.Contains("6", MapObjects());
+            Run("click TextWindow.OnClick_OK");
+            Assert.True(Until(() => Shown().Contains("Map obj '6' not exist !!"), 300));
+            Run("click TextWindow.OnClick_OK");
+            Assert.Empty(Object.FindObjectsOfType<Character>());
+            Assert.True(Until(() => player.position == new Vector3(3f, 0f, 3f), 600));
+            Assert.Equal(new Vector3(3f, 10f, 3f), cam.transform.position);
+            Assert.True(Until(() => Shown().Contains("MessageText [\"まんなかの文。\"]"), 600));
+            Assert.Equal(new[] { "3" }, CloudNames(Object.FindObjectOfType<Clouds>()));
+            Assert.DoesNotContain("6", MapObjects());
+            Assert.Equal(new Vector3(5f, 10f, -5f), cam.transform.position);
+            Assert.Equal(2, Object.FindObjectsOfType<Character>().Length);
+            Assert.DoesNotContain("bgm_001 playing", Shown());
+            Assert.Equal(TextAnchor.MiddleCenter, Object.FindObjectOfType<Utage.UguiNovelText>().alignment);
+            Assert.Equal(new Vector2(0f, 200f), ((RectTransform)Object.FindObjectOfType<Utage.UguiNovelText>().transform.parent).anchoredPosition);
+            Assert.True(Until(() => Shown().Contains("パラメータ   エラー"), 300));
+            Assert.Equal(TextAnchor.UpperLeft, Object.FindObjectOfType<Utage.UguiNovelText>().alignment);
+            Run("wait 3");
+            Assert.True(MapUIManager.Instance.ADV.isPlay);
+            Run("click TextWindow.OnClick_OK");
+            Assert.True(Until(() => !MapUIManager.Instance.ADV.isPlay, 600));
+            Assert.Equal(new Vector3(0f, 10f, 0f), cam.transform.position);
+            Assert.Contains("bgm_001 playing", Shown());
+        }
+
+        /// <summary>From the HUD's puzzle button through the stage window into the first stage, its tutorial
+        /// pages read.</summary>
+        void IntoTheFirstStage()
+        {
+            Run("click MapMainWindow.OnClick_Puzzle", "wait 1", "click MapStageWindiow.OnClick_GO");
+            Assert.True(Until(() => PuzzleUIManager.Instance != null && PuzzleUIManager.Instance.GetWindow<PuzzleTutorialWindow>() != null, 600));
+            while (PuzzleUIManager.Instance.GetWindow<PuzzleTutorialWindow>() != null) Run("click PuzzleTutorialWindow.OnClick", "wait 1");
+        }
+
+        /// <summary>The stage given up through the game's test menu (Lose), then the failed window and the stage
+        /// window closed: back to the Map.</summary>
+        void LoseAndGoBack()
+        {
+            PuzzleUIManager.Instance.Main.OnClick_Lost(new GameObject("Lose").AddComponent<UnityEngine.UI.Text>());
+            Assert.True(Until(() => PuzzleUIManager.Instance.GetWindow<PuzzleFailedWindow>() != null, 600));
+            Run("click PuzzleFailedWindow.OnClick_Close");
+            Assert.True(Until(() => PuzzleUIManager.Instance.GetWindow<MapStageWindiow>() != null, 300));
+            Run("click MapStageWindiow.OnClick_Close");
+            Assert.True(Until(() => Window<MapMainWindow>() != null, 600));
+        }
+
+        [Fact]
+        public void M12_BackFromALostStageTheMapFetchesItsDataAgainAndTheFirstTutorialComesBack()
+        {
+            NewPlayerOnMap();
+            IntoTheFirstStage();
+            LoseAndGoBack();
+            Assert.True(DataManager.Instance.PuzzleToMapData.IsBackFromPuzzle);
+            Assert.False(DataManager.Instance.PuzzleToMapData.IsWin);
+            Assert.True(Until(() => Window<PuzzleTutorialWindow>() != null, 300));
+            Assert.True(DataManager.Instance.IsTutorial((int)KindTutorial.MainPuzzle));
+            Assert.Equal(4, DataManager.Instance.GetData<UserInfo>().heart);
+            Assert.Contains("numHeart [\"4\"]", Shown());
+        }
+
+        [Fact]
+        public void M14_TheHudShowsTheCountersAndTheSale_EachButtonOpensItsWindow_TheHeartTimerCounts()
+        {
+            ReturningPlayerOnMap();
+            string screen = Shown();
+            foreach (string part in new[] { "numHeart [\"5\"]", "txtTimeHeart [\"MAX\"]", "numStar [\"3\"]", "btnSale", "btnEvent" }) Assert.Contains(part, screen);
+            Run("click MapMainWindow.OnClick_Task", "click MapMainWindow.OnClick_CatInfo", "click MapMainWindow.OnClick_Menu", "click MapMainWindow.OnClick_Present",
+                "click MapMainWindow.OnClick_AddHeart", "click MapMainWindow.OnClick_PlayGame", "click MapMainWindow.OnClick_News", "click MapMainWindow.OnClick_Event", "wait 1");
+            Assert.NotNull(Window<MapTaskWindow>());
+            Assert.NotNull(Window<MapCatInfoWindow>());
+            Assert.NotNull(Window<MapMenuWindow>());
+            Assert.NotNull(Window<MapPresentWindow>());
+            Assert.NotNull(Window<MapBuyHeartWindow>());
+            Assert.NotNull(Window<PlayGameWindow>());
+            Assert.NotNull(Window<WebViewWindow>());
+            Assert.NotNull(Window<BigEventWindow>());
+
+            IntoTheFirstStage();
+            LoseAndGoBack();
+            Run("wait 1");
+            string before = Shown();
+            Assert.Contains("numHeart [\"4\"]", before);
+            Assert.Matches("txtTimeHeart \\[\"29:5[0-9]\"\\]", before);
+            Run("wait 2");
+            Assert.NotEqual(before, Shown());
+        }
+
+        [Fact]
+        public void M15_TheProfileShowsThePlayersLive2DModel_ATapSwitchesItsAnimation()
+        {
+            ReturningPlayerOnMap();
+            Run("click MapMainWindow.OnClick_Menu", "wait 1", "click MapMenuWindow.OnClick_Profile", "wait 1");
+            Assert.Contains("MAN(Clone) [Animator, CubismModel]", Shown());
+            Assert.Equal(Live2DCharaManager.Ani_Player_Idle, Live2DCharaManager.Instance.PlayingAniName);
+            Run("click MapProfileWindow.OnClick_Chara");
+            Assert.Matches("^click[1-9]$", Live2DCharaManager.Instance.PlayingAniName);
+            Assert.Equal(LayerMask.NameToLayer("Live2D"), Object.FindObjectOfType<Live2D.Cubism.Core.CubismModel>().gameObject.layer);
+        }
+
+        [Fact]
+        public void M16_LeavingForThePuzzleTearsTheMapDown()
+        {
+            NewPlayerOnMap();
+            IntoTheFirstStage();
+            LoseAndGoBack();
+            Assert.True(DataManager.Instance.PuzzleToMapData.IsBackFromPuzzle);
+            Assert.True(Until(() => Window<PuzzleTutorialWindow>() != null, 300));
+            Run("click MapMainWindow.OnClick_Puzzle", "wait 1", "click MapStageWindiow.OnClick_GO");
+            Assert.True(Until(() => PuzzleUIManager.Instance != null, 600));
+            Assert.Null(Object.FindObjectOfType<MapManager>());
+            Assert.False(DataManager.Instance.PuzzleToMapData.IsBackFromPuzzle);
+            Assert.True(MapUIManager.Instance == null);
+            Assert.NotNull(EffectManager.Instance);
+        }
+
         /// <summary>The new player's first task (the tutorial task), started from the task window.</summary>
         void StartFirstTask()
         {
