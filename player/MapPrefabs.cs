@@ -24,6 +24,13 @@ namespace Player
             Prefabs.Builders["MapMainWindow"] = MainWindow;
             Prefabs.Builders["MapLoginBonusWindow"] = LoginBonusWindow;
             Prefabs.Builders["MapStageWindiow"] = StageWindow;
+            Prefabs.Builders["TextAndPictWindow"] = go =>
+            {
+                // The yes / no buttons of type 1.
+                List<GameObject> buttons = WindowPrefabs.Field<List<GameObject>>(go.GetComponent<TextAndPictWindow>(), "Buttons");
+                buttons.Add(Scenes.Child(go.transform, "btnYes"));
+                buttons.Add(Scenes.Child(go.transform, "btnNo"));
+            };
             Prefabs.Builders["TextAndSomePictsWindow"] = go =>
             {
                 // The reward icon it copies: the item's picture and its count.

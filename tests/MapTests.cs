@@ -385,6 +385,32 @@ namespace Tests
             Assert.NotNull(EffectManager.Instance);
         }
 
+        [Fact]
+        public void StoryRewardTexts_CountEachRewardButAFoundThing_TheNewCatFollows_ThenTheCallerGoesOn()
+        {
+            ReturningPlayerOnMap();
+            MapManager map = Object.FindObjectOfType<MapManager>();
+            int called = 0;
+            map.GetStoryReward(new List<StoryFinishData>(), () => called++);
+            Assert.Equal(1, called);
+            map.GetStoryReward(new List<StoryFinishData>
+            {
+                new StoryFinishData { is_character = true, title = "なかま", comment = "クロがやってきた", reward_list = new List<ObjData> { new ObjData { obj_kind = 200, obj_id = 2, obj_value = 1 } } },
+                new StoryFinishData
+                {
+                    title = "ごほうび", comment = "よくできました",
+                    reward_list = new List<ObjData> { new ObjData { obj_kind = 120, obj_id = 2, obj_value = 30 }, new ObjData { obj_kind = 240, obj_id = 5, obj_value = 1 } },
+                },
+            }, () => called++);
+            Run("wait 1");
+            Assert.Contains("txtComent [\"よくできました / コイン × 30 / 古い鍵\"]", Shown());
+            Run("click TextAndSomePictsWindow.OnClick_OK", "wait 1");
+            Assert.Contains("クロがやってきた", Shown());
+            Assert.Equal(1, called);
+            Run("click TextAndPictWindow.OnClick_OK", "wait 1");
+            Assert.Equal(2, called);
+        }
+
         /// <summary>The new player's first task (the tutorial task), started from the task window.</summary>
         void StartFirstTask()
         {
