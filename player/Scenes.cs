@@ -31,6 +31,11 @@ namespace Player
             Engine.SceneBuilders["Puzzle"] = Puzzle;
             Engine.SceneBuilders["StageTest"] = StageTest;
             Engine.SceneBuilders["MTPResourceRelease"] = MTPResourceReleaseScene;
+            Engine.SceneBuilders["PurchaseTest"] = () =>
+            {
+                Title();
+                ShopPrefabs.PurchaseTest();
+            };
             PuzzlePrefabs.Register();
             SocialPrefabs.Register();
             ShopPrefabs.Register();
@@ -61,6 +66,7 @@ namespace Player
             Common();
             Place<TitleManager>("TitleManager");
             UIManager<TitleUIManager>("TitleUIManager");
+            ShopPrefabs.BootTools();
         }
 
         static void Loading()
@@ -68,6 +74,7 @@ namespace Player
             Common();
             Place<LoadingManager>("LoadingManager");
             UIManager<LoadingUIManager>("LoadingUIManager");
+            ShopPrefabs.InstallProfile();
         }
 
         static void Map()
@@ -137,7 +144,7 @@ namespace Player
         }
 
         /// <summary>A root object carrying the script, its inspector references filled with placeholders.</summary>
-        static T Place<T>(string name) where T : MonoBehaviour
+        internal static T Place<T>(string name) where T : MonoBehaviour
         {
             T script = new GameObject(name).AddComponent<T>();
             Prefabs.Fill(script);

@@ -9,7 +9,8 @@ namespace Player
 {
     /// <summary>
     /// What the shop windows' prefabs hold beyond their placeholders, as the prefab files would: the coin
-    /// shop's pack rows and coin pictures, and what the back key does to the shop windows.
+    /// shop's pack rows and coin pictures, and what the back key does to the shop windows. And the SDK set-up
+    /// scripts and debug tools as their scenes hold them.
     /// </summary>
     public static class ShopPrefabs
     {
@@ -56,6 +57,47 @@ namespace Player
                 data.GetField("pict").SetValue(coin, Prefabs.Placeholder(typeof(Sprite), "coin" + value));
                 coins.Add(coin);
             }
+        }
+
+        /// <summary>The boot scene's SDK set-up (crash reports, push) and debug tools (the test switch, the
+        /// message overlay).</summary>
+        public static void BootTools()
+        {
+            Scenes.Place<SmartBeat.SmartBeatBehaviour>("SmartBeat");
+            Scenes.Place<GrowthPushInit>("GrowthPush");
+            Scenes.Place<DTools>("DTools");
+            Scenes.Place<WWTester>("WWTester");
+        }
+
+        /// <summary>The cats shown while the game installs its data: a tap on the cat (or the end of its
+        /// animation) shows the next one.</summary>
+        public static void InstallProfile()
+        {
+            InstallProfile profile = Scenes.Place<InstallProfile>("InstallProfile");
+            profile.gameObject.AddComponent<Animator>();
+            profile.gameObject.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
+            string[,] cats = { { "シロ", "はじめまして！\\nシロだよ" }, { "クロ", "クロです。\\nよろしくね" }, { "ミケ", "ミケだにゃ" } };
+            List<InstallProfile.Data> datas = WindowPrefabs.Field<List<InstallProfile.Data>>(profile, "datas");
+            for (int i = 0; i < cats.GetLength(0); i++)
+            {
+                datas.Add(new InstallProfile.Data { Name = cats[i, 0], Text = cats[i, 1], CatSprite = (Sprite)Prefabs.Placeholder(typeof(Sprite), "cat" + (i + 1)) });
+            }
+        }
+
+        /// <summary>The debug purchase screen: its Init button (a button with its label), wired to Init, and the
+        /// store's products (the server's coin packs and VIP tickets).</summary>
+        public static void PurchaseTest()
+        {
+            GameObject screen = new GameObject("PurchaseTest");
+            screen.SetActive(false);
+            PurchaseTest test = screen.AddComponent<PurchaseTest>();
+            test.InitButton = Scenes.Child(Scenes.Child(screen.transform, "Buttons").transform, "Init").AddComponent<Button>();
+            Scenes.Child(test.InitButton.transform, "Text").AddComponent<Text>().text = "Init";
+            test.InitButton.onClick.AddListener(test.Init);
+            test.Setting = ScriptableObject.CreateInstance<PurchaseSettings>();
+            test.Setting.TypeOfPurchase = PurchaseSettings.PurchaseType.PRODUCTION;
+            test.Setting.AndroidProductIds = new List<string> { "android_coin_100", "android_coin_500", "android_coin_1000", "android_coin_3000", "android_coin_first", "android_vip_7", "android_vip_30" };
+            screen.SetActive(true);
         }
     }
 }

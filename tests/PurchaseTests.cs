@@ -217,5 +217,38 @@ namespace Tests
             Assert.Equal(1020, Coins);
             Assert.Equal(2, LocalData.CountAdvertisement);
         }
+
+        [Fact]
+        public void TheTitleSetsUpCrashReportsAndPushAndTellsTheCrashReportsOfAPause()
+        {
+            SmartBeat.SmartBeat.Calls.Clear();
+            GrowthPush.Calls.Clear();
+            Run("scene Title", "frames 2", "pause on");
+            Assert.Equal(new[] { "init 12345678 true", "enableScreenshot", "enableLog", "enableDebugLog LogTag", "enableLogRedirect Unity", "onPause true" }, SmartBeat.SmartBeat.Calls);
+            Assert.Equal(new[] { "Initialize YOUR_GROWTHPUSH_APP_ID YOUR_GROWTHPUSH_CREDENTIAL_ID Production", "RequestDeviceToken YOUR_SENDER_ID" }, GrowthPush.Calls);
+        }
+
+        [Fact]
+        public void TheDebugPurchaseScreenMakesAButtonAProductAndItsPurchaseIsCancelled()
+        {
+            Run("scene PurchaseTest", "frames 5", "click Button.OnPointerClick null", "wait 1");
+            Assert.Contains("android_coin_3000\n        Text [\"android_coin_3000\"]", ScreenNow());
+            GameObject.Find("android_coin_500").GetComponent<UnityEngine.UI.Button>().OnPointerClick(null);
+            Run("wait 1");
+            Assert.Equal(-1005, PurchaseManager.instance.m_PurchaseResult.getCode());
+        }
+
+        [Fact]
+        public void ATapOnTheCatWhileTheGameLoadsShowsTheNextCat()
+        {
+            StartServer();
+            Run("scene Title", "frames 60", "click TitleMainWindow.OnClick_Start", "frames 30", "click TitleAgreeTermsWindow.OnClick_Agree",
+                "frames 30", "click SexSelectWindow.OnClick_Sex 1", "frames 10", "click SexSelectWindow.OnClick_YesNo true");
+            Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Loading", 600));
+            Run("frames 1");
+            Assert.Contains("tmName [\"シロ\"]", ScreenNow());
+            Run("touch 320 568", "release 320 568");
+            Assert.Contains("tmText [\"クロです。 / よろしくね\"]", ScreenNow());
+        }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's box collider and the mouse messages sent to colliders: the main camera's
-// ray through the pointer hits the nearest shown box, and OnMouseUpAsButton goes to the collider's object
-// when the pointer is released on the collider it went down on.
+// ray through the pointer hits the nearest shown box; when the pointer is released, OnMouseUp goes to the
+// collider's object it went down on, and OnMouseUpAsButton too if it is released on that collider.
 namespace UnityEngine
 {
     public class BoxCollider : Collider
@@ -45,6 +45,7 @@ namespace UnityEngine.StandIn
             if (Input.GetMouseButtonDown(0)) pressed = ColliderAt(Input.mousePosition);
             if (!Input.GetMouseButtonUp(0)) return;
             Collider hit = ColliderAt(Input.mousePosition);
+            if (pressed != null) pressed.gameObject.SendMessage("OnMouseUp", null, SendMessageOptions.DontRequireReceiver);
             if (hit != null && hit == pressed) hit.gameObject.SendMessage("OnMouseUpAsButton", null, SendMessageOptions.DontRequireReceiver);
             pressed = null;
         }

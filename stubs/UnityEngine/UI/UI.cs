@@ -79,6 +79,12 @@ namespace UnityEngine.UI
         }
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+        /// <summary>A click on the button: its listeners run while it is shown and can be pressed.</summary>
+        public void OnPointerClick(EventSystems.PointerEventData eventData)
+        {
+            if (enabled && gameObject.activeInHierarchy && interactable) onClick.Invoke();
+        }
     }
 
     public class Toggle : Selectable
