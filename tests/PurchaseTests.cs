@@ -245,7 +245,8 @@ namespace Tests
             Run("scene Title", "frames 60", "click TitleMainWindow.OnClick_Start", "frames 30", "click TitleAgreeTermsWindow.OnClick_Agree",
                 "frames 30", "click SexSelectWindow.OnClick_Sex 1", "frames 10", "click SexSelectWindow.OnClick_YesNo true");
             Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Loading", 600));
-            Run("frames 1");
+            // Once the scene has faded in.
+            Run("wait 0.5");
             Assert.Contains("tmName [\"シロ\"]", ScreenNow());
             Run("touch 320 568", "release 320 568");
             Assert.Contains("tmText [\"クロです。 / よろしくね\"]", ScreenNow());
