@@ -48,7 +48,8 @@ namespace Tests
             LogInAgain(p => p["tutorials"] = new JsonArray(p["tutorials"].AsArray().Select(t => (int)t).Where(t => t >= 6).Select(t => (JsonNode)t).ToArray()));
             Assert.True(Until(() => Window<WebViewWindow>() != null, 300));
             Run("click WebViewWindow.OnClick_Close", "wait 1");
-            if (Window<MapLoginBonusWindow>() != null) Run("click MapLoginBonusWindow.OnClick_item 0", "wait 2", "click MapLoginBonusWindow.OnClick_Close", "wait 1");
+            if (Window<MapLoginBonusWindow>() == null) return;
+            Run("click MapLoginBonusWindow.OnClick_item 0", "wait 2", "click MapLoginBonusWindow.OnClick_Close", "wait 1", "click MapLoginBonusDoneWindow.OnClick_Go", "wait 1");
         }
 
         /// <summary>Alt held, the mouse dragged up: the camera zooms out to its widest.</summary>
