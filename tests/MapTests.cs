@@ -412,6 +412,36 @@ namespace Tests
             Assert.Equal(2, called);
         }
 
+        [Fact]
+        public void ReviewPrompt_AfterAWonStageFromTheSetOneOnEveryGap_NeverOnceAnswered()
+        {
+            ReturningPlayerOnMap();
+            MapManager map = Object.FindObjectOfType<MapManager>();
+            PuzzleToMapData ptm = DataManager.Instance.PuzzleToMapData;
+            ptm.IsBackFromPuzzle = true;
+            ptm.IsWin = true;
+            foreach (int stage in new[] { 2, 4, 5 })
+            {
+                ptm.LastStageID = stage;
+                map.ReviewRequest();
+                Assert.Null(Window<TextWindow>());
+            }
+            ptm.IsWin = false;
+            ptm.LastStageID = 3;
+            map.ReviewRequest();
+            Assert.Null(Window<TextWindow>());
+
+            ptm.IsWin = true;
+            ptm.LastStageID = 6;
+            map.ReviewRequest();
+            Assert.Contains("ねこ島日記をお楽しみ", Shown());
+            Run("click TextWindow.OnClick_OK", "wait 1", "click MapCerberusWindow.OnCancel", "wait 1");
+            Assert.Equal(REVIEW_TYPE.DENY, LocalData.ReviewStatus);
+            ptm.LastStageID = 9;
+            map.ReviewRequest();
+            Assert.Null(Window<TextWindow>());
+        }
+
         /// <summary>The new player's first task (the tutorial task), started from the task window.</summary>
         void StartFirstTask()
         {
