@@ -309,7 +309,7 @@ namespace Tests
         /// window closed: back to the Map.</summary>
         void LoseAndGoBack()
         {
-            PuzzleUIManager.Instance.Main.OnClick_Lost(new GameObject("Lose").AddComponent<UnityEngine.UI.Text>());
+            Run("click PuzzleMainWindow.OnClick_TestMenu TestMenu", "click PuzzleMainWindow.OnClick_Lost Lost");
             Assert.True(Until(() => PuzzleUIManager.Instance.GetWindow<PuzzleFailedWindow>() != null, 600));
             Run("click PuzzleFailedWindow.OnClick_Close");
             Assert.True(Until(() => PuzzleUIManager.Instance.GetWindow<MapStageWindiow>() != null, 300));
