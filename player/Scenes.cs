@@ -34,6 +34,11 @@ namespace Player
             Engine.SceneBuilders["Puzzle"] = Puzzle;
             Engine.SceneBuilders["StageTest"] = StageTest;
             Engine.SceneBuilders["MTPResourceRelease"] = MTPResourceReleaseScene;
+            Engine.SceneBuilders["PurchaseTest"] = () =>
+            {
+                Title();
+                ShopPrefabs.PurchaseTest();
+            };
             PuzzlePrefabs.Register();
             SocialPrefabs.Register();
             ShopPrefabs.Register();
@@ -64,6 +69,7 @@ namespace Player
             Common();
             Place<TitleManager>("TitleManager");
             UIManager<TitleUIManager>("TitleUIManager");
+            ShopPrefabs.BootTools();
         }
 
         static void Loading()
@@ -71,6 +77,7 @@ namespace Player
             Common();
             Place<LoadingManager>("LoadingManager");
             UIManager<LoadingUIManager>("LoadingUIManager");
+            ShopPrefabs.InstallProfile();
         }
 
         static void Map()
@@ -140,7 +147,7 @@ namespace Player
         }
 
         /// <summary>A root object carrying the script, its inspector references filled with placeholders.</summary>
-        static T Place<T>(string name) where T : MonoBehaviour
+        internal static T Place<T>(string name) where T : MonoBehaviour
         {
             T script = new GameObject(name).AddComponent<T>();
             Prefabs.Fill(script);
