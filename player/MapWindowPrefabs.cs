@@ -84,6 +84,10 @@ namespace Player
                 case MapStageWindiow stage:
                     StageWindow(go, stage);
                     break;
+                case MapCerberusWindow _:
+                    // The review prompt's choices: OnReview, OnSkip, OnCancel.
+                    foreach (string choice in new[] { "btnReview", "btnSkip", "btnCancel" }) Button(go.transform, choice);
+                    break;
             }
         }
 

@@ -158,6 +158,10 @@ public class Connections
 				SingletonDontDestroyMonoBehaviour<DataManager>.Instance.UpdateData(ApiDefine.present_count, presentCount);
 			}
 		});
+		// The coins spent on the early return.
+		pac.AddAPI<UserInfo>(ApiDefine.user_info, (UserInfo result, bool isError) => {
+			if (isError == false) SingletonDontDestroyMonoBehaviour<DataManager>.Instance.UpdateData(ApiDefine.user_info, result);
+		});
 
 		return CallAPI(pac);
 	}

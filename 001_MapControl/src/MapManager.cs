@@ -397,6 +397,12 @@ public class MapManager : MonoBehaviour {
                     GetStoryReward(result, () =>
                     {
                         var para2 = new ToTaskWindowPara(true);
+                        // After the story a won stage opened, the rest of the entry flow follows the task window.
+                        if (para.StoryId == DataManager.Instance.PuzzleToMapData.OpenStoryID)
+                        {
+                            DataManager.Instance.PuzzleToMapData.OpenStoryID = 0;
+                            para2.OnCloseAniEnd = () => MapUIManager.Instance.MethodOnOpenMap(MethodsOnMap.EventReward);
+                        }
                         MapUIManager.Instance.Open<MapTaskWindow>(para2);
                     });
                 }

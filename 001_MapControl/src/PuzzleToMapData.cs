@@ -4,6 +4,7 @@
 public class PuzzleToMapData
 {
 	private PuzzleFinish m_FinishData;
+	private bool m_IsMapEvent;
 
 	public PuzzleFinish FinishData
 	{
@@ -14,6 +15,8 @@ public class PuzzleToMapData
 		set
 		{
 			m_FinishData = value;
+			// Kept here: the map replaces MapToPuzzleData before it asks.
+			m_IsMapEvent = SingletonDontDestroyMonoBehaviour<DataManager>.Instance.MapToPuzzleData.IsBombEvent;
 			// The next map load continues from this puzzle; the next play counts its continues anew.
 			IsBackFromPuzzle = true;
 			ContinueCount = 0;
@@ -37,7 +40,7 @@ public class PuzzleToMapData
 	/// <summary>The stage was played during an open small (map) event.</summary>
 	public bool IsMapEvent()
 	{
-		return SingletonDontDestroyMonoBehaviour<DataManager>.Instance.MapToPuzzleData.IsBombEvent;
+		return m_IsMapEvent;
 	}
 
 	/// <summary>A won event stage brings event points, handed over as presents.</summary>
