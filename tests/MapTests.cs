@@ -41,11 +41,16 @@ namespace Tests
             Assert.True(Until(() => Window<MapMainWindow>() != null, 900));
         }
 
-        /// <summary>A player who has been through the first tutorials logs in again: the news opens and is closed.</summary>
-        void ReturningPlayerOnMap()
+        /// <summary>A player who has been through the first tutorials logs in again (the server's record changed
+        /// further by <paramref name="more"/>): the news opens and is closed.</summary>
+        void ReturningPlayerOnMap(Action<JsonObject> more = null)
         {
             NewPlayerOnMap();
-            LogInAgain(p => p["tutorials"] = new JsonArray(p["tutorials"].AsArray().Select(t => (int)t).Where(t => t >= 6).Select(t => (JsonNode)t).ToArray()));
+            LogInAgain(p =>
+            {
+                p["tutorials"] = new JsonArray(p["tutorials"].AsArray().Select(t => (int)t).Where(t => t >= 6).Select(t => (JsonNode)t).ToArray());
+                if (more != null) more(p);
+            });
             Assert.True(Until(() => Window<WebViewWindow>() != null, 300));
             Run("click WebViewWindow.OnClick_Close", "wait 1");
             if (Window<MapLoginBonusWindow>() == null) return;
@@ -329,6 +334,84 @@ namespace Tests
             Assert.True(DataManager.Instance.IsTutorial((int)KindTutorial.MainPuzzle));
             Assert.Equal(4, DataManager.Instance.GetData<UserInfo>().heart);
             Assert.Contains("numHeart [\"4\"]", Shown());
+        }
+
+        /// <summary>The stage window opened (the HUD's puzzle button unless told), GO, the stage's tutorial pages
+        /// read, the stage won through the test menu and the result windows read: back on the Map.</summary>
+        void WinTheStage(string openStageWindow = "click MapMainWindow.OnClick_Puzzle")
+        {
+            Run(openStageWindow, "wait 1", "click MapStageWindiow.OnClick_GO");
+            Assert.True(Until(() => Object.FindObjectOfType<PuzzlePanel>()?.IsCanInput == true, 900));
+            while (PuzzleUIManager.Instance.GetWindow<PuzzleTutorialWindow>() != null) Run("click PuzzleTutorialWindow.OnClick", "wait 1");
+            Run("click PuzzleMainWindow.OnClick_TestMenu TestMenu", "click PuzzleMainWindow.OnClick_Win Win");
+            Assert.True(Until(() => PuzzleUIManager.Instance.GetWindow<ResultRewardWindow>() != null, 1800));
+            Run("wait 1", "click ResultRewardWindow.OnClick_Next", "wait 3", "click ResultBondsWindow.OnClick_Next");
+            Assert.True(Until(() => Window<MapMainWindow>() != null, 600));
+        }
+
+        [Fact]
+        public void M12_AWinThatLevelsTheCatShowsTheLevelUpThenTheSuddenStageTutorial_TheCatOffOnAnAdventureIsCalledBackForCoins()
+        {
+            // At stage 9 with the cat one win short of level 3 (the server's player file edited: the wins take long).
+            ReturningPlayerOnMap(p =>
+            {
+                p["stages"] = new JsonObject { ["1"] = 9 };
+                p["cats"][0]["level"] = 2;
+                p["cats"][0]["exp"] = 200;
+            });
+            WinTheStage();
+            Assert.True(Until(() => Shown().Contains("Text [\"ネコのレベルが上がった！\"]"), 300));
+            Assert.Contains("txtStageID [\"10\"]", Shown());
+            Assert.DoesNotContain(Object.FindObjectsOfType<Character>(), c => c.ID == 1);
+            Run("click PuzzleTutorialWindow.OnClick", "wait 1", "click PuzzleTutorialWindow.OnClick", "wait 1");
+            Assert.False(DataManager.Instance.IsTutorial(KindTutorial.LevelUp));
+            Assert.Contains("Text [\"おでかけステージが開いたよ！\"]", Shown());
+            Run("click PuzzleTutorialWindow.OnClick", "wait 1");
+            Assert.False(DataManager.Instance.IsTutorial(KindTutorial.OpenSuddenStage));
+            Assert.Matches("txtLimit \\[\"あと01:5[0-9]で帰還\"\\]", Shown());
+            int coins = DataManager.Instance.GetData<UserInfo>().coin;
+            Run("click MapStartAdventureWindow.OnClick_Return", "wait 2");
+            string screen = Shown();
+            Assert.Contains("Contents [\"シロが見つけてきたよ / スコップ × 1\"]", screen);
+            Assert.Contains(string.Format("numCoin [\"{0:#,0}\"]", coins - 100), screen);
+        }
+
+        [Fact]
+        public void M12_AWonEventStagePastAPointThresholdShowsItsReward()
+        {
+            Player.Scenes.EventTypeDebug = EventType.SmallEvent;
+            ReturningPlayerOnMap();
+            Run("click MapMainWindow.OnClick_Event");
+            Assert.True(Until(() => Window<SmallEventWindow>() != null, 300));
+            WinTheStage("click SmallEventWindow.OnClick_Play");
+            Assert.True(Until(() => Window<TextAndSomePictsWindow>() != null, 300));
+            Assert.Contains("txtComent [\"1000ポイント達成！ / コイン × 50\"]", Shown());
+            Run("click TextAndSomePictsWindow.OnClick_OK", "wait 1");
+            Assert.NotNull(Window<WebViewWindow>());
+        }
+
+        [Fact]
+        public void M12_M13_TheFirstWinOfStage3PlaysItsStory_ThenTheReviewPromptAsks_TheChoiceIsKept()
+        {
+            ReturningPlayerOnMap(p => p["stages"] = new JsonObject { ["1"] = 3 });
+            WinTheStage();
+            Assert.True(Until(() => Window<TextAndSomePictsWindow>() != null, 1500));
+            Assert.Contains("txtTitle [\"橋をかける\"]", Shown());
+            Run("click TextAndSomePictsWindow.OnClick_OK", "wait 1", "click MapTaskWindow.OnClick_Close", "wait 1", "click WebViewWindow.OnClick_Close", "wait 1");
+            Assert.Contains("ねこ島日記をお楽しみ", Shown());
+            Assert.Equal(REVIEW_TYPE.UnSubmit, LocalData.ReviewStatus);
+            Run("click TextWindow.OnClick_OK", "wait 1", "click MapCerberusWindow.OnReview", "wait 1");
+            Assert.Equal(REVIEW_TYPE.COMMIT, LocalData.ReviewStatus);
+            Assert.Null(Window<MapCerberusWindow>());
+        }
+
+        [Fact]
+        public void Adjust_AWonStageTracksItsResultEvent()
+        {
+            com.adjust.sdk.Adjust.Tracked.Clear();
+            NewPlayerOnMap();
+            WinTheStage();
+            Assert.Equal(new[] { "st0001" }, com.adjust.sdk.Adjust.Tracked);
         }
 
         [Fact]
