@@ -158,6 +158,10 @@ public class Connections
 				SingletonDontDestroyMonoBehaviour<DataManager>.Instance.UpdateData(ApiDefine.present_count, presentCount);
 			}
 		});
+		//コイン更新
+		pac.AddAPI<UserInfo>(ApiDefine.user_info, (UserInfo info, bool isError) => {
+			if(!isError) SingletonDontDestroyMonoBehaviour<DataManager>.Instance.UpdateData(ApiDefine.user_info, info);
+		});
 
 		return CallAPI(pac);
 	}
@@ -180,6 +184,11 @@ public class Connections
 		//プレゼント状態更新
 		pac.AddAPI<TaskListData>(ApiDefine.task_list, (List<TaskListData> result, bool isError) => {
 			if(isError == false) SingletonDontDestroyMonoBehaviour<DataManager>.Instance.UpdateDataList(ApiDefine.task_list, result);			
+		});
+
+		//コイン更新
+		pac.AddAPI<UserInfo>(ApiDefine.user_info, (UserInfo info, bool isError) => {
+			if(!isError) SingletonDontDestroyMonoBehaviour<DataManager>.Instance.UpdateData(ApiDefine.user_info, info);
 		});
 
 		return CallAPI(pac);

@@ -474,6 +474,8 @@ public class MapMainWindow : WindowBase {
             return;
         }
 
+        // The pointer at this button goes before the stage window opens, which may open an item's tutorial.
+        MapUIManager.Instance.Close<PuzzleTutorialWindow>();
         if (DataManager.Instance.MainStageData != null) {
             ToStageWindowPara toStageParam = new ToStageWindowPara(DataManager.Instance.MainStageData, ToStageWindowPara.From.Map);
             MapUIManager.Instance.Open<MapStageWindiow>(toStageParam);
@@ -481,8 +483,6 @@ public class MapMainWindow : WindowBase {
             ToTextWindowPara toTextParam = new ToTextWindowPara(TITLE_NO_STAGE, TEXT_NO_STAGE, TextWindowType.ButtonOK);
             MapUIManager.Instance.Open<TextWindow>(toTextParam);
         }
-
-        MapUIManager.Instance.Close<PuzzleTutorialWindow>();
     }
 
     public void OnClick_BottleMail() {

@@ -40,7 +40,7 @@ namespace GameServer
             get { return "http://127.0.0.1:" + Port + "/"; }
         }
 
-        /// <summary>The paths asked for so far, oldest first.</summary>
+        /// <summary>The paths asked for so far with their queries (the APIs called), oldest first.</summary>
         public List<string> Requests
         {
             get
@@ -91,7 +91,7 @@ namespace GameServer
         void Answer(HttpListenerContext context)
         {
             string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath).TrimStart('/');
-            lock (requests) requests.Add(path);
+            lock (requests) requests.Add(path + context.Request.Url.Query);
             if (Game != null && context.Request.HttpMethod == "POST" && (path == "v1/api/exec" || path == "v1/init/exec"))
             {
                 string request = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd(), reply;
