@@ -48,7 +48,8 @@ namespace Tests
             LogInAgain(p => p["tutorials"] = new JsonArray(p["tutorials"].AsArray().Select(t => (int)t).Where(t => t >= 6).Select(t => (JsonNode)t).ToArray()));
             Assert.True(Until(() => Window<WebViewWindow>() != null, 300));
             Run("click WebViewWindow.OnClick_Close", "wait 1");
-            if (Window<MapLoginBonusWindow>() != null) Run("click MapLoginBonusWindow.OnClick_item 0", "wait 2", "click MapLoginBonusWindow.OnClick_Close", "wait 1");
+            if (Window<MapLoginBonusWindow>() == null) return;
+            Run("click MapLoginBonusWindow.OnClick_item 0", "wait 2", "click MapLoginBonusWindow.OnClick_Close", "wait 1", "click MapLoginBonusDoneWindow.OnClick_Go", "wait 1");
         }
 
         /// <summary>Alt held, the mouse dragged up: the camera zooms out to its widest.</summary>
@@ -255,6 +256,190 @@ namespace Tests
             Run("wait 3");
             Assert.NotSame(cat, dm.GetDataList<CharacterList>()[0]);
             Assert.True(string.IsNullOrEmpty(dm.GetDataList<CharacterList>()[0].release_end));
+        }
+
+        [Fact]
+        public void M10_AStorySendsEachMapCommand_APopupHoldsItUntilClosed_AMistakeIsReportedAndPassedOver()
+        {
+            ReturningPlayerOnMap();
+            Camera cam = MapCamera;
+            Transform player = Chara(0).transform;
+            PlayStory("map_commands");
+            Assert.True(Until(() => Shown().Contains("text [\"お知らせの本文\"]"), 600));
+            Run("wait 2");
+            Assert.Equal(new Vector3(0f, 10f, 0f), cam.transform.position);
+            Run("click TextWindow.OnClick_OK");
+            Assert.True(Until(() => Shown().Contains("Map obj '6' already exist !!"), 300));
+            Assert.Equal(new Vector3(14f, 10f, 10f), cam.transform.position);
+            Assert.Contains("6", MapObjects());
+            Run("click TextWindow.OnClick_OK");
+            Assert.True(Until(() => Shown().Contains("Map obj '6' not exist !!"), 300));
+            Run("click TextWindow.OnClick_OK");
+            Assert.Empty(Object.FindObjectsOfType<Character>());
+            Assert.True(Until(() => player.position == new Vector3(3f, 0f, 3f), 600));
+            Assert.Equal(new Vector3(3f, 10f, 3f), cam.transform.position);
+            Assert.True(Until(() => Shown().Contains("MessageText [\"まんなかの文。\"]"), 600));
+            Assert.Equal(new[] { "3" }, CloudNames(Object.FindObjectOfType<Clouds>()));
+            Assert.DoesNotContain("6", MapObjects());
+            Assert.Equal(new Vector3(5f, 10f, -5f), cam.transform.position);
+            Assert.Equal(2, Object.FindObjectsOfType<Character>().Length);
+            Assert.DoesNotContain("bgm_001 playing", Shown());
+            Assert.Equal(TextAnchor.MiddleCenter, Object.FindObjectOfType<Utage.UguiNovelText>().alignment);
+            Assert.Equal(new Vector2(0f, 200f), ((RectTransform)Object.FindObjectOfType<Utage.UguiNovelText>().transform.parent).anchoredPosition);
+            Assert.True(Until(() => Shown().Contains("パラメータ   エラー"), 300));
+            Assert.Equal(TextAnchor.UpperLeft, Object.FindObjectOfType<Utage.UguiNovelText>().alignment);
+            Run("wait 3");
+            Assert.True(MapUIManager.Instance.ADV.isPlay);
+            Run("click TextWindow.OnClick_OK");
+            Assert.True(Until(() => !MapUIManager.Instance.ADV.isPlay, 600));
+            Assert.Equal(new Vector3(0f, 10f, 0f), cam.transform.position);
+            Assert.Contains("bgm_001 playing", Shown());
+        }
+
+        /// <summary>From the HUD's puzzle button through the stage window into the first stage, its tutorial
+        /// pages read.</summary>
+        void IntoTheFirstStage()
+        {
+            Run("click MapMainWindow.OnClick_Puzzle", "wait 1", "click MapStageWindiow.OnClick_GO");
+            Assert.True(Until(() => PuzzleUIManager.Instance != null && PuzzleUIManager.Instance.GetWindow<PuzzleTutorialWindow>() != null, 600));
+            while (PuzzleUIManager.Instance.GetWindow<PuzzleTutorialWindow>() != null) Run("click PuzzleTutorialWindow.OnClick", "wait 1");
+        }
+
+        /// <summary>The stage given up through the game's test menu (Lose), then the failed window and the stage
+        /// window closed: back to the Map.</summary>
+        void LoseAndGoBack()
+        {
+            Run("click PuzzleMainWindow.OnClick_TestMenu TestMenu", "click PuzzleMainWindow.OnClick_Lost Lost");
+            Assert.True(Until(() => PuzzleUIManager.Instance.GetWindow<PuzzleFailedWindow>() != null, 600));
+            Run("click PuzzleFailedWindow.OnClick_Close");
+            Assert.True(Until(() => PuzzleUIManager.Instance.GetWindow<MapStageWindiow>() != null, 300));
+            Run("click MapStageWindiow.OnClick_Close");
+            Assert.True(Until(() => Window<MapMainWindow>() != null, 600));
+        }
+
+        [Fact]
+        public void M12_BackFromALostStageTheMapFetchesItsDataAgainAndTheFirstTutorialComesBack()
+        {
+            NewPlayerOnMap();
+            IntoTheFirstStage();
+            LoseAndGoBack();
+            Assert.True(DataManager.Instance.PuzzleToMapData.IsBackFromPuzzle);
+            Assert.False(DataManager.Instance.PuzzleToMapData.IsWin);
+            Assert.True(Until(() => Window<PuzzleTutorialWindow>() != null, 300));
+            Assert.True(DataManager.Instance.IsTutorial((int)KindTutorial.MainPuzzle));
+            Assert.Equal(4, DataManager.Instance.GetData<UserInfo>().heart);
+            Assert.Contains("numHeart [\"4\"]", Shown());
+        }
+
+        [Fact]
+        public void M14_TheHudShowsTheCountersAndTheSale_EachButtonOpensItsWindow_TheHeartTimerCounts()
+        {
+            ReturningPlayerOnMap();
+            string screen = Shown();
+            foreach (string part in new[] { "numHeart [\"5\"]", "txtTimeHeart [\"MAX\"]", "numStar [\"3\"]", "btnSale", "btnEvent" }) Assert.Contains(part, screen);
+            Run("click MapMainWindow.OnClick_Task", "click MapMainWindow.OnClick_CatInfo", "click MapMainWindow.OnClick_Menu", "click MapMainWindow.OnClick_Present",
+                "click MapMainWindow.OnClick_AddHeart", "click MapMainWindow.OnClick_PlayGame", "click MapMainWindow.OnClick_News", "click MapMainWindow.OnClick_Event", "wait 1");
+            Assert.NotNull(Window<MapTaskWindow>());
+            Assert.NotNull(Window<MapCatInfoWindow>());
+            Assert.NotNull(Window<MapMenuWindow>());
+            Assert.NotNull(Window<MapPresentWindow>());
+            Assert.NotNull(Window<MapBuyHeartWindow>());
+            Assert.NotNull(Window<PlayGameWindow>());
+            Assert.NotNull(Window<WebViewWindow>());
+            Assert.NotNull(Window<BigEventWindow>());
+
+            IntoTheFirstStage();
+            LoseAndGoBack();
+            Run("wait 1");
+            string before = Shown();
+            Assert.Contains("numHeart [\"4\"]", before);
+            Assert.Matches("txtTimeHeart \\[\"29:5[0-9]\"\\]", before);
+            Run("wait 2");
+            Assert.NotEqual(before, Shown());
+        }
+
+        [Fact]
+        public void M15_TheProfileShowsThePlayersLive2DModel_ATapSwitchesItsAnimation()
+        {
+            ReturningPlayerOnMap();
+            Run("click MapMainWindow.OnClick_Menu", "wait 1", "click MapMenuWindow.OnClick_Profile", "wait 1");
+            Assert.Contains("MAN(Clone) [Animator, CubismModel]", Shown());
+            Assert.Equal(Live2DCharaManager.Ani_Player_Idle, Live2DCharaManager.Instance.PlayingAniName);
+            Run("click MapProfileWindow.OnClick_Chara");
+            Assert.Matches("^click[1-9]$", Live2DCharaManager.Instance.PlayingAniName);
+            Assert.Equal(LayerMask.NameToLayer("Live2D"), Object.FindObjectOfType<Live2D.Cubism.Core.CubismModel>().gameObject.layer);
+        }
+
+        [Fact]
+        public void M16_LeavingForThePuzzleTearsTheMapDown()
+        {
+            NewPlayerOnMap();
+            IntoTheFirstStage();
+            LoseAndGoBack();
+            Assert.True(DataManager.Instance.PuzzleToMapData.IsBackFromPuzzle);
+            Assert.True(Until(() => Window<PuzzleTutorialWindow>() != null, 300));
+            Run("click MapMainWindow.OnClick_Puzzle", "wait 1", "click MapStageWindiow.OnClick_GO");
+            Assert.True(Until(() => PuzzleUIManager.Instance != null, 600));
+            Assert.Null(Object.FindObjectOfType<MapManager>());
+            Assert.False(DataManager.Instance.PuzzleToMapData.IsBackFromPuzzle);
+            Assert.True(MapUIManager.Instance == null);
+            Assert.NotNull(EffectManager.Instance);
+        }
+
+        [Fact]
+        public void StoryRewardTexts_CountEachRewardButAFoundThing_TheNewCatFollows_ThenTheCallerGoesOn()
+        {
+            ReturningPlayerOnMap();
+            MapManager map = Object.FindObjectOfType<MapManager>();
+            int called = 0;
+            map.GetStoryReward(new List<StoryFinishData>(), () => called++);
+            Assert.Equal(1, called);
+            map.GetStoryReward(new List<StoryFinishData>
+            {
+                new StoryFinishData { is_character = true, title = "なかま", comment = "クロがやってきた", reward_list = new List<ObjData> { new ObjData { obj_kind = 200, obj_id = 2, obj_value = 1 } } },
+                new StoryFinishData
+                {
+                    title = "ごほうび", comment = "よくできました",
+                    reward_list = new List<ObjData> { new ObjData { obj_kind = 120, obj_id = 2, obj_value = 30 }, new ObjData { obj_kind = 240, obj_id = 5, obj_value = 1 } },
+                },
+            }, () => called++);
+            Run("wait 1");
+            Assert.Contains("txtComent [\"よくできました / コイン × 30 / 古い鍵\"]", Shown());
+            Run("click TextAndSomePictsWindow.OnClick_OK", "wait 1");
+            Assert.Contains("クロがやってきた", Shown());
+            Assert.Equal(1, called);
+            Run("click TextAndPictWindow.OnClick_OK", "wait 1");
+            Assert.Equal(2, called);
+        }
+
+        [Fact]
+        public void ReviewPrompt_AfterAWonStageFromTheSetOneOnEveryGap_NeverOnceAnswered()
+        {
+            ReturningPlayerOnMap();
+            MapManager map = Object.FindObjectOfType<MapManager>();
+            PuzzleToMapData ptm = DataManager.Instance.PuzzleToMapData;
+            ptm.IsBackFromPuzzle = true;
+            ptm.IsWin = true;
+            foreach (int stage in new[] { 2, 4, 5 })
+            {
+                ptm.LastStageID = stage;
+                map.ReviewRequest();
+                Assert.Null(Window<TextWindow>());
+            }
+            ptm.IsWin = false;
+            ptm.LastStageID = 3;
+            map.ReviewRequest();
+            Assert.Null(Window<TextWindow>());
+
+            ptm.IsWin = true;
+            ptm.LastStageID = 6;
+            map.ReviewRequest();
+            Assert.Contains("ねこ島日記をお楽しみ", Shown());
+            Run("click TextWindow.OnClick_OK", "wait 1", "click MapCerberusWindow.OnCancel", "wait 1");
+            Assert.Equal(REVIEW_TYPE.DENY, LocalData.ReviewStatus);
+            ptm.LastStageID = 9;
+            map.ReviewRequest();
+            Assert.Null(Window<TextWindow>());
         }
 
         /// <summary>The new player's first task (the tutorial task), started from the task window.</summary>
