@@ -66,7 +66,7 @@ namespace Tests
             Assert.Equal(0.6f, SoundManager.Instance.VoiceVolume);
             Run("back", "frames 5", "click MapMenuWindow.OnClick_Option", "frames 5");
             Assert.Contains("m_BGM [slider 0.3]", ScreenNow());
-            Run("click MapOptionWindow.OnClick_Close", "click MapMenuWindow.OnClick_Close", "frames 5");
+            Run("click MapOptionWindow.OnClick_Close", "frames 5", "back", "frames 5");
             Assert.DoesNotContain("MapMenuWindow", ScreenNow());
         }
         [Fact]
