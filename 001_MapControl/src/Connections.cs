@@ -158,9 +158,9 @@ public class Connections
 				SingletonDontDestroyMonoBehaviour<DataManager>.Instance.UpdateData(ApiDefine.present_count, presentCount);
 			}
 		});
-		// The coins spent on the early return.
-		pac.AddAPI<UserInfo>(ApiDefine.user_info, (UserInfo result, bool isError) => {
-			if (isError == false) SingletonDontDestroyMonoBehaviour<DataManager>.Instance.UpdateData(ApiDefine.user_info, result);
+		//コイン更新
+		pac.AddAPI<UserInfo>(ApiDefine.user_info, (UserInfo info, bool isError) => {
+			if(!isError) SingletonDontDestroyMonoBehaviour<DataManager>.Instance.UpdateData(ApiDefine.user_info, info);
 		});
 
 		return CallAPI(pac);
@@ -184,6 +184,11 @@ public class Connections
 		//プレゼント状態更新
 		pac.AddAPI<TaskListData>(ApiDefine.task_list, (List<TaskListData> result, bool isError) => {
 			if(isError == false) SingletonDontDestroyMonoBehaviour<DataManager>.Instance.UpdateDataList(ApiDefine.task_list, result);			
+		});
+
+		//コイン更新
+		pac.AddAPI<UserInfo>(ApiDefine.user_info, (UserInfo info, bool isError) => {
+			if(!isError) SingletonDontDestroyMonoBehaviour<DataManager>.Instance.UpdateData(ApiDefine.user_info, info);
 		});
 
 		return CallAPI(pac);
