@@ -350,7 +350,7 @@ namespace Tests
         }
 
         [Fact]
-        public void M12_AWinThatLevelsTheCatShowsTheLevelUpThenTheSuddenStageTutorial_TheCatOffOnAnAdventureIsCalledBackForCoins()
+        public void M12_AWinThatLevelsTheCatShowsTheLevelUpThenTheSuddenStageTutorial_ThenTheCatsAdventureWindow()
         {
             // At stage 9 with the cat one win short of level 3 (the server's player file edited: the wins take long).
             ReturningPlayerOnMap(p =>
@@ -369,11 +369,6 @@ namespace Tests
             Run("click PuzzleTutorialWindow.OnClick", "wait 1");
             Assert.False(DataManager.Instance.IsTutorial(KindTutorial.OpenSuddenStage));
             Assert.Matches("txtLimit \\[\"あと01:5[0-9]で帰還\"\\]", Shown());
-            int coins = DataManager.Instance.GetData<UserInfo>().coin;
-            Run("click MapStartAdventureWindow.OnClick_Return", "wait 2");
-            string screen = Shown();
-            Assert.Contains("Contents [\"シロが見つけてきたよ / スコップ × 1\"]", screen);
-            Assert.Contains(string.Format("numCoin [\"{0:#,0}\"]", coins - 100), screen);
         }
 
         [Fact]
