@@ -72,7 +72,7 @@ namespace Tests
             Assert.False(DataManager.Instance.IsDataExist<MessageCheckStatusData>());
 
             // The first tutorials done, main task 3 open: the bonus and the mail are asked for, at the server's time.
-            ChangePlayer(p => { p["tutorials"] = new JsonArray(9); p["main_task"] = 3; });
+            ChangePlayers(p => { p["tutorials"] = new JsonArray(9); p["main_task"] = 3; });
             Server.Game.Shift = TimeSpan.FromDays(2);
             LogIn();
             Assert.True(DataManager.Instance.IsListExist<LoginBonusData>());
@@ -81,20 +81,9 @@ namespace Tests
             Assert.False(LocalData.IsDoAllTutorial);
 
             // No tutorial left: the status is never asked for again.
-            ChangePlayer(p => p["tutorials"] = new JsonArray());
+            ChangePlayers(p => p["tutorials"] = new JsonArray());
             LogIn();
             Assert.True(LocalData.IsDoAllTutorial);
-        }
-
-        /// <summary>Changes the player in the server's file and starts the server again on it.</summary>
-        void ChangePlayer(Action<JsonObject> change)
-        {
-            Server.Dispose();
-            string file = Path.Combine(DataPath, "server-players.json");
-            JsonObject players = JsonNode.Parse(File.ReadAllText(file)).AsObject();
-            foreach (KeyValuePair<string, JsonNode> p in players) change(p.Value.AsObject());
-            File.WriteAllText(file, players.ToJsonString());
-            StartServer();
         }
     }
 }

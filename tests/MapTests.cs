@@ -14,30 +14,18 @@ namespace Tests
     /// <summary>The Map scene's jobs, played from the title as a new player (or one who logs in again).</summary>
     public class MapTests : Play
     {
-        const string ToMap = "frames 60|click TitleMainWindow.OnClick_Start|frames 30|click TitleAgreeTermsWindow.OnClick_Agree|frames 30"
-            + "|click SexSelectWindow.OnClick_Sex 1|frames 10|click SexSelectWindow.OnClick_YesNo true";
-
         /// <summary>A new player through terms, sex select and loading onto the Map, then through the opening
         /// story to the first tutorial step.</summary>
         void NewPlayerOnMap()
         {
-            StartServer();
-            Run("scene Title");
-            Run(ToMap.Split('|'));
+            NewPlayer();
             Assert.True(Until(() => Window<PuzzleTutorialWindow>() != null, 1200));
         }
 
         /// <summary>The same player starting the game again, with the server's record changed first.</summary>
         void LogInAgain(Action<JsonObject> change)
         {
-            Engine.Reset();
-            Application.persistentDataPath = DataPath;
-            string file = Path.Combine(DataPath, "server-players.json");
-            JsonObject players = JsonNode.Parse(File.ReadAllText(file)).AsObject();
-            foreach (KeyValuePair<string, JsonNode> p in players) change(p.Value.AsObject());
-            File.WriteAllText(file, players.ToJsonString());
-            StartServer();
-            Run("scene Title", "frames 60", "click TitleMainWindow.OnClick_Start");
+            StartAgain(change);
             Assert.True(Until(() => Window<MapMainWindow>() != null, 900));
         }
 
@@ -111,9 +99,7 @@ namespace Tests
         [Fact]
         public void M1_ANewPlayerSeesTheOpeningStoryThenTheMapWithItsObjectsCharactersAndHud()
         {
-            StartServer();
-            Run("scene Title");
-            Run(ToMap.Split('|'));
+            NewPlayer();
             Assert.True(Until(() => Shown().Contains("シロ「ようこそ、ねこ島へ！」"), 1200));
             Assert.True(DataManager.Instance.IsTutorial((int)KindTutorial.Opening));
             Assert.True(Until(() => !DataManager.Instance.IsTutorial((int)KindTutorial.Opening), 600));
@@ -183,9 +169,7 @@ namespace Tests
         [Fact]
         public void M4_TheOpeningStoryGlidesTheCameraToItsPoint_ADragMeanwhileIsIgnored()
         {
-            StartServer();
-            Run("scene Title");
-            Run(ToMap.Split('|'));
+            NewPlayer();
             Camera cam = null;
             Assert.True(Until(() => (cam = Object.FindObjectOfType<MapManager>()?.GetComponent<Camera>()) != null && cam.transform.position.x < -0.1f, 1200));
             Run("touch 320 568", "drag 500 700", "drag 500 700", "release 500 700");

@@ -17,9 +17,8 @@ namespace Tests
     {
         public MapWindowTests()
         {
-            StartServer();
-            Run("scene Title", "frames 60", "click TitleMainWindow.OnClick_Start", "frames 30", "click TitleAgreeTermsWindow.OnClick_Agree",
-                "frames 30", "click SexSelectWindow.OnClick_Sex 1", "frames 10", "click SexSelectWindow.OnClick_YesNo true", "wait 20");
+            NewPlayer();
+            Run("wait 20");
         }
 
         string ScreenNow()

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -43,6 +45,42 @@ namespace Tests
             Server = new GameServer.Server(FreePort(), GameServer.Server.DefaultDataRoot, DataPath).Start();
             Player.Scenes.Register(Server.Root);
             return Server;
+        }
+
+        /// <summary>The title's buttons as a new player presses them: Start, the terms, a boy, yes.</summary>
+        protected static readonly string[] NewPlayerButtons = { "frames 60", "click TitleMainWindow.OnClick_Start", "frames 30",
+            "click TitleAgreeTermsWindow.OnClick_Agree", "frames 30", "click SexSelectWindow.OnClick_Sex 1", "frames 10",
+            "click SexSelectWindow.OnClick_YesNo true" };
+
+        /// <summary>A new player made through the title with the server stand-in; the way to the Map has begun.</summary>
+        protected void NewPlayer()
+        {
+            StartServer();
+            Run("scene Title");
+            Run(NewPlayerButtons);
+        }
+
+        /// <summary>Changes the players in the server's file, as a longer play would have, and starts the server
+        /// again on it.</summary>
+        protected void ChangePlayers(Action<JsonObject> change)
+        {
+            Server.Dispose();
+            string file = Path.Combine(DataPath, "server-players.json");
+            JsonObject players = JsonNode.Parse(File.ReadAllText(file)).AsObject();
+            foreach (KeyValuePair<string, JsonNode> p in players) change(p.Value.AsObject());
+            File.WriteAllText(file, players.ToJsonString());
+            StartServer();
+        }
+
+        /// <summary>The game closed and started again (the server's players changed first, if told), and Start
+        /// pressed on the title: the same player logs in.</summary>
+        protected void StartAgain(Action<JsonObject> change = null)
+        {
+            Engine.Reset();
+            Application.persistentDataPath = DataPath;
+            if (change != null) ChangePlayers(change);
+            else StartServer();
+            Run("scene Title", "frames 60", "click TitleMainWindow.OnClick_Start");
         }
 
         protected static int FreePort()

@@ -14,19 +14,14 @@ namespace Tests
         /// <summary>A new player on the Map, as the title's buttons make one.</summary>
         void NewPlayerOnMap()
         {
-            StartServer();
-            Run("scene Title", "frames 60", "click TitleMainWindow.OnClick_Start", "frames 30", "click TitleAgreeTermsWindow.OnClick_Agree",
-                "frames 30", "click SexSelectWindow.OnClick_Sex 1", "frames 10", "click SexSelectWindow.OnClick_YesNo true");
+            NewPlayer();
             WaitForTheMap();
         }
 
         /// <summary>The game closed and started again: the same player logs in.</summary>
         void Restart()
         {
-            Engine.Reset();
-            Application.persistentDataPath = DataPath;
-            StartServer();
-            Run("scene Title", "frames 60", "click TitleMainWindow.OnClick_Start");
+            StartAgain();
             WaitForTheMap();
         }
 
@@ -241,9 +236,7 @@ namespace Tests
         [Fact]
         public void ATapOnTheCatWhileTheGameLoadsShowsTheNextCat()
         {
-            StartServer();
-            Run("scene Title", "frames 60", "click TitleMainWindow.OnClick_Start", "frames 30", "click TitleAgreeTermsWindow.OnClick_Agree",
-                "frames 30", "click SexSelectWindow.OnClick_Sex 1", "frames 10", "click SexSelectWindow.OnClick_YesNo true");
+            NewPlayer();
             Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Loading", 600));
             // Once the scene has faded in.
             Run("wait 0.5");

@@ -14,9 +14,7 @@ namespace Tests
         /// <summary>A new player through terms and sex select onto the Map, to the first tutorial step.</summary>
         void NewPlayerOnMap()
         {
-            StartServer();
-            Run("scene Title", "frames 60", "click TitleMainWindow.OnClick_Start", "frames 30", "click TitleAgreeTermsWindow.OnClick_Agree",
-                "frames 30", "click SexSelectWindow.OnClick_Sex 1", "frames 10", "click SexSelectWindow.OnClick_YesNo true");
+            NewPlayer();
             Assert.True(Engine.RunUntil(() => MapUIManager.Instance != null && MapUIManager.Instance.GetWindow<PuzzleTutorialWindow>() != null, 1500));
         }
 
@@ -24,19 +22,13 @@ namespace Tests
         void VeteranOnMap(int stage)
         {
             NewPlayerOnMap();
-            Engine.Reset();
-            Application.persistentDataPath = DataPath;
-            string file = Path.Combine(DataPath, "server-players.json");
-            JsonObject players = JsonNode.Parse(File.ReadAllText(file)).AsObject();
-            foreach (var p in players)
+            StartAgain(p =>
             {
-                p.Value["tutorials"] = new JsonArray();
-                p.Value["stages"] = new JsonObject { ["1"] = stage };
-                p.Value["bonus_day"] = "2999-01-01T00:00:00";
-            }
-            File.WriteAllText(file, players.ToJsonString());
-            StartServer();
-            Run("scene Title", "frames 60", "click TitleMainWindow.OnClick_Start", "wait 20", "click WebViewWindow.OnClick_Close", "wait 1");
+                p["tutorials"] = new JsonArray();
+                p["stages"] = new JsonObject { ["1"] = stage };
+                p["bonus_day"] = "2999-01-01T00:00:00";
+            });
+            Run("wait 20", "click WebViewWindow.OnClick_Close", "wait 1");
         }
 
         /// <summary>The stage window opened from the Map's puzzle button, then GO, up to the first wait for a move.</summary>
@@ -171,8 +163,7 @@ namespace Tests
             Run("frames 2", "click StageTestScene.OnClick_Back");
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Title", 120));
             Assert.Equal(ServerType.DebugServer, DataManager.Instance.ServerType);
-            Run("frames 60", "click TitleMainWindow.OnClick_Start", "frames 30", "click TitleAgreeTermsWindow.OnClick_Agree",
-                "frames 30", "click SexSelectWindow.OnClick_Sex 1", "frames 10", "click SexSelectWindow.OnClick_YesNo true");
+            Run(NewPlayerButtons);
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Map", 1500));
         }
     }

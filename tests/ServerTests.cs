@@ -20,25 +20,20 @@ namespace Tests
         [Fact]
         public void ANewPlayerReachesTheMapAndTheNextStartLogsTheSamePlayerIn()
         {
-            StartServer();
-            Run("scene Title", "frames 60", "click TitleMainWindow.OnClick_Start", "frames 30", "click TitleAgreeTermsWindow.OnClick_Agree",
-                "frames 30", "click SexSelectWindow.OnClick_Sex 1", "frames 10", "click SexSelectWindow.OnClick_YesNo true");
+            NewPlayer();
             Assert.True(InScene("Loading", 300));
             Assert.True(InScene("Map", 900));
             UserInfo user = DataManager.Instance.GetData<UserInfo>();
             Assert.Equal(new[] { 5, 1000, 3, 1 }, new[] { user.heart, user.coin, user.star, user.sex });
             Assert.Equal(CryptographicProtection.UserId, user.user_id.ToString());
 
-            Engine.Reset();
-            Application.persistentDataPath = DataPath;
-            StartServer();
-            Run("scene Title", "frames 60", "click TitleMainWindow.OnClick_Start");
+            StartAgain();
             Assert.True(InScene("Map", 900));
             Assert.Equal(user.user_id, DataManager.Instance.GetData<UserInfo>().user_id);
         }
 
         /// <summary>A player made as the sex-select window makes one, logged in with user_info.</summary>
-        UserInfo NewPlayer()
+        UserInfo NewPlayerByRequest()
         {
             StartServer();
             Run("scene Title", "frames 10");
@@ -57,7 +52,7 @@ namespace Tests
         [Fact]
         public void HeartsComeBackOneARecoveryIntervalUpToTheMaximum()
         {
-            NewPlayer();
+            NewPlayerByRequest();
             StageList stage = new StageList { category = 1, stage_id = 1 };
             new Connections().PuzzleStart(stage, new List<Item>(), (start, isError) => { });
             Run("frames 5");
@@ -73,7 +68,7 @@ namespace Tests
         [Fact]
         public void BuyingAnItemSpendsCoinsAndAddsTheItemAndARefusedPurchaseChangesNothing()
         {
-            NewPlayer();
+            NewPlayerByRequest();
             bool bought = false, refilled = true;
             new Connections().BuyItem(Item.Shovel, (result, isError) => bought = result && !isError);
             Run("frames 5");
@@ -89,7 +84,7 @@ namespace Tests
         [Fact]
         public void ARefusedRequestAnswersTheErrorEnvelopeAndMaintenanceShowsItsTextOnTheTitle()
         {
-            NewPlayer();
+            NewPlayerByRequest();
             bool failed = false;
             new Connections().PuzzleStart(new StageList { category = 1, stage_id = 5 }, new List<Item> { Item.Shovel }, (start, isError) => failed = isError);
             Run("frames 5");

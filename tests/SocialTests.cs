@@ -16,26 +16,19 @@ namespace Tests
     {
         void NewPlayerOnTheMap()
         {
-            StartServer();
-            Run("scene Title", "frames 60", "click TitleMainWindow.OnClick_Start", "frames 30", "click TitleAgreeTermsWindow.OnClick_Agree",
-                "frames 30", "click SexSelectWindow.OnClick_Sex 1", "frames 10", "click SexSelectWindow.OnClick_YesNo true", "wait 20");
+            NewPlayer();
+            Run("wait 20");
         }
 
         /// <summary>The same player starts again after its server record changed as a longer play would have
         /// changed it (hearts spent, the first tutorials and tasks done, a bonus queued).</summary>
         void StartAgainWith(string changes)
         {
-            string file = Path.Combine(DataPath, "server-players.json");
-            JsonObject players = JsonNode.Parse(File.ReadAllText(file)).AsObject();
-            foreach (var change in JsonNode.Parse(changes).AsObject())
+            StartAgain(p =>
             {
-                players.First().Value[change.Key] = change.Value.DeepClone();
-            }
-            File.WriteAllText(file, players.ToJsonString());
-            Engine.Reset();
-            Application.persistentDataPath = DataPath;
-            StartServer();
-            Run("scene Title", "frames 60", "click TitleMainWindow.OnClick_Start", "wait 20");
+                foreach (var change in JsonNode.Parse(changes).AsObject()) p[change.Key] = change.Value.DeepClone();
+            });
+            Run("wait 20");
         }
 
         /// <summary>A player past the first tutorials and two main tasks (the bottle mail opens from task 3).</summary>
