@@ -98,7 +98,7 @@ namespace Player
             }
         }
 
-        /// <summary>The scene's Live2D models: one per cat, one for each player sex (the ids SexType names).</summary>
+        /// <summary>The Live2D models of the Map and Puzzle scenes: one per cat, one for each player sex (the ids SexType names).</summary>
         public static void Live2DCharas(Live2DCharaManager manager)
         {
             FieldInfo field = typeof(Live2DCharaManager).GetField("charaDatas", BindingFlags.Instance | BindingFlags.NonPublic);

@@ -112,8 +112,7 @@ namespace Player
             {
                 if (item is string)
                 {
-                    child = new GameObject((string)item, typeof(RectTransform));
-                    child.transform.SetParent(parent.transform, false);
+                    child = Scenes.Child(parent.transform, (string)item);
                     continue;
                 }
                 Component script = child.AddComponent((Type)item);

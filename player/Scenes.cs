@@ -117,22 +117,7 @@ namespace Player
             // The cat's skill as the scene's tester carries it (SkillController reads it): two columns cleared.
             Place<PuzzleTester>("PuzzleTester").TestActiveSkill = new SkillData { Type = SkillType.StripeDelete, Name = "ねこパンチ", SkillGauge = 20, Param1 = 2 };
             Place<EffectManager>("EffectManager");
-            Cats(Place<Live2DCharaManager>("Live2DCharaManager"));
-        }
-
-        /// <summary>The Live2D cats of the catalogue (ids 1..5), each a model prefab with its animator.</summary>
-        static void Cats(Live2DCharaManager manager)
-        {
-            FieldInfo list = typeof(Live2DCharaManager).GetField("charaDatas", BindingFlags.Instance | BindingFlags.NonPublic);
-            Type data = list.FieldType.GetGenericArguments()[0];
-            for (int id = 1; id <= 5; id++)
-            {
-                object cat = Activator.CreateInstance(data, true);
-                data.GetField("ID").SetValue(cat, id.ToString());
-                data.GetField("PrefabPath").SetValue(cat, "Live2D/Cat" + id);
-                ((System.Collections.IList)list.GetValue(manager)).Add(cat);
-                Prefabs.Builders["Live2D/Cat" + id] = go => go.AddComponent<Live2D.Cubism.Core.CubismModel>().gameObject.AddComponent<Animator>();
-            }
+            MapPrefabs.Live2DCharas(Place<Live2DCharaManager>("Live2DCharaManager"));
         }
 
         static void StageTest()
