@@ -21,9 +21,9 @@ namespace GameServer
         static readonly string[] InitApis = { "user_init", "title_init", "transfer_do" };
         static readonly JsonSerializerOptions Options = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
 
-        readonly string dataRoot, playersFile, switchesFile;
+        readonly string playersFile, switchesFile;
         readonly Dictionary<string, List<JsonObject>> master = new Dictionary<string, List<JsonObject>>();
-        readonly JsonObject start, rules, shop;
+        readonly JsonObject start, rules, shop, defaultSwitches;
         readonly List<JsonObject> events;
         Dictionary<string, PlayerState> players;
         JsonObject switches;
@@ -33,7 +33,6 @@ namespace GameServer
         /// <param name="stateFolder">Where the players are kept; server-switches.json there overrides the switches.</param>
         public Game(string dataRoot, string stateFolder)
         {
-            this.dataRoot = dataRoot;
             Directory.CreateDirectory(stateFolder);
             playersFile = Path.Combine(stateFolder, "server-players.json");
             switchesFile = Path.Combine(stateFolder, "server-switches.json");
@@ -49,6 +48,7 @@ namespace GameServer
             rules = Read(Path.Combine(dataRoot, "rules.json")).AsObject();
             shop = Read(Path.Combine(dataRoot, "shop.json")).AsObject();
             events = Read(Path.Combine(dataRoot, "events.json")).AsArray().Select(n => n.AsObject()).ToList();
+            defaultSwitches = Read(Path.Combine(dataRoot, "switches.json")).AsObject();
             players = LoadPlayers();
         }
 
@@ -69,7 +69,7 @@ namespace GameServer
         public int Exec(string serverRoot, bool init, string userId, string query, string body, out string reply)
         {
             root = serverRoot;
-            switches = Read(Path.Combine(dataRoot, "switches.json")).AsObject();
+            switches = defaultSwitches.DeepClone().AsObject();
             if (File.Exists(switchesFile))
             {
                 foreach (KeyValuePair<string, JsonNode> s in Read(switchesFile).AsObject()) switches[s.Key] = s.Value == null ? null : s.Value.DeepClone();
