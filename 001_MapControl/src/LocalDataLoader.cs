@@ -26,7 +26,7 @@ public class LocalDataLoader : MonoBehaviour {
 		SingletonDontDestroyMonoBehaviour<DataManager>.Instance.SetDataList<EventInfoListData>( LoadEventInfoListData() );
 		SingletonDontDestroyMonoBehaviour<DataManager>.Instance.SetDataList<PresentListData>( LoadPresentListData() );
 		SingletonDontDestroyMonoBehaviour<DataManager>.Instance.SetData<RankingSetEventData>( LoadRankingSetEventData() );
-		SingletonDontDestroyMonoBehaviour<DataManager>.Instance.SetDataList<LoginBonusData>( LoadLoginBonusData() );
+		SingletonDontDestroyMonoBehaviour<DataManager>.Instance.SetData<LoginBonusData>( LoadLoginBonusData() );
 		SingletonDontDestroyMonoBehaviour<DataManager>.Instance.SetData<BottleMailData>( LoadBottleMailData() );
 		SingletonDontDestroyMonoBehaviour<DataManager>.Instance.SetDataList<PresentReceiveData>( LoadPresentReceiveData() );
 		SingletonDontDestroyMonoBehaviour<DataManager>.Instance.SetData<PresentCount>( LoadPresentCount() );
@@ -688,11 +688,11 @@ public class LocalDataLoader : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// A list, as the server's login_bonus is kept; empty, so no bonus is pending.
+	/// Returned with no fields set.
 	/// </summary>
-	private List<LoginBonusData> LoadLoginBonusData()
+	private LoginBonusData LoadLoginBonusData()
 	{
-		List<LoginBonusData> l = new List<LoginBonusData>();
+		LoginBonusData l = new LoginBonusData();
 		return l;
 	}
 

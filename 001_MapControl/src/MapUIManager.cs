@@ -222,7 +222,7 @@ public class MapUIManager : BaseUIManager
 
 	/// <summary>
 	/// Takes the bonus out of the cache, so it is shown once: the server's list, or the single one
-	/// of the local data.
+	/// of the local data (its empty one, with nothing given, opens none).
 	/// </summary>
 	private LoginBonusData TakeLoginBonus(LoginBonusType type)
 	{
@@ -235,7 +235,8 @@ public class MapUIManager : BaseUIManager
 			dm.SetDataList(list);
 			return data;
 		}
-		if (dm.IsDataExist<LoginBonusData>() && (type == LoginBonusType.max || dm.GetData<LoginBonusData>().Type == type))
+		if (dm.IsDataExist<LoginBonusData>() && dm.GetData<LoginBonusData>().result_list != null
+			&& (type == LoginBonusType.max || dm.GetData<LoginBonusData>().Type == type))
 		{
 			LoginBonusData data = dm.GetData<LoginBonusData>();
 			dm.DeleteData<LoginBonusData>();

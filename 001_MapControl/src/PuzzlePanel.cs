@@ -131,8 +131,8 @@ public class PuzzlePanel : MonoBehaviour
         nowState = GetState(State.PuzzleStart);
         nowState.Enter(null);
 
-        // The listener is added on every Init and is never removed in this class, so calling Init
-        // twice registers OnTimeOverEvent twice.
+        // The listener is added on every Init and is never removed in this class; EventManager keeps
+        // a handler once, so calling Init twice still registers OnTimeOverEvent once.
         EventManager.Instance.AddListener<OnTimeOverEventArgs>(OnTimeOverEvent);
 
         CSEPlayer = new ComboSEPlayer();

@@ -52,11 +52,6 @@ namespace GooglePlayGames
 
     public class PlayGamesLocalUser : ILocalUser
     {
-        public bool authenticated
-        {
-            get { return false; }
-        }
-
         public void Authenticate(Action<bool> callback)
         {
             SdkClock.NextFrame(() => callback(false));

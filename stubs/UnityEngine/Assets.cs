@@ -18,11 +18,6 @@ namespace UnityEngine
         {
             get { return Encoding.UTF8.GetString(data); }
         }
-
-        public byte[] bytes
-        {
-            get { return data; }
-        }
     }
 
     public class ScriptableObject : Object
@@ -57,10 +52,6 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length
-        {
-            get { return 0f; }
-        }
     }
 
     public class Shader : Object
@@ -80,15 +71,8 @@ namespace UnityEngine
             this.shader = shader;
         }
 
-        public Material(Material source)
-        {
-            shader = source.shader;
-            values = new Dictionary<string, object>(source.values);
-        }
-
         public Shader shader { get; set; }
         public Texture mainTexture { get; set; }
-        public Color color { get; set; } = Color.white;
 
         public void SetColor(string property, Color value)
         {

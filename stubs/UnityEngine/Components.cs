@@ -136,10 +136,6 @@ namespace UnityEngine
             isPlaying = true;
         }
 
-        public void Stop()
-        {
-            isPlaying = false;
-        }
     }
 
     public class AudioSource : Behaviour
@@ -282,7 +278,6 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         public bool overrideSorting { get; set; }
-        public int sortingOrder { get; set; }
         public Camera worldCamera { get; set; }
     }
 

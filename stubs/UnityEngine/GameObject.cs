@@ -15,10 +15,6 @@ namespace UnityEngine
         internal bool isAsset;
         Transform trans;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, null)
         {
         }
@@ -60,11 +56,6 @@ namespace UnityEngine
         public int layer { get; set; }
 
         public string tag { get; set; } = "Untagged";
-
-        public bool CompareTag(string t)
-        {
-            return tag == t;
-        }
 
         public bool activeSelf
         {
@@ -142,15 +133,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-            {
-                if (!c.isDestroyed && c.GetType().Name == type) return c;
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
@@ -170,16 +152,6 @@ namespace UnityEngine
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);
             return all.Length > 0 ? all[0] : default(T);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            foreach (GameObject g in Engine.Walk(this, false))
-            {
-                Component c = g.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -202,13 +174,6 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return default(T);
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            List<T> list = new List<T>();
-            for (Transform t = trans; t != null; t = t.parentTransform) list.AddRange(t.go.GetComponents<T>());
-            return list.ToArray();
         }
 
         public void SendMessage(string methodName)
@@ -239,11 +204,6 @@ namespace UnityEngine
             }
         }
 
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (GameObject g in Engine.Walk(this, false)) g.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
-
         /// <summary>An active object by name, or by a path of names separated by '/'.</summary>
         public static GameObject Find(string name)
         {
@@ -259,15 +219,6 @@ namespace UnityEngine
                     match = t != null && t.name == parts[i];
                 }
                 if (match && (!name.StartsWith("/") || t.parent == null)) return g;
-            }
-            return null;
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject g in Engine.LiveObjects())
-            {
-                if (g.tag == tag && g.activeInHierarchy) return g;
             }
             return null;
         }

@@ -168,7 +168,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         void Authenticate(Action<bool> callback);
-        bool authenticated { get; }
     }
 
     sealed class LocalUser : ILocalUser
@@ -178,10 +177,6 @@ namespace UnityEngine.SocialPlatforms
             callback(false);
         }
 
-        public bool authenticated
-        {
-            get { return false; }
-        }
     }
 }
 

@@ -130,11 +130,6 @@ namespace UnityEngine
             fields.Append(Uri.EscapeDataString(fieldName)).Append('=').Append(Uri.EscapeDataString(value ?? ""));
         }
 
-        public void AddField(string fieldName, int i)
-        {
-            AddField(fieldName, i.ToString());
-        }
-
         public byte[] data
         {
             get { return Encoding.UTF8.GetBytes(fields.ToString()); }

@@ -1,6 +1,6 @@
 // The engine stand-in's player loop: it plays the part of the Unity runtime that the game's scripts rely on.
 // Life-cycle messages in Unity's order (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy),
-// coroutines, Invoke, destruction at the end of the frame, Instantiate as a deep copy, and scene loading
+// coroutines, destruction at the end of the frame, Instantiate as a deep copy, and scene loading
 // from the builders that the start program registers. Time advances by a fixed step a frame.
 using System;
 using System.Collections;
@@ -28,21 +28,12 @@ namespace UnityEngine.StandIn
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly List<KeyValuePair<string, AsyncOperation>> sceneQueue = new List<KeyValuePair<string, AsyncOperation>>();
         static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
         static readonly List<Component> deferred = new List<Component>();
         static int deferDepth;
         static bool endOfFramePhase;
-
-        class InvokeEntry
-        {
-            public MonoBehaviour owner;
-            public string method;
-            public float due;
-            public float repeat;
-        }
 
         /// <summary>Destroys every object and forgets all state, as a fresh start of the game.</summary>
         public static void Reset()
@@ -58,7 +49,6 @@ namespace UnityEngine.StandIn
             objects.Clear();
             behaviours.Clear();
             coroutines.Clear();
-            invokes.Clear();
             destroyQueue.Clear();
             sceneQueue.Clear();
             deferred.Clear();
@@ -85,7 +75,6 @@ namespace UnityEngine.StandIn
             {
                 if (mb.started && Runnable(mb)) Call(mb, "Update");
             }
-            RunInvokes();
             RunCoroutines(false);
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
@@ -359,7 +348,6 @@ namespace UnityEngine.StandIn
             if (mb != null)
             {
                 StopCoroutines(mb, co => true);
-                invokes.RemoveAll(i => i.owner == mb);
                 if (mb.awoken) Call(mb, "OnDestroy");
             }
             c.isDestroyed = true;
@@ -521,8 +509,6 @@ namespace UnityEngine.StandIn
                 c.yieldedAtEnd = endOfFramePhase;
                 WaitForSeconds w = y as WaitForSeconds;
                 if (w != null) c.resumeAt = Time.time + w.m_Seconds;
-                WaitForSecondsRealtime wr = y as WaitForSecondsRealtime;
-                if (wr != null) c.resumeAt = Time.time + wr.waitTime;
                 return;
             }
         }
@@ -533,7 +519,7 @@ namespace UnityEngine.StandIn
             bool laterFrame = Time.frameCount > c.yieldFrame;
             if (y is WaitForEndOfFrame) return endPhase && (laterFrame || !c.yieldedAtEnd);
             if (endPhase || !laterFrame) return false;
-            if (y is WaitForSeconds || y is WaitForSecondsRealtime) return Time.time + 0.0001f >= c.resumeAt;
+            if (y is WaitForSeconds) return Time.time + 0.0001f >= c.resumeAt;
             CustomYieldInstruction custom = y as CustomYieldInstruction;
             if (custom != null) return !custom.keepWaiting;
             Coroutine other = y as Coroutine;
@@ -558,39 +544,6 @@ namespace UnityEngine.StandIn
                 if (Ready(c, endPhase)) Advance(c);
             }
             endOfFramePhase = false;
-        }
-
-        // ---------------------------------------------------------------- Invoke
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.time + time, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Exists(i => i.owner == owner && i.method == method);
-        }
-
-        static void RunInvokes()
-        {
-            foreach (InvokeEntry i in invokes.ToArray())
-            {
-                if (i.owner.isDestroyed)
-                {
-                    invokes.Remove(i);
-                    continue;
-                }
-                if (i.due > Time.time + 0.0001f || !i.owner.go.activeInHierarchy) continue;
-                if (i.repeat > 0f) i.due += i.repeat;
-                else invokes.Remove(i);
-                Send(i.owner, i.method, null);
-            }
         }
 
         // ---------------------------------------------------------------- scenes

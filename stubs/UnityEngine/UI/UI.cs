@@ -48,7 +48,6 @@ namespace UnityEngine.UI
     {
         public virtual string text { get; set; } = "";
         public TextAnchor alignment { get; set; }
-        public int fontSize { get; set; } = 14;
     }
 
     public class Image : MaskableGraphic
@@ -59,7 +58,6 @@ namespace UnityEngine.UI
 
     public class RawImage : MaskableGraphic
     {
-        public Texture texture { get; set; }
     }
 
     public class Selectable : UIBehaviour
@@ -149,9 +147,7 @@ namespace UnityEngine.UI
             Clamped = 2,
         }
 
-        public RectTransform content { get; set; }
         public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
         public MovementType movementType { get; set; } = MovementType.Elastic;
         public float verticalNormalizedPosition { get; set; } = 1f;
     }
