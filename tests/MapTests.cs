@@ -370,18 +370,29 @@ namespace Tests
         }
 
         [Fact]
-        public void M12_M13_TheFirstWinOfStage3PlaysItsStory_ThenTheReviewPromptAsks_TheChoiceIsKept()
+        public void M12_M13_TheFirstWinOfStage3PlaysItsStory_ThenTheReviewPromptAsks_TheChoiceIsKept_TheBridgeTaskBuildsWhatStaysAfterAReload()
         {
-            ReturningPlayerOnMap(p => p["stages"] = new JsonObject { ["1"] = 3 });
+            ReturningPlayerOnMap(p => { p["stages"] = new JsonObject { ["1"] = 3 }; p["main_task"] = 3; });
             WinTheStage();
             Assert.True(Until(() => Window<TextAndSomePictsWindow>() != null, 1500));
-            Assert.Contains("txtTitle [\"橋をかける\"]", Shown());
+            Assert.Contains("txtTitle [\"川の向こう\"]", Shown());
+            Assert.Equal(new[] { "1" }, MapObjects());
             Run("click TextAndSomePictsWindow.OnClick_OK", "wait 1", "click MapTaskWindow.OnClick_Close", "wait 1", "click WebViewWindow.OnClick_Close", "wait 1");
             Assert.Contains("ねこ島日記をお楽しみ", Shown());
             Assert.Equal(REVIEW_TYPE.UnSubmit, LocalData.ReviewStatus);
             Run("click TextWindow.OnClick_OK", "wait 1", "click MapCerberusWindow.OnReview", "wait 1");
             Assert.Equal(REVIEW_TYPE.COMMIT, LocalData.ReviewStatus);
             Assert.Null(Window<MapCerberusWindow>());
+
+            Run("click MapMainWindow.OnClick_Task", "wait 1", "click MainTaskListItem.OnClick_Item");
+            Assert.True(Until(() => Window<TextAndSomePictsWindow>() != null, 1500));
+            Assert.Contains("txtTitle [\"橋をかける\"]", Shown());
+            LogInAgain(null);
+            Assert.Equal(new[] { "3" }, CloudNames(Object.FindObjectOfType<Clouds>()));
+            Assert.Equal(new[] { "1", "3" }, MapObjects());
+            Run("click WebViewWindow.OnClick_Close", "wait 1", "click MapMainWindow.OnClick_Task", "wait 1");
+            Assert.Contains("numStar [\"2\"]", Shown());
+            Assert.Contains("m_TaskName [\"畑をたがやす\"]", Shown());
         }
 
         [Fact]
