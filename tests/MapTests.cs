@@ -370,6 +370,17 @@ namespace Tests
         }
 
         [Fact]
+        public void M12_TheBigEventsPlayOpensItsNextStage_AWinAddsToItsPoints()
+        {
+            ReturningPlayerOnMap(p => p["tutorials"] = new JsonArray());
+            Run("click MapMainWindow.OnClick_Event", "wait 1");
+            Assert.Contains("m_TextClearState [\"0/3,000\"]", Shown());
+            WinTheStage("click BigEventWindow.OnClick_Play");
+            Run("wait 2", "click WebViewWindow.OnClick_Close", "wait 1", "click MapMainWindow.OnClick_Event", "wait 1");
+            Assert.Contains("m_TextClearState [\"3,000/3,000\"]", Shown());
+        }
+
+        [Fact]
         public void M12_M13_TheFirstWinOfStage3PlaysItsStory_ThenTheReviewPromptAsks_TheChoiceIsKept_TheBridgeTaskBuildsWhatStaysAfterAReload()
         {
             ReturningPlayerOnMap(p => { p["stages"] = new JsonObject { ["1"] = 3 }; p["main_task"] = 3; });

@@ -191,14 +191,15 @@ namespace Tests
         }
 
         [Fact]
-        public void ABigEventOpensTheBigWindowAndALockedPastOneIsJoinedForCoinsWithItsBannerCached()
+        public void ABigEventsPlayOpensItsNextStage_ALockedPastOneIsJoinedForCoinsWithItsBannerCached()
         {
             NewPlayerOnTheMap();
-            string s = Shown("click MapMainWindow.OnClick_Event", "frames 30", "click BigEventWindow.OnClick_Play", "frames 10");
-            Shows(s, "txtTitle [\"おおきなイベント\"]",
-                "title [\"おめでとう\"]");
+            string s = Shown("click MapMainWindow.OnClick_Event", "frames 30");
+            Assert.Contains("txtTitle [\"おおきなイベント\"]", s);
+            s = Shown("click BigEventWindow.OnClick_Play", "frames 30");
+            Assert.Contains("txtStageID [\"ステージ 2004\"]", s);
 
-            s = Shown("click TextWindow.OnClick_OK", "click BigEventWindow.OnClick_Close", "click MapMainWindow.OnClick_Menu", "frames 10",
+            s = Shown("click MapStageWindiow.OnClick_Close", "click MapMainWindow.OnClick_Menu", "frames 10",
                 "click MapMenuWindow.OnClick_Event", "frames 30");
             Assert.Matches("m_Bannar \\[picture 256x64\\]\\s+m_IconLock", s);
             Assert.Matches("m_Bannar \\[picture 256x64\\]\\s+m_MessageCrear\\s+m_Cover", s);

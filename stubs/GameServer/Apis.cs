@@ -703,7 +703,8 @@ namespace GameServer
             };
         }
 
-        /// <summary>Adds event points; each reward sheet passed goes to the presents with a pop-up.</summary>
+        /// <summary>Adds event points; each reward sheet passed goes to the presents, with a pop-up in a small event
+        /// (type 2x: only its wins ask for pop-ups).</summary>
         void EventPoints(PlayerState p, int eventId, int points)
         {
             JsonObject e = Event(eventId);
@@ -714,7 +715,7 @@ namespace GameServer
             {
                 Obj o = ToObj(sheets[progress.rewards_given]["obj"]);
                 AddPresent(p, 1, 0, (string)e["name"], "ポイント報酬", o);
-                p.popups.Add(new Popup { title = (string)e["name"], comment = I(sheets[progress.rewards_given], "point") + "ポイント達成！", reward_list = new List<Obj> { o } });
+                if (I(e, "type") / 10 == 2) p.popups.Add(new Popup { title = (string)e["name"], comment = I(sheets[progress.rewards_given], "point") + "ポイント達成！", reward_list = new List<Obj> { o } });
             }
         }
 
