@@ -191,7 +191,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ABigEventsPlayOpensItsNextStage_ALockedPastOneIsJoinedForCoinsWithItsBannerCached()
+        public void ABigEventsPlayOpensItsNextStage_ALockedPastOneIsJoinedForCoinsAndPlayedWithItsBannerCached()
         {
             NewPlayerOnTheMap();
             string s = Shown("click MapMainWindow.OnClick_Event", "frames 30");
@@ -215,7 +215,9 @@ namespace Tests
                 "numCoin [\"800\"]");
 
             int downloads = Server.Requests.Count(r => r.StartsWith("img/"));
-            s = Shown("click TextWindow.OnClick_OK", "click BigEventWindow.OnClick_Close", "frames 10", "click MapMenuWindow.OnClick_Event", "frames 30");
+            s = Shown("click TextWindow.OnClick_OK", "frames 30", "click BigEventWindow.OnClick_Play", "frames 30");
+            Assert.Contains("txtStageID [\"ステージ 2007\"]", s);
+            s = Shown("click MapStageWindiow.OnClick_Close", "frames 10", "click MapMenuWindow.OnClick_Event", "frames 30");
             Assert.Equal(2, Count(s, "m_Bannar [picture 256x64]"));
             Assert.DoesNotContain("m_IconLock", s);
             Assert.Equal(downloads, Server.Requests.Count(r => r.StartsWith("img/")));
