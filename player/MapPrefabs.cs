@@ -23,6 +23,13 @@ namespace Player
             Prefabs.Builders["UI/ADVRoot"] = AdvRoot;
             Prefabs.Builders["MapMainWindow"] = MainWindow;
             Prefabs.Builders["MapLoginBonusWindow"] = LoginBonusWindow;
+            Prefabs.Builders["PlayGameWindow"] = go =>
+            {
+                // The sign-in button's picture and its label, which the window sets to "ログイン" or "ログアウト".
+                GameObject login = go.transform.Find("btnLogin").gameObject;
+                login.AddComponent<Image>();
+                Scenes.Child(login.transform, "Text").AddComponent<Text>().text = "ログイン";
+            };
             Prefabs.Builders["TextAndSomePictsWindow"] = go =>
             {
                 // The reward icon it copies: the item's picture and its count.

@@ -8,8 +8,8 @@ namespace Player
 {
     /// <summary>
     /// What the map's windows (menu, options, profile, cats, collections, tasks, stage window) hold beyond
-    /// their placeholders, as the prefab files would: what the back key does, the children and lists their
-    /// scripts look up, and the sliders' calls.
+    /// their placeholders, as the prefab files would: the children and lists their scripts look up, and the
+    /// sliders' calls.
     /// </summary>
     public static class MapWindowPrefabs
     {
@@ -26,10 +26,7 @@ namespace Player
 
         static void Build(GameObject go)
         {
-            WindowBase window = go.GetComponent<WindowBase>();
-            // The stage window's own back handling closes it (and leaves the puzzle scene).
-            if (!(window is MapStageWindiow)) window.actionByBackButton = ActionByBackButton.Close;
-            switch (window)
+            switch (go.GetComponent<WindowBase>())
             {
                 case MapMenuWindow menu:
                     // The entries, each a button calling OnClick_<entry>; the paid one is hidden in a build for store review.

@@ -23,6 +23,8 @@ namespace Player
         {
             // The game's libraries are loaded up front, so that scripts and prefabs are found by name.
             foreach (string name in new[] { "MapControl", "ImageDownloader" }) Assembly.Load(name);
+            // Built afresh each time, so that AllWindows wraps each window's own builder once.
+            Prefabs.Builders.Clear();
             WindowPrefabs.Register();
             HTTP.ServerRoot = serverRoot;
             AndroidBilling.NativeBillingUtil.Register();
@@ -42,6 +44,7 @@ namespace Player
             PuzzlePrefabs.Register();
             SocialPrefabs.Register();
             ShopPrefabs.Register();
+            WindowPrefabs.AllWindows();
         }
 
         /// <summary>What every scene holds: the camera, the event system, and the game data kept across
@@ -161,7 +164,7 @@ namespace Player
         }
 
         /// <summary>An image over the whole screen that lets touches through until told otherwise.</summary>
-        static Image FullScreen(Transform front, string name)
+        internal static Image FullScreen(Transform front, string name)
         {
             Image image = Child(front, name).AddComponent<Image>();
             image.raycastTarget = false;

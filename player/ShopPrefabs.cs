@@ -9,8 +9,7 @@ namespace Player
 {
     /// <summary>
     /// What the shop windows' prefabs hold beyond their placeholders, as the prefab files would: the coin
-    /// shop's pack rows and coin pictures, and what the back key does to the shop windows. And the SDK set-up
-    /// scripts and debug tools as their scenes hold them.
+    /// shop's pack rows and coin pictures. And the SDK set-up scripts and debug tools as their scenes hold them.
     /// </summary>
     public static class ShopPrefabs
     {
@@ -21,10 +20,6 @@ namespace Player
         public static void Register()
         {
             Prefabs.Builders["MapBuyCoinsWindow"] = BuyCoinsWindow;
-            foreach (string name in new[] { "MapVipWindow", "AgeConfirmWindow" })
-            {
-                Prefabs.Builders[name] = go => go.GetComponent<WindowBase>().actionByBackButton = ActionByBackButton.Close;
-            }
         }
 
         /// <summary>Five pack rows (each a background image with its row script), the normal and
@@ -32,7 +27,6 @@ namespace Player
         static void BuyCoinsWindow(GameObject go)
         {
             MapBuyCoinsWindow window = go.GetComponent<MapBuyCoinsWindow>();
-            window.actionByBackButton = ActionByBackButton.Close;
             List<ItemBuyCoin> rows = WindowPrefabs.Field<List<ItemBuyCoin>>(window, "ItemsPayment");
             for (int i = 1; i <= 5; i++)
             {

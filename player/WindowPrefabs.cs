@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -8,26 +10,52 @@ namespace Player
 {
     /// <summary>
     /// What the title's window prefabs and the common dialog hold beyond their placeholders, as the prefab
-    /// files would: what the back key does to them, and the children and lists their scripts read.
+    /// files would: the children and lists their scripts read; and what every window prefab holds.
     /// </summary>
     public static class WindowPrefabs
     {
         public static void Register()
         {
             Prefabs.Builders["TitleMainWindow"] = go => go.GetComponent<WindowBase>().actionByBackButton = ActionByBackButton.Quit;
-            foreach (string name in new[] { "TitleMenuWindow", "TitleTransferDataWindow", "TitleSucceedDataWindow", "TitleTransferMailInputWindow", "WebViewWindow" })
-            {
-                Prefabs.Builders[name] = go => go.GetComponent<WindowBase>().actionByBackButton = ActionByBackButton.Close;
-            }
             Prefabs.Builders["TextWindow"] = TextWindow;
             Prefabs.Builders["TextAndPictWindow"] = go => YesNo(go.GetComponent<TextAndPictWindow>());
             Prefabs.Builders["SexSelectWindow"] = SexSelectWindow;
         }
 
+        /// <summary>The windows whose back key does nothing of the prefab's: the HUD, those whose script handles
+        /// back itself (OnClickBackButton), and those with no close of their own.</summary>
+        static readonly string[] NoBackAction = { "MapMainWindow", "PuzzleMainWindow", "MapStageWindiow", "TitleAgreeTermsWindow", "MapWriteMailWindow",
+            "PuzzleFailedWindow", "ResultBGWindow", "LoadingMainWindow", "EnemySkillWindow", "PuzzleItemEffectWindow" };
+
+        /// <summary>What every window prefab holds, before its own builder's part: back closes it (see NoBackAction;
+        /// the puzzle's HUD and its tutorial pop-up hand back to their OnClickBackButtonCantUse), and, but for the
+        /// HUDs and the tutorial pop-up (whose click image is its own), a backdrop over the whole screen that takes
+        /// the touches under the window.</summary>
+        public static void AllWindows()
+        {
+            foreach (Type type in typeof(WindowBase).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(WindowBase))))
+            {
+                Action<GameObject> own;
+                Prefabs.Builders.TryGetValue(type.Name, out own);
+                Prefabs.Builders[type.Name] = go =>
+                {
+                    WindowBase window = go.GetComponent<WindowBase>();
+                    window.actionByBackButton = NoBackAction.Contains(type.Name) ? ActionByBackButton.None : ActionByBackButton.Close;
+                    window.IsCanCloseByBackButton = !(window is PuzzleMainWindow || window is PuzzleTutorialWindow);
+                    if (!(window is MapMainWindow || window is PuzzleMainWindow || window is PuzzleTutorialWindow))
+                    {
+                        Image backdrop = Scenes.FullScreen(go.transform, "Backdrop");
+                        backdrop.raycastTarget = true;
+                        backdrop.transform.SetSiblingIndex(0);
+                    }
+                    if (own != null) own(go);
+                };
+            }
+        }
+
         /// <summary>Its own canvas (to sort in front of all), and the yes / no buttons of type 1.</summary>
         static void TextWindow(GameObject go)
         {
-            go.GetComponent<WindowBase>().actionByBackButton = ActionByBackButton.Close;
             go.AddComponent<Canvas>();
             YesNo(go.GetComponent<TextWindow>());
         }

@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using UnityEngine.StandIn;
 using Xunit;
 
 namespace Tests
@@ -20,6 +23,19 @@ namespace Tests
             new Connections().GetDataInMapFirst((info, isError) => { });
             Run("frames 10");
             Assert.False(DataManager.Instance.IsTutorial(KindTutorial.StoryFinish));
+        }
+
+        [Fact]
+        public void WhatTheGamesCodeThrowsInAClickIsAScriptErrorAndAClickOnNothingShownIsNot()
+        {
+            StartServer();
+            Run("scene Title");
+            Run(NewPlayerButtons.Take(5).ToArray());
+            Run("click SexSelectWindow.OnClick_Sex 3", "click NoSuchWindow.OnClick_Close");
+            Assert.Contains("! exception: ArgumentOutOfRangeException", Screen.ToString());
+            Assert.Contains("? click: no NoSuchWindow is shown", Screen.ToString());
+            Assert.IsType<ArgumentOutOfRangeException>(Assert.Single(Engine.Exceptions));
+            Engine.Exceptions.Clear();
         }
     }
 

@@ -394,6 +394,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ThePlayGamesWindowOfASignedInPlayerSignsOutAndClosesOnTheBackKey()
+        {
+            ReturningPlayerOnMap();
+            Run("call PlayerPrefs.SetString gpg_login gpg_login", "click MapMainWindow.OnClick_PlayGame", "frames 5");
+            Assert.Contains("btnLogin [btnLogoutBg]\n          Text [\"ログアウト\"]", Shown().Replace("\r", ""));
+            Run("click PlayGameWindow.OnClick_Login", "frames 5");
+            Assert.Contains("btnLogin [btnLoginBg]\n          Text [\"ログイン\"]", Shown().Replace("\r", ""));
+            Assert.Equal(Achivement.LOGOUT, PlayerPrefs.GetString(Achivement.LOGIN));
+            Run("back", "frames 5");
+            Assert.Null(Window<PlayGameWindow>());
+        }
+
+        [Fact]
         public void M14_TheHudShowsTheCountersAndTheSale_EachButtonOpensItsWindow_TheHeartTimerCounts()
         {
             ReturningPlayerOnMap();

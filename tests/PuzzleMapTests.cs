@@ -49,6 +49,11 @@ namespace Tests
         public void TheStageWindowsGoStartsTheStageWithItsTutorialAndAWinComesBackToTheMapWithItsRewards()
         {
             NewPlayerOnMap();
+            // Back on the tutorial pop-up says the tutorial is nearly done; the notice closes by itself.
+            Run("back", "screen");
+            Assert.Contains("title [\"休憩中\"]", ScreenFrom("TextWindow"));
+            Run("wait 2.5");
+            Assert.Null(MapUIManager.Instance.GetWindow<TextWindow>());
             Run("click MapMainWindow.OnClick_Puzzle", "wait 1", "screen");
             // The stage window previews the stage file's mission.
             Assert.Contains("normalMission(Clone) [MissionTargetItem]\n              text [\"10\"]", ScreenFrom("MapStageWindiow(Clone)"));
@@ -115,9 +120,21 @@ namespace Tests
 
             Run("click PuzzleMainWindow.OnClick_Pause", "wait 0.5", "screen");
             Assert.Contains("PuzzlePauseWindow(Clone)", ScreenFrom("== scene"));
+            // The colour bomb swiped under the pause window stays; after Continue the same swipe plays.
+            Vector2 bomb = Panel.Pool.Pieces.First(p => p.PieceType == PieceType.Bomb_Color).Index;
+            Swipe((int)bomb.x, (int)bomb.y, 0, bomb.y > 0 ? -1 : 1);
+            Assert.Equal(25, Hud.GetRemainingMoveCount());
             Run("click PuzzlePauseWindow.OnClick_Continue", "wait 1");
             Assert.Null(PuzzleUIManager.Instance.GetWindow<PuzzlePauseWindow>());
-            Run("back", "back", "wait 0.5");
+            Swipe((int)bomb.x, (int)bomb.y, 0, bomb.y > 0 ? -1 : 1);
+            Assert.Equal(24, Hud.GetRemainingMoveCount());
+            // Back pauses, and back again closes the pause window.
+            Until(() => Panel.IsCanInput);
+            Run("back", "wait 0.5");
+            Assert.NotNull(PuzzleUIManager.Instance.GetWindow<PuzzlePauseWindow>());
+            Run("back", "wait 0.5");
+            Assert.Null(PuzzleUIManager.Instance.GetWindow<PuzzlePauseWindow>());
+            Run("back", "wait 0.5");
             Assert.NotNull(PuzzleUIManager.Instance.GetWindow<PuzzlePauseWindow>());
 
             Run("click PuzzlePauseWindow.OnClick_Restart");
@@ -144,9 +161,16 @@ namespace Tests
             Assert.Equal(0, DataManager.Instance.GetDataFromList<PlayerItem>(pi => pi.ItemType == Item.Shovel).obj_value);
             Run("click ScoopController.OnClick_UseScoop", "wait 1");
             Assert.NotNull(PuzzleUIManager.Instance.GetWindow<ItemPurchaseWindow>());
+            // A swipe under the purchase window moves no piece; once it is closed, the same swipe does.
+            Swipe(5, 4, 0, 1, 0f);
+            Assert.Equal(PuzzlePanel.State.WaitingInput, Panel.NowState);
+            Run("click ItemPurchaseWindow.OnClick_Close", "wait 1");
+            Swipe(5, 4, 0, 1, 0f);
+            Assert.Equal(PuzzlePanel.State.PieceExchange, Panel.NowState);
 
             // Played again, the stage's tutorial, once seen, stays away.
-            Run("click ItemPurchaseWindow.OnClick_Close", "wait 1", "click PuzzleMainWindow.OnClick_Pause", "wait 0.5", "click PuzzlePauseWindow.OnClick_Restart");
+            Until(() => Panel.IsCanInput);
+            Run("click PuzzleMainWindow.OnClick_Pause", "wait 0.5", "click PuzzlePauseWindow.OnClick_Restart");
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MTPResourceRelease", 120));
             Assert.True(Engine.RunUntil(() => Panel != null && Panel.IsCanInput, 900));
             Run("wait 1");

@@ -98,6 +98,7 @@ namespace Tests
                 "numCoin [\"900\"]",
                 "txtRecoveryTime [\"ハートは十分にあります\"]",
                 "objCover");
+            Assert.DoesNotContain("MapBuyHeartWindow", Shown("click TextAndPictWindow.OnClick_OK", "frames 2", "back", "frames 2"));
         }
 
         [Fact]
@@ -106,8 +107,8 @@ namespace Tests
             NewPlayerOnTheMap();
             Run("click MapMainWindow.OnClick_Menu", "frames 30", "click MapMenuWindow.OnClick_Friend", "frames 30", "click FriendMainWindow.OnClick_AskHeart",
                 "frames 30", "toggle FriendHeartRelatedWindow.toggleAllCheck on", "click FriendHeartRelatedWindow.OnClick_ToggleAllCheck",
-                "click FriendHeartRelatedWindow.OnClick_Action", "frames 30", "click TextWindow.OnClick_OK", "click FriendHeartRelatedWindow.OnClick_Close",
-                "click FriendMainWindow.OnClick_Return", "click MapMenuWindow.OnClick_Close", "frames 30");
+                "click FriendHeartRelatedWindow.OnClick_Action", "frames 30", "click TextWindow.OnClick_OK", "frames 2", "back", "frames 2",
+                "back", "frames 2", "back", "frames 30");
             string s = Shown("click MapMainWindow.OnClick_Present", "frames 30");
             Assert.Equal(5, Count(s, "[PresentListItem "));
             Assert.Contains("objName [\"コイン\"]", s);
@@ -127,6 +128,7 @@ namespace Tests
             s = Shown("click MapAcceptAllWindow.OnClick_Close", "frames 10", "click MapPresentWindow.OnClick_Received 1", "frames 30");
             Assert.Contains("m_TextTitle [\"受領済み一覧\"]", s);
             Assert.Equal(5, Count(s, "objReceived"));
+            Assert.DoesNotContain("MapPresentWindow", Shown("back", "frames 2", "back", "frames 2"));
         }
 
         [Fact]
@@ -198,7 +200,7 @@ namespace Tests
             Shows(s, "txtTitle [\"おおきなイベント\"]",
                 "title [\"おめでとう\"]");
 
-            s = Shown("click TextWindow.OnClick_OK", "click BigEventWindow.OnClick_Close", "click MapMainWindow.OnClick_Menu", "frames 10",
+            s = Shown("click TextWindow.OnClick_OK", "frames 2", "back", "click MapMainWindow.OnClick_Menu", "frames 10",
                 "click MapMenuWindow.OnClick_Event", "frames 30");
             Assert.Matches("m_Bannar \\[picture 256x64\\]\\s+m_IconLock", s);
             Assert.Matches("m_Bannar \\[picture 256x64\\]\\s+m_MessageCrear\\s+m_Cover", s);
@@ -218,6 +220,9 @@ namespace Tests
             Assert.Equal(2, Count(s, "m_Bannar [picture 256x64]"));
             Assert.DoesNotContain("m_IconLock", s);
             Assert.Equal(downloads, Server.Requests.Count(r => r.StartsWith("img/")));
+            s = Shown("back", "frames 2", "back", "frames 2");
+            Assert.DoesNotContain("PastEventWindow", s);
+            Assert.DoesNotContain("MapMenuWindow", s);
         }
 
         [Fact]

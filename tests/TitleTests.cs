@@ -146,7 +146,9 @@ namespace Tests
             Run("scene Title", "wait 2", "click TitleMainWindow.OnClick_Menu", "frames 10", "click TitleMenuWindow.OnClick_Transfer", "frames 2",
                 "click TitleTransferDataWindow.OnClick_Succeed", "frames 2", "click TitleSucceedDataWindow.OnClick_Twitter", "frames 10",
                 "click TitleSucceedDataWindow.OnClick_Address", "frames 2",
-                "type TitleTransferMailInputWindow.inpAccount neko", "type TitleTransferMailInputWindow.inpPasswd pass1", "click TitleTransferMailInputWindow.OnClick_Ok", "frames 10");
+                "type TitleTransferMailInputWindow.inpAccount neko", "type TitleTransferMailInputWindow.inpPasswd pass2", "click TitleTransferMailInputWindow.OnClick_Ok", "frames 10");
+            Assert.Contains("text [\"アカウントかパスワードが違います\"]", ScreenNow());
+            Run("click TextWindow.OnClick_OK", "frames 2", "type TitleTransferMailInputWindow.inpPasswd pass1", "click TitleTransferMailInputWindow.OnClick_Ok", "frames 10");
             Assert.Contains("text [\"データの引き継ぎが / 完了しました\"]", ScreenNow());
             // The server moves the player to a new id; the first device's id is no longer known.
             Assert.True(LocalData.IsUserCreated);

@@ -7,6 +7,9 @@ using UnityEngine.UI;
 /// </summary>
 public class TitleTransferMailInputWindow : WindowBase
 {
+    private const string TITLE_TRANSFER = "引き継ぎ";
+    private const string TEXT_FAILED = "アカウントかパスワードが違います";
+
     [SerializeField] private InputField inpAccount;
     [SerializeField] private InputField inpPasswd;
 
@@ -14,7 +17,11 @@ public class TitleTransferMailInputWindow : WindowBase
     {
         new Connections().RequestTransferDo(TypeTransferWay.Account, inpAccount.text, inpPasswd.text, (TransferData data, bool isError) =>
         {
-            if (isError) return;
+            if (isError)
+            {
+                TitleUIManager.Instance.Open<TextWindow>(new ToTextWindowPara(TITLE_TRANSFER, TEXT_FAILED, TextWindowType.ButtonOK));
+                return;
+            }
             SNSConnect.TakeOver(data, null);
         });
     }
