@@ -15,7 +15,7 @@ namespace Player
         public static int Main(string[] args)
         {
             string scene = "Title", data = Path.Combine(Directory.GetCurrentDirectory(), ".play-data"), script = null, serverData = null;
-            int port = GameServer.Program.DefaultPort;
+            int port = GameServer.Server.DefaultPort;
             for (int i = 0; i < args.Length; i++)
             {
                 switch (args[i])
@@ -38,9 +38,9 @@ namespace Player
             }
             Debug.ErrorOutput = Console.Error;
             Application.persistentDataPath = data;
-            using (GameServer.Server server = new GameServer.Server(port, GameServer.Server.DefaultDataRoot, serverData ?? data).Start())
+            DateTime started = DateTime.Now;
+            using (StartServer(port, serverData ?? data, () => started))
             {
-                Scenes.Register(server.Root);
                 Engine.LoadScene(scene);
                 Commands commands = new Commands(Console.Out);
                 commands.Run("screen");
@@ -50,6 +50,17 @@ namespace Player
                 }
             }
             return Engine.Exceptions.Count == 0 ? 0 : 1;
+        }
+
+        /// <summary>Starts the server stand-in on 127.0.0.1 and points the game at it. Its clock is the run's start
+        /// plus the engine's game time, so that waiting moves both; it checks receipts with the store stand-in's key.</summary>
+        public static GameServer.Server StartServer(int port, string state, Func<DateTime> runStart)
+        {
+            GameServer.Server server = new GameServer.Server(port, GameServer.Server.DefaultDataRoot, state).Start();
+            server.Game.Clock = () => runStart().AddSeconds(Time.realtimeSinceStartup);
+            server.Game.StoreKey = AndroidBilling.NativeBillingUtil.PublicKey;
+            Scenes.Register(server.Root);
+            return server;
         }
     }
 }

@@ -73,7 +73,7 @@ namespace Tests
 
             // The first tutorials done, main task 3 open: the bonus and the mail are asked for, at the server's time.
             ChangePlayers(p => { p["tutorials"] = new JsonArray(9); p["main_task"] = 3; });
-            Server.Game.Shift = TimeSpan.FromDays(2);
+            Started = Started.AddDays(2);
             LogIn();
             Assert.True(DataManager.Instance.IsListExist<LoginBonusData>());
             Assert.Equal(BottleMailStatus.Unread, DataManager.Instance.StatusBottleMail);

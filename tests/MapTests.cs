@@ -415,7 +415,8 @@ namespace Tests
             Run("wait 1");
             string before = Shown();
             Assert.Contains("numHeart [\"4\"]", before);
-            Assert.Matches("txtTimeHeart \\[\"29:5[0-9]\"\\]", before);
+            // The heart went at the stage's start, some 16 s of game time ago.
+            Assert.Matches("txtTimeHeart \\[\"29:4[0-9]\"\\]", before);
             Run("wait 2");
             Assert.NotEqual(before, Shown());
         }
@@ -523,7 +524,7 @@ namespace Tests
         }
 
         [Fact]
-        public void M11_TheStoryEndTellsTheServer_TheRewardPopupLeadsToTheTaskWindow()
+        public void M11_TheStoryEndTellsTheServer_TheRewardPopupLeadsToTheTaskWindow_TheRewardIsAPresent()
         {
             StartFirstTask();
             Assert.True(Until(() => Window<TextAndSomePictsWindow>() != null, 900));
@@ -531,7 +532,13 @@ namespace Tests
             Assert.True(Window<MapMainWindow>().gameObject.activeSelf);
             Run("click TextAndSomePictsWindow.OnClick_OK", "wait 1");
             Assert.NotNull(Window<MapTaskWindow>());
-            Assert.Contains("m_TaskName [\"小川沿いに木を植える\"]", Shown());
+            string shown = Shown();
+            Assert.Contains("m_TaskName [\"小川沿いに木を植える\"]", shown);
+            // The reward waits among the presents (two at the start): received there, it reaches the HUD.
+            Assert.Contains("numCoin [\"1,000\"]", shown);
+            Assert.Contains("PresentNumber\n          Text [\"3\"]", shown);
+            Run("click MapTaskWindow.OnClick_Close", "wait 1", "click MapMainWindow.OnClick_Present", "wait 1", "click MapPresentWindow.OnClick_ReceiveAll", "wait 2");
+            Assert.Equal(1110, DataManager.Instance.GetData<UserInfo>().coin);
         }
     }
 }

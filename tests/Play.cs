@@ -22,6 +22,9 @@ namespace Tests
         protected readonly Player.Commands Commands;
         protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
         protected GameServer.Server Server;
+        /// <summary>When this run of the game started (moved on at each new start); the server stand-in's clock is
+        /// this plus the engine's game time.</summary>
+        protected DateTime Started = DateTime.Now;
 
         protected Play()
         {
@@ -42,8 +45,7 @@ namespace Tests
         protected GameServer.Server StartServer()
         {
             if (Server != null) Server.Dispose();
-            Server = new GameServer.Server(FreePort(), GameServer.Server.DefaultDataRoot, DataPath).Start();
-            Player.Scenes.Register(Server.Root);
+            Server = Player.Program.StartServer(FreePort(), DataPath, () => Started);
             return Server;
         }
 
@@ -76,6 +78,7 @@ namespace Tests
         /// pressed on the title: the same player logs in.</summary>
         protected void StartAgain(Action<JsonObject> change = null)
         {
+            Started = Started.AddSeconds(Time.realtimeSinceStartup);
             Engine.Reset();
             Application.persistentDataPath = DataPath;
             if (change != null) ChangePlayers(change);

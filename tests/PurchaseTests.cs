@@ -1,4 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using AndroidBilling;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -101,24 +105,26 @@ namespace Tests
         }
 
         [Fact]
-        public void AReceiptLeftByAnEarlierRunIsGrantedAtTheNextShopOpen()
+        public void AVipReceiptLeftByAnEarlierRunIsGrantedAtTheNextShopOpenAndOneMadeByHandGetsNothing()
         {
             NewPlayerOnMap();
-            OpenCoinShop();
+            LocalData.IsAgeConfirm = true;
+            Run("click MapMainWindow.OnClick_Menu", "wait 1", "click MapMenuWindow.OnClick_Vip", "wait 2");
             NativeBillingUtil.PurchasesGoThrough = true;
-            Run("click ItemBuyCoin#5.OnClick_Buy");
+            Run("click MapVipWindow.OnClick_BuyVip");
             // The game closes once the store has answered, before the server heard of the purchase.
             Assert.True(Engine.RunUntil(() => Receipts.Count == 1, 30));
+            // A coin receipt made by hand beside it, signed as a key-less check would take it.
+            string forged = "{\"orderId\":\"GPA.HAND-0001\",\"productId\":\"android_coin_100\",\"purchaseState\":0}";
+            List<object> file = Receipts.Select(r => (object)new Dictionary<string, object> { { "id", r.getProductId() }, { "recipt", r.getReceipt() }, { "signature", r.getSignatureAndroid() } }).ToList();
+            file.Add(new Dictionary<string, object> { { "id", "android_coin_100" }, { "recipt", forged }, { "signature", Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(forged))) } });
+            EncryptionManager.GetInstance().savaData(MiniJSON.Json.Serialize(file), Application.persistentDataPath + "/reciept.bytes");
             Restart();
-            Assert.Equal(1000, Coins);
             OpenCoinShop();
             Assert.Contains("text [\"受け取り未完了の / コインがある可能性があります / サーバに問い合わせを行います\"]", ScreenNow());
             Run("click TextWindow.OnClick_OK", "wait 2");
-            Assert.Contains("text [\"コインの受け取りを完了しました\"]", ScreenNow());
-            Assert.Equal(4000, Coins);
-            Assert.Empty(Receipts);
-            Run("click TextWindow.OnClick_OK", "wait 2");
-            Assert.Contains("MapBuyCoinsWindow", ScreenNow());
+            Assert.Equal(forged, Receipts.Single().getReceipt());
+            Assert.Equal(1000, Coins);
         }
 
         [Fact]

@@ -50,19 +50,15 @@ namespace Tests
         }
 
         [Fact]
-        public void HeartsComeBackOneARecoveryIntervalUpToTheMaximum()
+        public void AMissingHeartComesBackOnTheHudAfterItsIntervalOfGameTime()
         {
-            NewPlayerByRequest();
-            StageList stage = new StageList { category = 1, stage_id = 1 };
-            new Connections().PuzzleStart(stage, new List<Item>(), (start, isError) => { });
-            Run("frames 5");
-            new Connections().PuzzleStart(stage, new List<Item>(), (start, isError) => { });
-            Run("frames 5");
-            Assert.Equal(3, Refresh().heart);
-            Server.Game.Shift = TimeSpan.FromSeconds(1800 + 60);
-            Assert.Equal(4, Refresh().heart);
-            Server.Game.Shift = TimeSpan.FromHours(3);
-            Assert.Equal(5, Refresh().heart);
+            NewPlayer();
+            Assert.True(InScene("Map", 1200));
+            // Two hearts short, the first due in 10 s (the recovery interval is 1800 s).
+            StartAgain(p => { p["heart"] = 3; p["heart_date"] = Started.AddSeconds(-1790); });
+            Assert.True(InScene("Map", 900));
+            Run("wait 15", "screen");
+            Assert.Contains("numHeart [\"4\"]\n        txtTimeHeart [\"29:4", Screen.ToString());
         }
 
         [Fact]

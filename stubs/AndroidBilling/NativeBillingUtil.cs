@@ -3,6 +3,7 @@
 // it knows every product the game asks about, but a purchase goes through only while a test sets
 // PurchasesGoThrough; otherwise it answers "cancelled" (-1005). Replies go back as the plug-in's do, by
 // UnitySendMessage (GameObject.Find(name).SendMessage) to the object named at init, on a later frame.
+// A purchase's JSON is signed with the store's own key, whose public half the start hands to the server stand-in.
 // The start program (or a test) calls Register() to make the class known to the Android bridge.
 using System;
 using System.Collections.Generic;
@@ -25,6 +26,15 @@ namespace AndroidBilling
         /// <summary>The store account: purchases made and not yet consumed, by product id (kept across app starts).</summary>
         static readonly Dictionary<string, Dictionary<string, object>> owned = new Dictionary<string, Dictionary<string, object>>();
         static int orders;
+        /// <summary>The store's signing key: Google Play signs each purchase's JSON with the app's private key and gives
+        /// the developer's server the public half. This store makes its own for each run.</summary>
+        static readonly RSA key = RSA.Create(2048);
+
+        /// <summary>The public key (base64 X.509, as the Play Console shows it) that the server checks receipts with.</summary>
+        public static string PublicKey
+        {
+            get { return Convert.ToBase64String(key.ExportSubjectPublicKeyInfo()); }
+        }
 
         string receiver;
 
@@ -81,7 +91,7 @@ namespace AndroidBilling
             {
                 { "mItemType", "inapp" }, { "mOrderId", orderId }, { "mSku", id }, { "mPurchaseTime", time },
                 { "mDeveloperPayload", payload }, { "mToken", token }, { "mOriginalJson", originalJson },
-                { "mSignature", Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(originalJson))) },
+                { "mSignature", Convert.ToBase64String(key.SignData(Encoding.UTF8.GetBytes(originalJson), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1)) },
             };
             owned[id] = purchase;
             return Reply(0, "OK", null, purchase);

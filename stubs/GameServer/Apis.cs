@@ -117,10 +117,10 @@ namespace GameServer
                     return true;
                 case "payment_list_credit": return Packs(p, true);
                 case "payment_list_item_fiat": return Packs(p, false);
-                case "payment_google": return Payment(p, q, true, true);
-                case "payment_apple": return Payment(p, q, true, false);
-                case "payment_google_item": return Payment(p, q, false, true);
-                case "payment_apple_item": return Payment(p, q, false, false);
+                case "payment_google":
+                case "payment_google_item": return Payment(p, q);
+                case "payment_apple":
+                case "payment_apple_item": throw Refuse("レシートが正しくありません");
                 case "vip_ticket_use": return VipTicketUse(p, q.Int("vip_ticket_id"));
                 case "receive_ad_reward": return AdReward(p, q.Int("task_id"));
                 case "sns_register":
@@ -260,7 +260,8 @@ namespace GameServer
             return true;
         }
 
-        /// <summary>The story's reward once (and the cat whose story it is); nothing on a second finish.</summary>
+        /// <summary>The story's reward once, into the presents (the client then asks present_count and shows it as a
+        /// present got), and the cat whose story it is; nothing on a second finish.</summary>
         List<object> StoryFinish(PlayerState p, int storyId)
         {
             JsonObject story = Master("MasterStory").FirstOrDefault(s => I(s, "id") == storyId);
@@ -271,7 +272,7 @@ namespace GameServer
             List<Obj> rewards = Objs(rules["story_rewards"][I(story, "reward_id").ToString()]);
             if (rewards.Count > 0)
             {
-                rewards.ForEach(o => Grant(p, o));
+                rewards.ForEach(o => AddPresent(p, 1, 0, (string)story["title"], "ストーリーを読んだごほうび", o));
                 result.Add(new { title = (string)story["title"], comment = "ストーリーを読んだごほうび", is_character = false, reward_list = rewards });
             }
             JsonObject cat = Master("MasterCharacter").FirstOrDefault(c => I(c, "story_id") == storyId);
@@ -749,28 +750,20 @@ namespace GameServer
             }).ToList();
         }
 
-        /// <summary>A store receipt is the store's purchase JSON (Google's checked against its signature); in
-        /// development purchases the receipt is the pack id. A store order is granted once (50501 again for
-        /// this player, 50502 when another player had it).</summary>
-        object Payment(PlayerState p, Params q, bool coins, bool google)
+        /// <summary>A receipt is Google's purchase JSON, taken only with the signature that the store's key made (the
+        /// App Store, which has no stand-in, issued none). Its product is a coin pack or a VIP ticket, whichever API is
+        /// asked. A store order is granted once (50501 again for this player, 50502 when another player had it).</summary>
+        object Payment(PlayerState p, Params q)
         {
-            string receipt = q.Str("receipt"), order = null;
-            int packId;
-            JsonNode row;
-            JsonArray rows = shop[coins ? "coin_packs" : "vip_tickets"].AsArray();
-            if (int.TryParse(receipt, out packId))
-            {
-                row = rows.FirstOrDefault(r => I(r, "id") == packId);
-            }
-            else
-            {
-                JsonObject store = JsonNode.Parse(receipt).AsObject();
-                if (google && q.Str("signature") != Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(receipt)))) throw Refuse("レシートが正しくありません");
-                order = (string)store["orderId"];
-                if (p.orders.Contains(order)) throw new ApiError(ReceiptDone, "受け取り済みです");
-                if (players.Values.Any(x => x.orders.Contains(order))) throw new ApiError(ReceiptOfOther, "受け取り済みです");
-                row = rows.FirstOrDefault(r => (string)r["product_id"] == (string)store["productId"]);
-            }
+            string receipt = q.Str("receipt");
+            if (!SignedByStore(receipt, q.Str("signature"))) throw Refuse("レシートが正しくありません");
+            JsonObject store = JsonNode.Parse(receipt).AsObject();
+            string order = (string)store["orderId"];
+            if (p.orders.Contains(order)) throw new ApiError(ReceiptDone, "受け取り済みです");
+            if (players.Values.Any(x => x.orders.Contains(order))) throw new ApiError(ReceiptOfOther, "受け取り済みです");
+            JsonNode row = shop["coin_packs"].AsArray().FirstOrDefault(r => (string)r["product_id"] == (string)store["productId"]);
+            bool coins = row != null;
+            row = row ?? shop["vip_tickets"].AsArray().FirstOrDefault(r => (string)r["product_id"] == (string)store["productId"]);
             if (row == null) throw Refuse("no such product");
             if (I(row, "limit") > 0 && p.packs_bought.GetValueOrDefault(I(row, "id")) >= I(row, "limit")) throw Refuse("購入上限です");
             int credit = coins ? I(row, "pay_credit") + I(row, "free_credit") : 0;
@@ -779,13 +772,26 @@ namespace GameServer
             p.free_coin += I(row, "free_credit");
             if (!coins) p.vip_tickets[I(row, "id")] = p.vip_tickets.GetValueOrDefault(I(row, "id")) + 1;
             p.packs_bought[I(row, "id")] = p.packs_bought.GetValueOrDefault(I(row, "id")) + 1;
-            if (order != null) p.orders.Add(order);
+            p.orders.Add(order);
             p.payment_seq++;
             return new
             {
-                payment_id = p.payment_seq, transaction_id = order ?? "dev-" + p.user_id + "-" + p.payment_seq, price = I(row, "price"), credit,
+                payment_id = p.payment_seq, transaction_id = order, price = I(row, "price"), credit,
                 pay_credit = I(row, "pay_credit"), free_credit = I(row, "free_credit"), obj_kind = coins ? 120 : 210, obj_id = coins ? 1 : I(row, "id"), obj_value = coins ? credit : 1,
             };
+        }
+
+        /// <summary>Checks the signature (SHA1withRSA, base64) as a Google receipt's is checked, with the store's public key.</summary>
+        bool SignedByStore(string receipt, string signature)
+        {
+            byte[] sig = new byte[signature.Length];
+            int length, read;
+            if (StoreKey == null || !Convert.TryFromBase64String(signature, sig, out length)) return false;
+            using (RSA rsa = RSA.Create())
+            {
+                rsa.ImportSubjectPublicKeyInfo(Convert.FromBase64String(StoreKey), out read);
+                return rsa.VerifyData(Encoding.UTF8.GetBytes(receipt), sig.AsSpan(0, length), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1);
+            }
         }
 
         /// <summary>Uses a VIP ticket: VIP days added, its rewards given (a cat among them), a second fortune queued.</summary>

@@ -52,14 +52,19 @@ namespace GameServer
             players = LoadPlayers();
         }
 
-        /// <summary>Added to the clock (the time the server lives in is now + Shift).</summary>
-        public TimeSpan Shift { get; set; }
+        /// <summary>The time the server lives in (the wall clock unless the start sets it; the player's start sets
+        /// the run's start plus the engine's game time).</summary>
+        public Func<DateTime> Clock { get; set; } = () => DateTime.Now;
+
+        /// <summary>The store's public key (base64 X.509) that a Google receipt's signature is checked with;
+        /// without it no store receipt is taken.</summary>
+        public string StoreKey { get; set; }
 
         DateTime Now
         {
             get
             {
-                DateTime now = DateTime.Now + Shift;
+                DateTime now = Clock();
                 return now.AddTicks(-(now.Ticks % TimeSpan.TicksPerSecond));
             }
         }
@@ -296,7 +301,8 @@ namespace GameServer
             }
             else
             {
-                int recovered = (int)((Now - p.heart_date).TotalSeconds / interval);
+                // None while the clock stands before the last refill (a new run starts at the wall clock's time).
+                int recovered = Math.Max(0, (int)((Now - p.heart_date).TotalSeconds / interval));
                 p.heart = Math.Min(max, p.heart + recovered);
                 p.heart_date = p.heart >= max ? Now : p.heart_date.AddSeconds((double)recovered * interval);
             }

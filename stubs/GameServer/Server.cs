@@ -13,6 +13,8 @@ namespace GameServer
 {
     public sealed class Server : IDisposable
     {
+        public const int DefaultPort = 8090;
+
         readonly HttpListener listener = new HttpListener();
         readonly string dataRoot;
         readonly List<string> requests = new List<string>();
