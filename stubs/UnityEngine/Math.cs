@@ -406,6 +406,12 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random(0);
 
+        /// <summary>The sequence starts over, as at a fresh start of the game.</summary>
+        internal static void Reset()
+        {
+            rng = new System.Random(0);
+        }
+
         /// <summary>An int in [min, max); min when max is not above it.</summary>
         public static int Range(int min, int max)
         {

@@ -59,6 +59,7 @@ namespace UnityEngine.StandIn
             Input.Reset();
             Scene.Reset();
             Resources.Reset();
+            Random.Reset();
             Application.QuitRequested = false;
         }
 
