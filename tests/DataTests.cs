@@ -32,10 +32,7 @@ namespace Tests
 
         UserInfo NewPlayerLoggedIn()
         {
-            StartServer();
-            Run("scene Title", "frames 10");
-            new Connections().CreateNewUser(1, (init, isError) => CryptographicProtection.CreateUser(init.user_id, init.crypted_user_id));
-            Run("frames 5");
+            NewPlayerByRequest(1);
             return LogIn();
         }
 

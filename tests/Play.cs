@@ -62,6 +62,16 @@ namespace Tests
             Run(NewPlayerButtons);
         }
 
+        /// <summary>A player made on the server stand-in as the sex-select window makes one (user_create), its ids
+        /// kept on the device; not yet logged in.</summary>
+        protected void NewPlayerByRequest(int sex)
+        {
+            StartServer();
+            Run("scene Title", "frames 10");
+            new Connections().CreateNewUser(sex, (init, isError) => CryptographicProtection.CreateUser(init.user_id, init.crypted_user_id));
+            Run("frames 5");
+        }
+
         /// <summary>Changes the players in the server's file, as a longer play would have, and starts the server
         /// again on it.</summary>
         protected void ChangePlayers(Action<JsonObject> change)

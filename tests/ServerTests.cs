@@ -33,12 +33,9 @@ namespace Tests
         }
 
         /// <summary>A player made as the sex-select window makes one, logged in with user_info.</summary>
-        UserInfo NewPlayerByRequest()
+        UserInfo NewPlayerLoggedIn()
         {
-            StartServer();
-            Run("scene Title", "frames 10");
-            new Connections().CreateNewUser(2, (init, isError) => CryptographicProtection.CreateUser(init.user_id, init.crypted_user_id));
-            Run("frames 5");
+            NewPlayerByRequest(2);
             return Refresh();
         }
 
@@ -64,7 +61,7 @@ namespace Tests
         [Fact]
         public void BuyingAnItemSpendsCoinsAndAddsTheItemAndARefusedPurchaseChangesNothing()
         {
-            NewPlayerByRequest();
+            NewPlayerLoggedIn();
             bool bought = false, refilled = true;
             new Connections().BuyItem(Item.Shovel, (result, isError) => bought = result && !isError);
             Run("frames 5");
@@ -80,7 +77,7 @@ namespace Tests
         [Fact]
         public void ARefusedRequestAnswersTheErrorEnvelopeAndMaintenanceShowsItsTextOnTheTitle()
         {
-            NewPlayerByRequest();
+            NewPlayerLoggedIn();
             bool failed = false;
             new Connections().PuzzleStart(new StageList { category = 1, stage_id = 5 }, new List<Item> { Item.Shovel }, (start, isError) => failed = isError);
             Run("frames 5");
