@@ -173,10 +173,11 @@ public class ADVManager : MonoBehaviour
                                                                       {
                                                                       if(onADVOver != null)
                                                                       {
-                                                                        onADVOver(overPara);
-                                                                        // Cleared after one call, so a repeated end event
+                                                                        var callback = onADVOver;
+                                                                        // Cleared before the call, so a repeated end event
                                                                         // does not report the story twice.
                                                                         onADVOver = null;
+                                                                        callback(overPara);
                                                                       }
                                                                       
                                                                       // Runs after the callback. It destroys the engine
