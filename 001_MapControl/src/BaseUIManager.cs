@@ -146,13 +146,13 @@ public class BaseUIManager : MonoBehaviour
 		}
 	}
 	/// <summary>
-	/// Removes the first entry with the same name rather than wb itself, so with several copies
-	/// open an older copy may be removed instead.
+	/// Removes the entry that is wb itself, so with several copies open only that copy is
+	/// removed.
 	/// </summary>
 	public void RemoveWindow(WindowBase wb)
 	{	for (int i = 0; i < NowOpenWindows.Count; i++)
 		{
-			if (NowOpenWindows[i].WindowName == wb.WindowName)
+			if (NowOpenWindows[i] == wb)
 			{
 				NowOpenWindows.RemoveAt(i);
 				return;
