@@ -39,6 +39,7 @@ public class Clouds : MonoBehaviour
 
     public void CloudUpdate(float f)
     {
+        color.a = f;
         mat.SetColor("_Color", color);
     }
 
