@@ -1006,16 +1006,20 @@ public class Connections
 	{
 		ApiPackage pac = new ApiPackage();
 		pac.AddAPI<MasterTask>(ApiDefine.master_task, (List<MasterTask> datas, bool isError) => {
-			Debug.LogError(datas[0]);
+			if (isError) { return; }
+			if (datas != null && datas.Count > 0) Debug.LogError(datas[0]);
 			SingletonDontDestroyMonoBehaviour<DataManager>.Instance.UpdateDataList(ApiDefine.master_task, datas);
 		});
 		pac.AddAPI<MasterCharacter>(ApiDefine.master_character, (List<MasterCharacter> datas, bool isError) => {
+			if (isError) { return; }
 			SingletonDontDestroyMonoBehaviour<DataManager>.Instance.UpdateDataList(ApiDefine.master_character, datas);
 		});
 		pac.AddAPI<MasterItem>(ApiDefine.master_item, (List<MasterItem> datas, bool isError) => {
+			if (isError) { return; }
 			SingletonDontDestroyMonoBehaviour<DataManager>.Instance.UpdateDataList(ApiDefine.master_item, datas);
 		});
 		pac.AddAPI<MasterStage>(ApiDefine.master_stage, (List<MasterStage> datas, bool isError) => {
+			if (isError) { return; }
 			SingletonDontDestroyMonoBehaviour<DataManager>.Instance.UpdateDataList(ApiDefine.master_stage, datas);
 			// onGet is tied to the master_stage callback, the last one registered, so it runs
 			// after the other master lists have been handled.
