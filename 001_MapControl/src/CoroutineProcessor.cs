@@ -89,7 +89,10 @@ public sealed class CoroutineProcessor : StaticMonoBehaviour<CoroutineProcessor>
     /// </summary>
     void LateUpdate()
     {
-        foreach (KeyValuePair<Coroutine, IEnumerator> keyValuePair in _coroutinePairs)
+        Dictionary<Coroutine, IEnumerator> pairs = _coroutinePairs;
+        _coroutinePairs = new Dictionary<Coroutine, IEnumerator>();
+
+        foreach (KeyValuePair<Coroutine, IEnumerator> keyValuePair in pairs)
         {
             IEnumerator enumerator = keyValuePair.Value;
 
@@ -127,6 +130,6 @@ public sealed class CoroutineProcessor : StaticMonoBehaviour<CoroutineProcessor>
         }
 
         // Registrations last one frame, so each routine gets at most one extra step.
-        _coroutinePairs.Clear();
+        pairs.Clear();
     }
 }
