@@ -434,6 +434,10 @@ public class DataManager : SingletonDontDestroyMonoBehaviour<DataManager>
 	public T GetDataFromList<T>(ConditionDel<T> condition ) where T : ServerData
 	{
 		List<T> loadValue = GetDataList<T>();
+		if ( loadValue == null )
+		{
+			return null as T;
+		}
 		foreach ( T data in loadValue )
 		{
 			if ( condition( data ) )
@@ -499,6 +503,7 @@ public class DataManager : SingletonDontDestroyMonoBehaviour<DataManager>
 				serverDataList [type] = c;
 			}
 			isLoadedMasterData = true;
+			LoadPuzzleTutorialFlag ();
 			Config = new Config ();
 
 		}));
