@@ -37,7 +37,7 @@ public class DataTableUtil
 
         // For a string target, destinationObject already holds the source string. The locals here
         // do not change what is returned.
-        if (sourceString != null)
+        if (sourceString != null && destinationType == typeof(string))
         {
             string destinationString = destinationObject.ToString();
 
