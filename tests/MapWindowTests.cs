@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -384,6 +385,12 @@ namespace Tests
             Assert.Contains("RankingListItem of data 9 at y -494]", screen);
             Assert.Contains("txtRank [\"10位\"]", screen);
             Assert.DoesNotContain("data 0 at", screen);
+
+            // A slow drag comes to rest: the rows stay where it left them.
+            Run("touch 320 301.3", "drag 320 300", "drag 320 298.7", "release 320 298.7", "wait 1");
+            string rows = string.Join(" ", Regex.Matches(ScreenNow(), @"RankingListItem of data \d+ at y \S+"));
+            Run("wait 1");
+            Assert.Equal(rows, string.Join(" ", Regex.Matches(ScreenNow(), @"RankingListItem of data \d+ at y \S+")));
         }
     }
 }

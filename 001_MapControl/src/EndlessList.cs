@@ -196,6 +196,7 @@ public class EndlessList : MonoBehaviour,
                     i--;
                 }
             }
+            ResetScrollbarWhenDataCountChange(datas.Count);
         }
         else
         {
@@ -262,9 +263,8 @@ public class EndlessList : MonoBehaviour,
 		if( Mathf.Abs(nowInertia) > 0.0001f)
 		{
             float inertia = Mathf.Abs(nowInertia);
-            // If Resistance exceeds the speed the sign flips for one frame; the next frame ends up
-            // near zero or reverses slightly.
-            inertia -= Resistance;
+            // If Resistance exceeds the speed, the speed stops at zero.
+            inertia = Mathf.Max(0f, inertia - Resistance);
 			nowInertia = inertia * GetSign(nowInertia);
 			moveDis = this.nowInertia * Time.deltaTime;
 		}
