@@ -30,6 +30,7 @@ public class FriendListItem : EndlessListItem
             ResourcesLoader.Instance.LoadCollectionIconSprite(icon, FriendData.friendListData.friend_canbatch_id);
         } else if(FriendData.friendListData.friend_sns_url != string.Empty)
         {
+            icon.gameObject.SetActive(false);
         }
         else
         {
