@@ -18,8 +18,8 @@ public class FriendMainListItem : EndlessListItem
     public override void SetData(EndlessListItemData data, int dataIndex)
     {
         base.SetData(data, dataIndex);
-        // Same icon choice as FriendListItem: the collection icon first, otherwise hidden when
-        // there is no SNS URL.
+        // Collection icon when one is set; otherwise the icon is hidden, with or without
+        // an SNS URL.
         if (FriendData.friendListData.friend_canbatch_id != 0)
         {
             icon.gameObject.SetActive(true);
@@ -27,6 +27,7 @@ public class FriendMainListItem : EndlessListItem
         }
         else if (FriendData.friendListData.friend_sns_url != string.Empty)
         {
+            icon.gameObject.SetActive(false);
         }
         else
         {
