@@ -18,14 +18,16 @@ public class InvitationListItem : EndlessListItem
     public override void SetData(EndlessListItemData data, int dataIndex)
     {
         base.SetData(data, dataIndex);
-        // Unlike the friend lists, this never reactivates the icon, so a recycled view that hid it
-        // keeps it hidden.
+        // The icon is reactivated when an icon id is present, since a recycled view may have
+        // hidden it.
         if (FriendData.friendListData.friend_canbatch_id != 0)
         {
+            icon.gameObject.SetActive(true);
             ResourcesLoader.Instance.LoadCollectionIconSprite(icon, FriendData.friendListData.friend_canbatch_id);
         }
         else if (FriendData.friendListData.friend_sns_url != string.Empty)
         {
+            icon.gameObject.SetActive(false);
         }
         else
         {
