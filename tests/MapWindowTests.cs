@@ -155,6 +155,19 @@ namespace Tests
         }
 
         [Fact]
+        public void AnUnownedCatsDetailStaysOpenWhenTheCatsAreFetchedAgain()
+        {
+            Me.cats[0].release_end = DateTime.Now.AddSeconds(60);
+            LogInAgain();
+            Run("click MapMainWindow.OnClick_CatInfo", "frames 5", "click MapCatInfoWindow.OnClick_CatGuide", "frames 5",
+                "click CatListItem#4.OnClick_Item", "frames 5");
+            int fetched = Server.Requests.Count(r => r.Contains("character_list"));
+            Run("wait 60");
+            Assert.Equal(fetched + 1, Server.Requests.Count(r => r.Contains("character_list")));
+            Assert.Contains("MapCatDetailWindow", ScreenNow());
+        }
+
+        [Fact]
         public void CoinChecksStopThePurchaseBeforeAnythingIsSent()
         {
             Me.free_coin = 30;

@@ -625,7 +625,7 @@ public class MapCatDetailWindow : WindowBase
 
     private void OnCharaDataUpdate(DataUpdateEventArgs e)
     {
-        if (e.Api != ApiDefine.character_list)
+        if (e.Api != ApiDefine.character_list || state != State.Owner)
         {
             return;
         }
