@@ -153,17 +153,17 @@ namespace Tests
             Assert.Equal(x, cam.transform.position.x);
 
             Run("key LeftAlt down", "touch 320 568", "drag 320 668");
-            Assert.Equal(7f, cam.orthographicSize, 3);
-            Run("drag 320 2000");
-            Assert.Equal(12f, cam.orthographicSize, 3);
-            Run("drag 320 568");
             Assert.Equal(3f, cam.orthographicSize, 3);
+            Run("drag 320 2000");
+            Assert.Equal(3f, cam.orthographicSize, 3);
+            Run("drag 320 568");
+            Assert.Equal(12f, cam.orthographicSize, 3);
             Run("release 320 568", "key LeftAlt up");
 
             // Dragged far to the right: the view's left edge stops at the map's (x -20).
             for (int i = 0; i < 10; i++) Run("touch 100 568", "drag 600 568", "drag 600 568", "drag 600 568", "release 600 568");
             Run("wait 3");
-            Assert.Equal(-20f + 3f * cam.aspect, cam.transform.position.x, 3);
+            Assert.Equal(-20f + 12f * cam.aspect, cam.transform.position.x, 3);
         }
 
         [Fact]

@@ -93,9 +93,9 @@ namespace MapControl
 				{
 					secondFingerPos = Input.mousePosition;
 					float fingerCurDis = Vector3.Distance(firstFingerPos, secondFingerPos);
-					// Here moving the points apart grows orthographicSize, which zooms out; this
-					// is the opposite sign from mobile.
-					float lenghMul = fingerCurDis - lastFingerDis;
+					// Here moving the points apart shrinks orthographicSize, which zooms in; this
+					// is the same sign as mobile.
+					float lenghMul = lastFingerDis - fingerCurDis;
 					lastFingerDis = fingerCurDis;
 
 					camera.orthographicSize = Mathf.Clamp (camera.orthographicSize + lenghMul * mc.Scale_Mul, mc.Scale_MinSize, mc.Scale_MaxSize);
