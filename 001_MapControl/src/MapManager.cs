@@ -535,8 +535,8 @@ public class MapManager : MonoBehaviour {
 
     #region BackFromPuzzle
     /// <summary>
-    /// Waits for fresh user info so tutorial progress is checked on current data; on error the flag
-    /// is never cleared and the coroutine keeps polling.
+    /// Waits for fresh user info so tutorial progress is checked on current data; on error the
+    /// stored user info is kept and setup continues.
     /// </summary>
     private IEnumerator OnBackFromPuzzle() {
         bool isWaitingData = true;
@@ -548,6 +548,7 @@ public class MapManager : MonoBehaviour {
         {
             if (isError)
             {
+                isWaitingData = false;
                 return;
             }
 
