@@ -140,6 +140,12 @@ namespace Tests
             Assert.Contains("text [\"所持数をオーバーするため / 受け取ることができません\"]", s);
             Assert.Equal(2, Count(s, "[PresentListItem "));
             Assert.Contains("numHeart [\"99\"]", s);
+
+            // A second tap before the first one's answer claims nothing more, and says so.
+            s = Shown("click TextWindow.OnClick_OK", "frames 10", "click PresentListItem#2.OnClickItem", "click PresentListItem#2.OnClickItem", "frames 30");
+            Assert.Equal(1, Count(s, "Contents [\"コイン × 100\"]"));
+            Assert.Contains("text [\"所持数をオーバーするため / 受け取ることができません\"]", s);
+            Assert.Contains("numCoin [\"1,100\"]", s);
         }
 
         [Fact]

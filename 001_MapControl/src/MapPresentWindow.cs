@@ -193,6 +193,7 @@ public class MapPresentWindow : WindowBase
 
             Connections webapi = new Connections();
             webapi.RequestPresentReceive(data.presentListData, (List<PresentReceiveData> result, bool isError) => {
+                isSuccess = !isError;
                 if (!isError)
                 {
                     DataManager.Instance.UpdateDataList(ApiDefine.present_receive, result);
@@ -238,6 +239,7 @@ public class MapPresentWindow : WindowBase
 
             Connections webapi = new Connections();
             webapi.RequestPresentReciveAll((List<PresentReceiveData> result, bool isError) => {
+                isSuccess = !isError;
                 if (!isError)
                 {
                     DataManager.Instance.UpdateDataList(ApiDefine.present_receive_all, result);
