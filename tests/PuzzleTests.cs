@@ -66,6 +66,17 @@ namespace Tests
         }
 
         [Fact]
+        public void TwoLinesOfOneColourThatTouchAreBothFound()
+        {
+            // Purple: a line of four up column 0 from (0,2), and one of three up column 1 whose top (1,2) touches it.
+            Enter(Stage(20, Board(7, 7, (0, 0, "4"), (0, 2, "1"), (0, 3, "1"), (0, 4, "1"), (1, 1, "1"), (2, 1, "5")),
+                new TargetData(DeleteTarget.Normal_Color03, 50)));
+            var deleted = new MatchingFinder(Panel.Pool).GetAllMatching().SelectMany(m => m.GetDeletePieces()).Select(p => p.Index).ToList();
+            Assert.Contains(new Vector2(0, 5), deleted);
+            Assert.Contains(new Vector2(1, 0), deleted);
+        }
+
+        [Fact]
         public void PiecesFallThroughTheWarpAndTheSpaceAndTheBornPointsRefill()
         {
             Enter(Stage(20, new[] { "Grid_BornPoint Grid_BornPoint Grid_BornPoint Warp_Blue_Out", "1 6 3 4", "2 3 Grid_SpaceThrough 1",

@@ -194,6 +194,10 @@ public class MatchingFinder {
                 md.MatchLine1.Clear ();
             }
         }
+        if (md.MatchLine1.Count < 2)
+            md.MatchLine1.Clear ();
+        if (md.MatchLine2.Count < 2)
+            md.MatchLine2.Clear ();
         if (md.IsHadAnyMatch())
             return md;
         return default(MatchingData);
