@@ -53,7 +53,7 @@ public class MergeMesh :CombineMesh {
 		for (int i = 0; i < meshFilters.Length; i++) {
 			instances [i].mesh = meshFilters [i].sharedMesh;
 			instances [i].subMeshIndex = 0;
-			instances [i].transform = meshFilters [i].transform.localToWorldMatrix;
+			instances [i].transform = transform.worldToLocalMatrix * meshFilters [i].transform.localToWorldMatrix;
 			// Deactivated so the originals do not draw on top of the merged mesh.
 			meshFilters[i].gameObject.SetActive(false);
 		}

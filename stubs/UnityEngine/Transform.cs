@@ -91,6 +91,17 @@ namespace UnityEngine
             }
         }
 
+        public Matrix4x4 worldToLocalMatrix
+        {
+            get
+            {
+                Matrix4x4 local = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(Div(1f, localScl.x), Div(1f, localScl.y), Div(1f, localScl.z)))
+                    * Matrix4x4.TRS(Vector3.zero, Quaternion.Inverse(localRot), Vector3.one)
+                    * Matrix4x4.TRS(Vector3.zero - localPos, Quaternion.identity, Vector3.one);
+                return parentTransform == null ? local : local * parentTransform.worldToLocalMatrix;
+            }
+        }
+
 
         public Vector3 TransformPoint(Vector3 p)
         {
