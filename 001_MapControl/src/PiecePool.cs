@@ -833,8 +833,10 @@ public class PiecePool
     /// </summary>
     public BasePiece2 GetOneRandomCanDestroyPiece(bool isOnlyGetNormalPiece, PieceDelegate selectCondition = null)
     {
-        // isOnlyGetNormalPiece is not applied here; only selectCondition filters the result.
-        List<BasePiece2> bps = this.GetRandomCanDestroyPieces(1, selectCondition);
+        // isOnlyGetNormalPiece and selectCondition both filter the result.
+        List<BasePiece2> bps = this.GetRandomCanDestroyPieces(1, (bp) =>
+            (!isOnlyGetNormalPiece || bp.PieceType == PieceType.Normal)
+            && (selectCondition == null || selectCondition(bp)));
 
         if (bps.Count > 0)
         {
