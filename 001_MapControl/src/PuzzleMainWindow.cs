@@ -302,8 +302,8 @@ public class PuzzleMainWindow : WindowBase
     private IEnumerator ChartChangeEffectProgress(int chartLevel)
     {
         skillButton.ShowBackFade(true);
-        // Play is paused for the effect and resumed at the end; the early exit below returns
-        // without resuming it or hiding the fade.
+        // Play is paused for the effect and resumed at the end; the early exit below also
+        // resumes it and hides the fade.
         puzzlePanel.PauseGameState();
 
         List<ChartWaitData> chartWaitDatas = new List<ChartWaitData>();
@@ -329,6 +329,8 @@ public class PuzzleMainWindow : WindowBase
 
         if (chartWaitDatas.Count == 0)
         {
+            puzzlePanel.ContinueGameState();
+            skillButton.ShowBackFade(false);
             yield break;
         }
 
