@@ -173,7 +173,10 @@ public class ResourcesLoader
         // Goes through the shared instance, so pieces always come from the shared prefab cache and
         // not from this object's own.
         BasePiece2 piece = Instance.GetGameObject<BasePiece2>(prefabKey, pieceParent);
-        piece.transform.localPosition = localPos;
+        if (piece != null)
+        {
+            piece.transform.localPosition = localPos;
+        }
         return piece;
     }
 
@@ -755,6 +758,7 @@ public class ResourcesLoader
         if(obj == null)
         {
             Debug.LogError("ResourcesLoader -> LoadGameObject<T> error : can't find :" + name);
+            return null;
         }
         return obj.GetComponent<T>();
     }
@@ -769,6 +773,7 @@ public class ResourcesLoader
             if (obj == null)
             {
                 Debug.LogError("ResourcesLoader LoadGameObjectNotChangePos() error : can't find " + name);
+                return null;
             }
             // SetParent keeps the world position, so the local position becomes whatever the
             // parent offset produces. LoadGameObject then resets it to zero.
@@ -784,7 +789,10 @@ public class ResourcesLoader
     public GameObject LoadGameObject(string name, Transform parent, AssetLoader.Type at = AssetLoader.Type.Unspecified)
     {
         GameObject obj = LoadGameObjectNotChangePos(name, parent, at);
-        obj.transform.localPosition = Vector3.zero;
+        if (obj != null)
+        {
+            obj.transform.localPosition = Vector3.zero;
+        }
 
         return obj;
     }
