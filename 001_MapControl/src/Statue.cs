@@ -30,7 +30,7 @@ public class Statue : MonoBehaviour
     {
         get
         {
-            return hp <= 0 ? true : false;
+            return hp == 0 ? true : false;
         }
     }
     /// <summary>
