@@ -29,6 +29,6 @@ public class Utility
 
     public static T StringToComponent<T>(string typeName) where T : MonoBehaviour
     {
-        return Activator.CreateInstance(StringToType(typeName)) as T;
+        return new GameObject(typeName).AddComponent(StringToType(typeName)) as T;
     }
 }
