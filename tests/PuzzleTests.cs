@@ -106,6 +106,11 @@ namespace Tests
             Run("wait 6.5", "screen");
             Assert.Null(new HitFinder(Panel.Pool).FindHit());
             string topRows = Cell(0, 11) + Cell(1, 11) + Cell(2, 11) + Cell(3, 11) + Cell(0, 10) + Cell(1, 10) + Cell(2, 10) + Cell(3, 10);
+            // No move is taken while the board is shuffled.
+            WaitingInputState shuffling = Panel.GetNowState<WaitingInputState>();
+            bool opened = false;
+            Until(() => (opened |= Panel.IsCanInput) || Panel.GetNowState<PuzzlePanelBaseState>() != shuffling);
+            Assert.False(opened);
             Run("wait 2", "screen");
             Assert.Contains("sounds: Shuffle", Screen.ToString());
             Assert.StartsWith("PuzzlePanel: state WaitingInput, waiting for a move", ScreenFrom("PuzzlePanel:"));

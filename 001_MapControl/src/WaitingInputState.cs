@@ -161,7 +161,7 @@ public class WaitingInputState : PuzzlePanelBaseState
             if (!isGameOver)
             {
                 CheckShuffle();
-                this.IsCanInput = true;
+                this.IsCanInput = hitData != null;
             }
         }));
     }
