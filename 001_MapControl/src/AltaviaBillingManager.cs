@@ -140,7 +140,7 @@ public class AltaviaBillingManager : MonoBehaviour {
 					bool b = false;
 					SkuDetails skuDetails = pair.Value;
 					foreach (KeyValuePair<string, Purchase> pair2 in mPurchaseM) {
-						Purchase purchase = (Purchase)pair2.Value;
+						Purchase purchase = pair2.Value;
 						if(skuDetails.getmSku().Equals( purchase.getmSku())){
 							b = true;
 						}

@@ -404,7 +404,7 @@ public class DataManager : SingletonDontDestroyMonoBehaviour<DataManager>
 	{
 		List<ServerData> castList = new List<ServerData> ();
 		for (int i = 0; i < list.Count; i++) {
-			castList.Add((ServerData)list[i]);
+			castList.Add(list[i]);
 		}
 		serverDataList [typeof(T)] = castList;
 	}
@@ -436,7 +436,7 @@ public class DataManager : SingletonDontDestroyMonoBehaviour<DataManager>
 		List<T> loadValue = GetDataList<T>();
 		if ( loadValue == null )
 		{
-			return null as T;
+			return null;
 		}
 		foreach ( T data in loadValue )
 		{
@@ -445,7 +445,7 @@ public class DataManager : SingletonDontDestroyMonoBehaviour<DataManager>
 				return data;
 			}
 		}
-		return null as T;
+		return null;
 	}
 
 

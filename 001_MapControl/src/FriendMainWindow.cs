@@ -68,13 +68,13 @@ public class FriendMainWindow : WindowBase
                             Debug.LogError("No Connect Facebook!");
                         // Value 1 maps to index 0 and value 2 to index 1, matching the order of
                         // isConectSNS.
-                        isConectSNS[(int)data.sns_list[i] - 1] = true;
+                        isConectSNS[data.sns_list[i] - 1] = true;
                         txtSNSButons[0].text = TypeTransferWay.Facebook.ToString() + TEXT_CONECT_ON;
                         break;
                     case 2:
                         if (!connect.IsTwitterConnect)
                             Debug.LogError("No Connect Twitter!");
-                        isConectSNS[(int)data.sns_list[i] - 1] = true;
+                        isConectSNS[data.sns_list[i] - 1] = true;
                         txtSNSButons[1].text = TypeTransferWay.Twitter.ToString() + TEXT_CONECT_ON;
                         break;
                     default:

@@ -293,7 +293,7 @@ public static class Helper {
         Vector3 screenpos = worldCamera.WorldToScreenPoint( worldPos ); 
         /// 再轉換為以canvas為對象的世界座標值
         /// 這部分的圖已經是正的了，會回來是 (倍數 x 畫面上z距離 / UI放大倍數 , 倍數 x 畫面上y方向 / UI放大倍數 , 攝影機z位置 ＋ 畫面物件的深度) 的座標值 
-        Vector3 xx = (Vector3)canvas.worldCamera.ScreenToWorldPoint( screenpos );
+        Vector3 xx = canvas.worldCamera.ScreenToWorldPoint( screenpos );
         /// 這邊要把z的位置給套回UI的實體座標
         Vector3 p = new Vector3( xx.x , xx.y , canvas.GetComponent<RectTransform>().anchoredPosition3D.z);
         return p;
@@ -339,7 +339,7 @@ public static class Helper {
         }
     }
     public static GameObject CopyGameObject( GameObject go ) {
-        GameObject clone = GameObject.Instantiate( go , go.transform.position , Quaternion.identity ) as GameObject;
+        GameObject clone = GameObject.Instantiate( go , go.transform.position , Quaternion.identity );
         clone.transform.SetParent( go.transform.parent );
         clone.transform.localPosition = go.transform.localPosition;
         clone.transform.localScale = go.transform.localScale;

@@ -130,7 +130,7 @@ public class Live2DCharaManager : MonoBehaviour
             data = GetCharaData("1");
         }
 
-        GameObject chara = Instantiate(Resources.Load<GameObject>(data.PrefabPath)) as GameObject;
+        GameObject chara = Instantiate(Resources.Load<GameObject>(data.PrefabPath));
 
         if (chara == null)
         {

@@ -293,7 +293,7 @@ public class MapMainWindow : WindowBase {
                     for (int idx = 0; idx < lstData.Count; idx++) {
                         // The event type value divided by 10 gives its category, so for example
                         // types 10 to 19 all match category 1.
-                        if ((int)(lstData[idx].type) / 10 == eventType) {
+                        if (lstData[idx].type / 10 == eventType) {
                             m_EventData = lstData[idx];
                             break;
                         }

@@ -67,7 +67,7 @@ public class MapMaskMaker : MonoBehaviour
                 continue;
             }
             // A point that is not a direct child gives index -1.
-            int index = verte.IndexOf(TrianglesList[j] as MapMaskObj);
+            int index = verte.IndexOf(TrianglesList[j]);
             trianglesList.Add(index);
         }
         // Writes into the shared mesh asset, so every renderer using this mesh changes too.

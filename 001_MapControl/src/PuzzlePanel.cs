@@ -373,7 +373,7 @@ public class PuzzlePanel : MonoBehaviour
     {
         List<TutorialTextMaster> textMasters = new List<TutorialTextMaster>();
 
-        List<TutorialTextMaster> TutorialDatas = DataManager.Instance.GetDataList<TutorialTextMaster>() as List<TutorialTextMaster>;
+        List<TutorialTextMaster> TutorialDatas = DataManager.Instance.GetDataList<TutorialTextMaster>();
         foreach (TutorialTextMaster data in TutorialDatas)
         {
             if (data.stage_id == stageID)

@@ -10,7 +10,7 @@ public class TitleUIManager : BaseUIManager
 	/// <returns></returns>
 	public TitleMainWindow OpenMainWindow()
 	{
-		return (TitleMainWindow)Instance.Open<TitleMainWindow>(new WindowParameter());
+		return Instance.Open<TitleMainWindow>(new WindowParameter());
 	}
 	/// <summary>
 	/// UIManager初期化

@@ -87,7 +87,7 @@ namespace UnityEngine
             else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 GameObject prefab = Prefabs.Make(path);
-                found = type == typeof(GameObject) ? (Object)prefab : prefab.GetComponent(type);
+                found = type == typeof(GameObject) ? prefab : prefab.GetComponent(type);
             }
             else if (typeof(ScriptableObject).IsAssignableFrom(type) || typeof(Texture).IsAssignableFrom(type)
                 || type == typeof(Sprite) || type == typeof(AudioClip) || type == typeof(Material))
