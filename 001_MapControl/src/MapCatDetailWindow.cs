@@ -416,7 +416,7 @@ public class MapCatDetailWindow : WindowBase
 
                     string text = data.comment;
                     // Kind 240 rewards show only the item name, while others add the count too.
-                    if (data.reward_list[0].obj_kind != 240)
+                    if (data.reward_list[0].obj_kind != (int)ObjKind.POPO)
                     {
                         text += string.Format(TEXT_IN_CHARA_REWARD,
                                                        ObjData.ObjNameFromObjData(data.reward_list[0]),

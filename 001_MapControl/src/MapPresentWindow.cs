@@ -311,11 +311,11 @@ public class MapPresentWindow : WindowBase
 
         // Kind 240 shows only the name, kind 101 shows the heart-sent message, and any other kind
         // shows name × amount, e.g. "X × 3".
-        if (obj.obj_kind == 240)
+        if (obj.obj_kind == (int)ObjKind.POPO)
         {
             message = string.Format(data.ObjName);
         }
-        else if (obj.obj_kind != 101)
+        else if (obj.obj_kind != (int)ObjKind.KIND_HEART_RQUEST)
         {
             message = string.Format(TEXT_SUCCESS_RECEIVE, data.ObjName, obj.obj_value);
         }

@@ -135,7 +135,7 @@ public class MapToPuzzleData
             _data.continue_object != null &&
             _data.continue_object.obj != null &&
             _data.continue_object.obj.Count > 0 &&
-            _data.continue_object.obj[0].obj_kind == 120)
+            _data.continue_object.obj[0].obj_kind == (int)ObjKind.KIND_CREDIT)
         {
             return _data.continue_object.obj[0].obj_value;
         }

@@ -285,15 +285,15 @@ public class ToResultWindowPara : WindowParameter
         PuzzleFinishData = data;
         foreach (PuzzleFinish.Reward r in data.reward)
         {
-            if (r.obj_kind == 110)
+            if (r.obj_kind == (int)ObjKind.KIND_COIN)
             {
                 RewardStar += r.obj_value;
             }
-            if (r.obj_kind == 100)
+            if (r.obj_kind == (int)ObjKind.KIND_HEART)
             {
                 RewardHeart += r.obj_value;
             }
-            if (r.obj_kind == 120)
+            if (r.obj_kind == (int)ObjKind.KIND_CREDIT)
             {
                 RewardCoin += r.obj_value;
             }
