@@ -89,6 +89,8 @@ public sealed class CoroutineProcessor : StaticMonoBehaviour<CoroutineProcessor>
     /// </summary>
     void LateUpdate()
     {
+        // Registrations last one frame, so each routine gets at most one extra step; one made
+        // while stepping waits for the next frame.
         Dictionary<Coroutine, IEnumerator> pairs = _coroutinePairs;
         _coroutinePairs = new Dictionary<Coroutine, IEnumerator>();
 
@@ -128,8 +130,5 @@ public sealed class CoroutineProcessor : StaticMonoBehaviour<CoroutineProcessor>
 
             enumerator.MoveNext();
         }
-
-        // Registrations last one frame, so each routine gets at most one extra step.
-        pairs.Clear();
     }
 }
