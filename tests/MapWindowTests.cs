@@ -400,10 +400,11 @@ namespace Tests
             Assert.DoesNotContain("data 0 at", screen);
 
             // A slow drag comes to rest: the rows stay where it left them.
+            Func<string> rows = () => string.Join(" ", Regex.Matches(ScreenNow(), @"RankingListItem of data \d+ at y \S+"));
             Run("touch 320 301.3", "drag 320 300", "drag 320 298.7", "release 320 298.7", "wait 1");
-            string rows = string.Join(" ", Regex.Matches(ScreenNow(), @"RankingListItem of data \d+ at y \S+"));
+            string rested = rows();
             Run("wait 1");
-            Assert.Equal(rows, string.Join(" ", Regex.Matches(ScreenNow(), @"RankingListItem of data \d+ at y \S+")));
+            Assert.Equal(rested, rows());
         }
     }
 }
