@@ -431,7 +431,8 @@ namespace Tests
         [Fact]
         public void M14_TheHudShowsTheCountersAndTheSale_EachButtonOpensItsWindow_TheHeartTimerCounts()
         {
-            ReturningPlayerOnMap();
+            // No login bonus today: the day's box (a heart on some days) would change the counters.
+            ReturningPlayerOnMap(p => p["bonus_day"] = "2999-01-01T00:00:00");
             string screen = Shown();
             foreach (string part in new[] { "numHeart [\"5\"]", "txtTimeHeart [\"MAX\"]", "numStar [\"3\"]", "btnSale", "btnEvent" }) Assert.Contains(part, screen);
             Run("click MapMainWindow.OnClick_Task", "click MapMainWindow.OnClick_CatInfo", "click MapMainWindow.OnClick_Menu", "click MapMainWindow.OnClick_Present",
