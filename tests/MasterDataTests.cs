@@ -40,6 +40,9 @@ namespace Tests
             Assert.Equal(5, dm.MaxNumberHeart);
             Assert.Equal(3200, MasterCharacterExp.GetMasterExpByLv(10));
             Assert.False(dm.IsAllPuzzleTutorialDown);
+            // A row key that the table has no member for is passed over, even one that holds a list.
+            IList items = (IList)MasterDataHelper.LoadMasterRecords("[{\"id\":7,\"unknown\":[1,2]}]", "MasterItem");
+            Assert.Equal(7, ((MasterItem)items[0]).id);
         }
     }
 }

@@ -95,12 +95,17 @@ public class DataTableUtil
                 if ((childList = value as IList) != null)
                 {
                     Type destChildType = null;
-                    // With no matching property, the destination is taken as a generic dictionary
-                    // and its value type (second type argument) is used.
+                    // With no matching property, a generic dictionary destination takes the list as
+                    // its value type (second type argument); any other destination reports the key.
                     if (property == null)
                     {
                         //dictionary
                         //構造体 -> リストは不可能なので
+                        if (destinationDictionary == null)
+                        {
+                            LogError(ERROR.PROPERTY_NOT_FOUND, destinationType, null, key);
+                            continue;
+                        }
                         destChildType = genericArguments[1];
 
                     }
@@ -139,7 +144,7 @@ public class DataTableUtil
                 {
                     Type destChildType = null;
 
-                    // Unlike lists, an unmatched key on a non-dictionary destination is reported
+                    // As with lists, an unmatched key on a non-dictionary destination is reported
                     // and skipped.
                     if (property == null)
                     {

@@ -13,10 +13,7 @@ public class PresentListItemData : EndlessListItemData {
     }
 
     public int ID { get { return this.presentListData.id; } }
-    /// <summary>
-    /// Kind returns the same id as ID.
-    /// </summary>
-    public int Kind { get { return this.presentListData.id; } }
+    public int Kind { get { return this.presentListData.kind; } }
 
     public ObjData Obj { get { return this.presentListData.obj; } }
 }
